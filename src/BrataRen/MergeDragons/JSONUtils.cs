@@ -1,0 +1,23 @@
+using Newtonsoft.Json;
+
+namespace BrataRen.MergeDragons
+{
+    /// <summary>
+    /// Unlike GGCloudSaveUtilities.Serialize and Deserialize, these let Json.NET exceptions reach
+    /// the caller.
+    /// </summary>
+    public class JSONUtils
+    {
+        public static string Serialize(object i_object)
+        {
+            var json = JsonConvert.SerializeObject( i_object );
+            return json;
+        }
+
+        public static T Deserialize<T>(string i_jsonString)
+        {
+            var o = JsonConvert.DeserializeObject<T>( i_jsonString );
+            return o;
+        }
+    }
+}
