@@ -7,7 +7,10 @@ namespace BrataRen.Framework.Logger.Plugin
          */
         public static IPlugin Create()
         {
-            // Always returns the no-op backend, so native output is discarded on every platform.
+            if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.Android)
+            {
+                return new PlatformNativeLoggerAndroid();
+            }
             return new PlatformNativeLoggerMock();
         }
     }
