@@ -62,7 +62,7 @@ public static class GGHelpshiftUtils
 		cMap.Add( "iap_verification_failed", BrataRen.MergeDragons.InnerMetrics.HasEverFailedIapVerification );
 		cMap.Add( "gems_spent", BrataRen.MergeDragons.InnerMetrics.GemsSpent );
 		cMap.Add( "gems_purchased", BrataRen.MergeDragons.InnerMetrics.GemsPurchased );
-		cMap.Add( "gems_amount", BrataRen.MergeDragons.Currencies.GetCurrencyAmount( CurrencyID.Premium ) );
+		cMap.Add( "gems_amount", Currencies.GetCurrencyAmount( CurrencyID.Premium ) );
 
 		// engagement
 		if( BrataRen.MergeDragons.InnerMetrics.FirstSession != null ) {
@@ -70,8 +70,8 @@ public static class GGHelpshiftUtils
 			// with play. It is omitted when there is no first session.
 			cMap.Add( "engage_days_played", TimeSpan.FromSeconds( ( ulong ) new TimeStamp() - ( ulong ) BrataRen.MergeDragons.InnerMetrics.FirstSession ).TotalDays );
 		}
-		cMap.Add( "engage_dragon_power", BrataRen.MergeDragons.LevelDataManager.GetTotalDragonPowerInAllCamps() );
-		cMap.Add( "engage_total_stars", BrataRen.MergeDragons.LevelDataManager.TotalStarsEarned );
+		cMap.Add( "engage_dragon_power", LevelDataManager.GetTotalDragonPowerInAllCamps() );
+		cMap.Add( "engage_total_stars", LevelDataManager.TotalStarsEarned );
 
 		// cloud save
 		cMap.Add( "cloud_save_active", Game.Instance.CloudSave.isCloudSyncActive );

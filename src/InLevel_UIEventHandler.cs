@@ -6,6 +6,7 @@ using I2.Loc;
 using BrataRen.MergeDragons;
 using BrataRen.MergeDragons.Components;
 
+[RequireComponent(typeof(Component_ObjectInfoBar))]
 public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
 {
 	#region Score label

@@ -98,9 +98,7 @@ namespace BrataRen.MergeDragons
             if (HasChaliceData())
             {
                 ChaliceTestData data = GetChaliceData();
-                // Assumes the cost map is present whenever test data exists; a null map throws
-                // here.
-                if (data.chaliceCostByLevelId.ContainsKey(levelId))
+                if (data.chaliceCostByLevelId != null && data.chaliceCostByLevelId.ContainsKey(levelId))
                 {
                     return data.chaliceCostByLevelId[levelId];
                 }

@@ -289,7 +289,7 @@ namespace BrataRen.MergeDragons
         /// <summary>
         /// For a value outside these three cases, the callback is never invoked.
         /// </summary>
-        public void ResolveMismatch(GGCloudSaveMismatch mismatchData, GGCloudSaveMismatchAction chosenOption, Action<bool> callback)
+        public void ResolveMismatch(GGCloudSaveMismatch mismatchData, GGCloudSaveMismatchAction chosenOption, Action<bool> callback = null)
         {
             switch (chosenOption)
             {
@@ -338,7 +338,7 @@ namespace BrataRen.MergeDragons
         /// When skipped, the callback is not invoked, so concurrent requests are dropped and not
         /// queued.
         /// </summary>
-        public void SyncSave(Action<bool> callback)
+        public void SyncSave(Action<bool> callback = null)
         {
             // Skips sync if cloud sync is not active or currently syncing
             if (!canSync || isSyncing)

@@ -344,7 +344,7 @@ namespace BrataRen.MergeDragons
 		public bool AreEventsUnlockedForPlayer()
 		{
 			// Events unlock once this level has been won at least once.
-			LevelDefinition season1TutLevel = LevelDataManager.LevelData["Level_Grasslands_3"];
+			LevelData season1TutLevel = LevelDataManager.LevelData["Level_Grasslands_3"];
 
 			return (season1TutLevel.TimesWon > 0);
 		}

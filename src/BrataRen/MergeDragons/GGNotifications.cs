@@ -143,7 +143,7 @@ namespace BrataRen.MergeDragons
 		/// </summary>
 		private void ScheduleChaliceNotification() {
 			int maxEnergy = Currencies.CurrencyCaps[ CurrencyID.Energy ];
-			int currentEnergy = BrataRen.MergeDragons.Currencies.CurrencyAmounts[ CurrencyID.Energy ];
+			int currentEnergy = Currencies.CurrencyAmounts[ CurrencyID.Energy ];
 				
 			// Example: cap 30, current 27 gives 3 energy missing. At cap or above, no notification
 			// is scheduled.
@@ -184,7 +184,7 @@ namespace BrataRen.MergeDragons
 		private void ScheduleDragonSleepNotification() {
 
 			// get the home level
-			SaveData_Level homeLevel = BrataRen.MergeDragons.Level.LoadSaveFileWithID( "Level_Home" );
+			SaveData_Level homeLevel = Level.LoadSaveFileWithID( "Level_Home" );
 
 			// if we have a save of it, lets proceed
 			if( homeLevel != null && homeLevel.m_drawnObjectsData != null ) {

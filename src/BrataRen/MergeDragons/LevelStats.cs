@@ -1,5 +1,3 @@
-using BrataRen.Game;
-
 namespace BrataRen.MergeDragons
 {
     public class LevelStats : IMDStats

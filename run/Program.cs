@@ -1,0 +1,63 @@
+// The start: does Unity's part and no more. It creates what the first scene held (a GameObject with Game), runs
+// frames until the game is idle, then reads commands from standard input, one a line:
+//   <object name> <method> [string argument]   send that message to the named GameObject (a tap on a button)
+//   key <KeyCode>                              press a key for one frame (Escape is Android's back button)
+//   frames N                                   run N frames
+//   quit                                       stop (so does the end of input)
+using System;
+using UnityEngine;
+
+static class Program
+{
+    const int k_maxFramesToIdle = 3600;
+
+    static void Main()
+    {
+        new GameObject("Game").AddComponent<Game>();
+        RunUntilIdle();
+
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            string[] parts = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0 || parts[0].StartsWith("#"))
+                continue;
+            if (parts[0] == "quit")
+                break;
+            if (parts[0] == "frames" && parts.Length > 1)
+            {
+                PlayerLoop.RunFrames(int.Parse(parts[1]));
+                continue;
+            }
+            if (parts[0] == "key" && parts.Length > 1)
+            {
+                Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1]));
+            }
+            else if (parts.Length >= 2)
+            {
+                GameObject target = GameObject.Find(parts[0]);
+                if (target == null)
+                    Console.WriteLine("No object named " + parts[0]);
+                else
+                    target.SendMessage(parts[1], parts.Length > 2 ? parts[2] : null);
+            }
+            else
+            {
+                Console.WriteLine("Unknown command: " + line);
+                continue;
+            }
+            RunUntilIdle();
+        }
+        PlayerLoop.Quit();
+    }
+
+    static void RunUntilIdle()
+    {
+        int frames = 0;
+        do
+        {
+            PlayerLoop.RunFrame();
+        }
+        while (!PlayerLoop.IsIdle && ++frames < k_maxFramesToIdle);
+    }
+}

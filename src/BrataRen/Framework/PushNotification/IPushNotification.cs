@@ -1,0 +1,15 @@
+using BrataRen.Framework.Services;
+
+namespace BrataRen.Framework.PushNotification
+{
+    public interface IPushNotification : IProvider
+    {
+        void RegisterForPushNotification();
+
+        bool DidRegisterForPushNotification();
+
+        bool HasPermission();
+
+        string GetDeviceToken();
+    }
+}

@@ -1,0 +1,9 @@
+namespace BrataRen.Framework.Services.Advertising
+{
+    public enum AdType
+    {
+        BANNER,
+        INTERSTITIAL,
+        REWARDED_VIDEO
+    }
+}

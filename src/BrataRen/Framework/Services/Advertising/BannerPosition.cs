@@ -1,0 +1,8 @@
+namespace BrataRen.Framework.Services.Advertising
+{
+    public enum BannerPosition
+    {
+        TOP,
+        BOTTOM
+    }
+}

@@ -1,0 +1,9 @@
+namespace BrataRen.Framework.Services.Timing
+{
+    public enum EnumTimerStatus
+    {
+        RUNNING,
+        STOPPED,
+        EXPIRED
+    }
+}

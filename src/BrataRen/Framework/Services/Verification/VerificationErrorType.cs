@@ -1,0 +1,11 @@
+namespace BrataRen.Framework.Services.Verification
+{
+    public enum VerificationErrorType
+    {
+        NONE,
+        INVALID_RECEIPT,
+        NETWORK_ERROR,
+        SERVER_ERROR,
+        UNKNOWN
+    }
+}

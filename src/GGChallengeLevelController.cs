@@ -1,0 +1,126 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The clock of a challenge level. It counts down while the level is being played; at zero it
+/// stops and offers more time, and turning the offer down loses the level. The first time boost of
+/// a level is free. Until the player has won a challenge, each challenge level also runs the shop
+/// tutorial, which puts the "shop_tutorial" items in the shop.
+/// </summary>
+public class GGChallengeLevelController : Singleton<GGChallengeLevelController>
+{
+    public enum TutorialState
+    {
+        Disabled,
+        ShowShopButton,
+        ShopIsOpen,
+    }
+
+    const int k_timeBoostCostGems = 50;
+    const float k_timeAwardedSeconds = 60f;
+
+    public TutorialState ShopTutorialState = TutorialState.Disabled;
+    public float TimeLeftInSeconds;
+    public float TotalTimeTaken;
+
+    private bool m_running;
+    private bool m_outOfTime;
+    private int m_timeBoostsBought;
+
+    public void Init(TimeSpan timeLimit)
+    {
+        TimeLeftInSeconds = (float)timeLimit.TotalSeconds;
+        TotalTimeTaken = 0;
+        m_timeBoostsBought = 0;
+        m_outOfTime = false;
+        m_running = true;
+
+        ShopTutorialState = TutorialState.Disabled;
+        if (!HasWonAChallenge())
+        {
+            ShopTutorialState = TutorialState.ShowShopButton;
+            Singleton<InLevel_UIEventHandler>.Instance.ShowChallengeLevelsShopTutorialBackground();
+        }
+    }
+
+    public void SetAsDisabled()
+    {
+        m_running = false;
+        ShopTutorialState = TutorialState.Disabled;
+    }
+
+    public int GetTimeBoostCost()
+    {
+        return m_timeBoostsBought == 0 ? 0 : k_timeBoostCostGems;
+    }
+
+    public float GetTimeAwarded()
+    {
+        return k_timeAwardedSeconds;
+    }
+
+    /// <summary>
+    /// Pays for the boost (the not-enough-gems prompt if the player can't) and adds its time.
+    /// </summary>
+    public void OnExtraTimePurchased()
+    {
+        int cost = GetTimeBoostCost();
+        if (!Currencies.CanAfford(CurrencyID.Premium, cost))
+        {
+            Currencies.ShowNotEnoughPremiumCurrency();
+            return;
+        }
+        if (cost > 0)
+        {
+            Currencies.Charge(CurrencyID.Premium, cost);
+        }
+        m_timeBoostsBought++;
+        TimeLeftInSeconds += GetTimeAwarded();
+        m_outOfTime = false;
+    }
+
+    /// <summary>
+    /// Turning down more time only matters once the clock has run out: the level is lost.
+    /// </summary>
+    public void OnExtraTimeCancelled()
+    {
+        if (m_outOfTime)
+        {
+            m_running = false;
+            Game.Instance.Defeated();
+        }
+    }
+
+    void Update()
+    {
+        if (!m_running || m_outOfTime || !Game.InLevelOrHome || Game.IsModalShowingInLevel)
+        {
+            return;
+        }
+        if (Game.Instance.CurrentLevel.State != LevelStateID.Playing)
+        {
+            return;
+        }
+
+        TotalTimeTaken += Time.deltaTime;
+        TimeLeftInSeconds -= Time.deltaTime;
+        if (TimeLeftInSeconds <= 0)
+        {
+            TimeLeftInSeconds = 0;
+            m_outOfTime = true;
+            Singleton<InLevel_UIEventHandler>.Instance.ShowBuyTimePopup();
+        }
+    }
+
+    static bool HasWonAChallenge()
+    {
+        foreach (LevelData level in LevelDataManager.LevelData.Values)
+        {
+            if (level.IsChallenge && level.TimesWon > 0)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+}

@@ -1,0 +1,117 @@
+using UnityEngine;
+using BrataRen.MergeDragons;
+
+/// <summary>
+/// The world map's UI: the HUD (settings, cloud save, the event button, the gem shortcut, the
+/// camp countdown), the level info panel and the map's modals. The panels start hidden, each
+/// shown by its transition on its own object, as the scene had them.
+/// </summary>
+public class WorldMap_UIEventHandler : Singleton<WorldMap_UIEventHandler>
+{
+    public GameObject LoadTransitionScreen;
+    public UILabel LoadTransitionLabel;
+
+    public Component_NGUI_LevelInfoPanel LevelInfoPanel;
+    public EventButton EventButton;
+    public Component_NGUI_ToUnlockCamp ToUnlockCamp;
+    public Component_NGUI_WorldPremiumShortcut PremiumShortcut;
+
+    public GameObject PremiumMenu_Menu;
+    public Modal_Settings Modal_Settings;
+    public Modal_CloudSaveSettings Modal_CloudSaveSettings;
+    public Modal_CloudSaveVersionIncompatible Modal_CloudSaveFound;
+    public Modal_CloudSaveUploadChoice Modal_CloudSaveUploadChoice;
+    public Component_NGUI_ModalDailyPassConfirm Modal_DailyPassConfirm;
+    public Component_NGUI_ModalLiveEvent_EventOver LiveEventModal_EventOver;
+
+    void Awake()
+    {
+        LoadTransitionScreen.SetActive(false);
+
+        LevelInfoPanel.Transitioner = HiddenPanel(LevelInfoPanel.gameObject);
+        Modal_Settings.m_transitioner = HiddenPanel(Modal_Settings.gameObject);
+        LiveEventModal_EventOver.transitioner = HiddenPanel(LiveEventModal_EventOver.gameObject);
+        HiddenPanel(Modal_CloudSaveSettings.gameObject);
+        HiddenPanel(Modal_CloudSaveFound.gameObject);
+        HiddenPanel(Modal_CloudSaveUploadChoice.gameObject);
+        Modal_DailyPassConfirm.gameObject.SetActive(false);
+
+        // The gem menu lays its rows out in a grid inside it.
+        HiddenPanel(PremiumMenu_Menu);
+        GameObject grid = new GameObject("Grid");
+        grid.transform.SetParent(PremiumMenu_Menu.transform, false);
+        grid.AddComponent<UIGrid>();
+    }
+
+    void Start()
+    {
+        UpdateUI();
+    }
+
+    private static Component_NGUI_UITransition HiddenPanel(GameObject panel)
+    {
+        Component_NGUI_UITransition transition = panel.GetComponent<Component_NGUI_UITransition>();
+        if (transition == null) { transition = panel.AddComponent<Component_NGUI_UITransition>(); }
+        transition.Hide();
+        return transition;
+    }
+
+    /// <summary>
+    /// Brings the HUD up to date: the event button and the cloud save button.
+    /// </summary>
+    public void UpdateUI()
+    {
+        UpdateEventButton();
+        Singleton<HUD_Button_CloudSettings>.Instance.RefreshVisualState();
+    }
+
+    public void UpdateEventButton()
+    {
+        if (Singleton<GGEventManager>.Instance.DoesCurrentAndActiveEventExist())
+        {
+            GGAnalyticsHelper.SendEventFunnelEvent(Singleton<GGEventManager>.Instance.GetCurrentEvent().GetEventName(), "visible");
+
+            EventButton.Init(Singleton<GGEventManager>.Instance.GetCurrentEvent());
+        }
+        else if (Singleton<GGEventManager>.Instance.ShouldShowEventButtonOffline())
+        {
+            EventButton.SetOffline(true);
+        }
+        else
+        {
+            EventButton.gameObject.SetActive(false);
+        }
+    }
+
+    public void Event_SettingsButtonClicked()
+    {
+        GGAnalyticsHelper.SendUIEvent("World", "Settings");
+        Modal_Settings.Show();
+    }
+
+    public void Event_CloudSaveButtonClicked()
+    {
+        Modal_CloudSaveSettings.Show();
+    }
+
+    public void ShowForPremiumCurrencySubscription(PremiumCurrencyPackDefinition def)
+    {
+        Modal_DailyPassConfirm.ShowForSubscription(def);
+    }
+
+    public void ShowEventOverPopup(SaveData_Event eventSaveData)
+    {
+        LiveEventModal_EventOver.InitEventEnd(eventSaveData);
+        LiveEventModal_EventOver.transitioner.Show();
+    }
+
+    public void ShowCloudSaveFoundDialog(GGCloudSaveMismatch mismatch)
+    {
+        Modal_CloudSaveFound.Show(mismatch);
+    }
+
+    public void ShowCloudSaveUploadChoiceDialog(GGCloudSaveMismatch mismatch)
+    {
+        Modal_CloudSaveUploadChoice.Show(mismatch);
+    }
+}

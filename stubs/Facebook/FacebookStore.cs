@@ -1,0 +1,43 @@
+// Stand-in for Facebook's servers as the game sees them (the social graph and the app's scores): who is whose
+// friend and each user's score for the app are kept in Facebook.json in the data folder
+// ({"friends": {userId: [{"Id": id, "Name": name}]}, "scores": {userId: score}}) and read from there for every
+// request.
+using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
+using UnityEngine;
+
+namespace BrataRen.Framework.Services.SocialNetwork.Facebook
+{
+    internal class FacebookData
+    {
+        public Dictionary<string, List<FBUser>> friends = new Dictionary<string, List<FBUser>>();
+        public Dictionary<string, long> scores = new Dictionary<string, long>();
+    }
+
+    internal static class FacebookStore
+    {
+        static string FilePath
+        {
+            get { return Path.Combine(Application.persistentDataPath, "Facebook.json"); }
+        }
+
+        public static FacebookData Load()
+        {
+            if (!File.Exists(FilePath))
+                return new FacebookData();
+            return JsonConvert.DeserializeObject<FacebookData>(File.ReadAllText(FilePath)) ?? new FacebookData();
+        }
+
+        public static void Save(FacebookData data)
+        {
+            File.WriteAllText(FilePath, JsonConvert.SerializeObject(data, Formatting.Indented));
+        }
+
+        public static List<FBUser> FriendsOf(FacebookData data, string userId)
+        {
+            List<FBUser> list;
+            return data.friends.TryGetValue(userId, out list) && list != null ? list : new List<FBUser>();
+        }
+    }
+}

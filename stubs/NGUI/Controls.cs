@@ -1,0 +1,72 @@
+// Stand-in for NGUI's controls (UIButton, UIButtonScale, UISlider, UIPopupList, UIScrollView): each keeps the
+// values the game sets. No input reaches them and nothing is drawn; the game's handlers are sent by the host.
+using UnityEngine;
+
+public class UIButton : MonoBehaviour
+{
+    public Color defaultColor = Color.white;
+    public bool isEnabled = true;
+}
+
+public class UIButtonScale : MonoBehaviour
+{
+    /// <summary>What a press scales; the game sets it.</summary>
+    [System.NonSerialized]
+    public Transform tweenTarget;
+}
+
+public class UISlider : MonoBehaviour
+{
+    float m_value = 1f;
+
+    /// <summary>The part of the bar shown filled; it follows the value when the value changes or on ForceUpdate.</summary>
+    public float fillAmount { get; private set; } = 1f;
+
+    /// <summary>Between 0 and 1.</summary>
+    public float value
+    {
+        get { return m_value; }
+        set
+        {
+            float v = Mathf.Clamp(value, 0f, 1f);
+            if (v == m_value)
+                return;
+            m_value = v;
+            ForceUpdate();
+        }
+    }
+
+    public void ForceUpdate()
+    {
+        fillAmount = m_value;
+    }
+}
+
+public class UIPopupList : MonoBehaviour
+{
+    /// <summary>The popup whose value changed last, as its change callback reads it.</summary>
+    public static UIPopupList current;
+
+    string m_value;
+
+    public string value
+    {
+        get { return m_value; }
+        set
+        {
+            m_value = value;
+            current = this;
+        }
+    }
+}
+
+public class UIScrollView : MonoBehaviour
+{
+    /// <summary>Where the content is scrolled to, 0 to 1 on each axis (0, 0 is its top left).</summary>
+    public Vector2 dragAmount;
+
+    public void SetDragAmount(float x, float y, bool updateScrollbars)
+    {
+        dragAmount = new Vector2(Mathf.Clamp(x, 0f, 1f), Mathf.Clamp(y, 0f, 1f));
+    }
+}
