@@ -10,6 +10,7 @@ using UnityEngine;
 static class Program
 {
     const int k_maxFramesToIdle = 3600;
+    const int k_idleFrames = 30;
 
     static void Main()
     {
@@ -51,13 +52,14 @@ static class Program
         PlayerLoop.Quit();
     }
 
+    /// <summary>Runs frames until nothing has been waiting for half a second of game time (or a minute has passed).</summary>
     static void RunUntilIdle()
     {
-        int frames = 0;
-        do
+        int idleFrames = 0;
+        for (int frames = 0; idleFrames < k_idleFrames && frames < k_maxFramesToIdle; frames++)
         {
             PlayerLoop.RunFrame();
+            idleFrames = PlayerLoop.IsIdle ? idleFrames + 1 : 0;
         }
-        while (!PlayerLoop.IsIdle && ++frames < k_maxFramesToIdle);
     }
 }

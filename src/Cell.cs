@@ -29,7 +29,6 @@ public class Cell
     {
         if( Healed || Fogged ) { return false; }
         Healed = true;
-        LevelUtils.Stats.noOfTilesHealedByBoosts++;
         return true;
     }
 
@@ -44,6 +43,7 @@ public class Cell
         foreach( Cell neighbor in Singleton<Board>.Instance.GetNeighbors( this ) ) {
             if( !neighbor.TryInstantHeal() ) { continue; }
             healedAny = true;
+            LevelUtils.Stats.noOfTilesHealedByBoosts++;
             DrawnObject occupant = neighbor.Meta.Occupant;
             if( occupant != null ) {
                 Component_NeighborHealer healer = occupant.GetComponent<Component_NeighborHealer>();

@@ -14,8 +14,6 @@ public class Component_NGUI_EventBar : Singleton<Component_NGUI_EventBar>
     public UILabel m_tierPointsLabel;
     public UILabel m_tiersReachedLabel;
 
-    string m_rewardId;
-
     public void SetEventCurrencyIcon(string resourceId)
     {
         DrawnObject.CreateIcon_ForNGUI(PrefabDB.GetPrefab(resourceId), m_currencyIcon, false);
@@ -23,12 +21,6 @@ public class Component_NGUI_EventBar : Singleton<Component_NGUI_EventBar>
 
     public void SetReward(string rewardId)
     {
-        // The icon is made again only for a new reward.
-        if (rewardId == m_rewardId)
-        {
-            return;
-        }
-        m_rewardId = rewardId;
         DrawnObject.CreateIcon_ForNGUI(PrefabDB.GetPrefab(rewardId), m_rewardIcon, false);
     }
 

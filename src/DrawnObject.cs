@@ -4,14 +4,13 @@ using System.Collections.Generic;
 
 /// <summary>
 /// An object of the game drawn from its prefab: either on the board, standing in a meta cell,
-/// or as an icon in the UI. Board objects are listed by definition and by merge chain, are tapped
+/// or as an icon in the UI. Board objects are listed by definition and by shop category, are tapped
 /// (OnMouseUpAsButton, as Unity sends a tap on an object), die, merge and are saved; icons are
 /// pictures only.
 /// </summary>
 public class DrawnObject : MonoBehaviour
 {
     const float k_zPerUnitY          = 0.01f;
-    const float k_iconPixelsPerUnit  = 100f;
     const float k_iconFillFactor     = 1.25f;
     const int   k_iconSortingShift   = 100;
     const string k_matchParticles    = "ParticleRoot_Match";
@@ -22,9 +21,9 @@ public class DrawnObject : MonoBehaviour
     public static UberDictionary<MatchObjectDefinition, List<DrawnObject>> DrawnObjectLists = new UberDictionary<MatchObjectDefinition, List<DrawnObject>>( "DrawnObjectLists", "DrawnObject.cs" );
 
     /// <summary>
-    /// The board objects of each merge chain, by chain name; shop prices rise with them.
+    /// The board objects of each shop category; shop prices rise with them.
     /// </summary>
-    public static UberDictionary<string, List<DrawnObject>> CategoryObjects = new UberDictionary<string, List<DrawnObject>>( "CategoryObjects", "DrawnObject.cs" );
+    public static UberDictionary<CategoryID, List<DrawnObject>> CategoryObjects = new UberDictionary<CategoryID, List<DrawnObject>>( "CategoryObjects", "DrawnObject.cs" );
 
     static ulong s_lastGUID;
 
@@ -47,13 +46,14 @@ public class DrawnObject : MonoBehaviour
 
     public Component_ObjectContainer ObjContainer { get; set; }
 
-    Vector3       m_restingScale = Vector3.one;
-    float         m_zOffset;
-    bool          m_dying;
     protected DeathReasonID m_deathReason;
-    Timer         m_deathTimer;
-    bool          m_removed;
-    UILabel       m_label;
+
+    Vector3 m_restingScale = Vector3.one;
+    float   m_zOffset;
+    bool    m_dying;
+    Timer   m_deathTimer;
+    bool    m_removed;
+    UILabel m_label;
 
     public GameObject Root                    { get { return gameObject; } }
     public GameObject LocalPositionAnimTarget { get { return gameObject; } }
@@ -70,6 +70,10 @@ public class DrawnObject : MonoBehaviour
     /// </summary>
     public bool Dead {
         get { return m_metaCell != null && !m_metaCell.Anchor.Healed && !MakeImmuneToDeathOnCreation && !Definition.ImmuneToDeathComponent; }
+    }
+
+    public CategoryID Category {
+        get { return Definition.Category == string.Empty ? CategoryID.None : Globals.GetEnumValue<CategoryID>( Definition.Category ); }
     }
 
     /// <summary>
@@ -91,7 +95,8 @@ public class DrawnObject : MonoBehaviour
     }
 
     /// <summary>
-    /// A new board object, put in the given meta cell, or left at the origin when it is null.
+    /// A new board object, put in the given meta cell, or left where the prefab puts it when the
+    /// cell is null.
     /// zOffset is added to the depth that its height on the board gives it.
     /// </summary>
     public static DrawnObject Create( GameObject prefab, MetaCell cell, float zOffset )
@@ -110,7 +115,8 @@ public class DrawnObject : MonoBehaviour
     /// <summary>
     /// A new board object that flies from startingPos, at itemScale of its size, to the free cell
     /// nearest that point and lands there at full size, with particlePrefab (if any) where it
-    /// lands. Null, and nothing made, when no cell is free.
+    /// lands. Null, and nothing made, when no cell is free. playSfx, alignToTerrain and
+    /// ignoreMapBounds are about sound and terrain art, which the board does not have.
     /// </summary>
     public static DrawnObject CreateInFreeCell( GameObject prefab, GameObject particlePrefab = null, bool playSfx = true, bool alignToTerrain = true, bool ignoreMapBounds = false, Vector3 startingPos = default( Vector3 ), float itemScale = 1f )
     {
@@ -142,9 +148,10 @@ public class DrawnObject : MonoBehaviour
     }
 
     /// <summary>
-    /// A picture of the prefab inside a UI icon, replacing the one it showed. fillScale draws it
-    /// larger to fill the icon; scaleBackPixels keeps it at the icon's own scale instead of the
-    /// pixels-per-unit of the UI; addToAnimatedList sorts it in front of or behind the UI.
+    /// A picture of the prefab inside a UI icon, replacing the one it showed, at the icon's
+    /// m_scale. fillScale draws it larger to fill the icon; scaleBackPixels undoes the scale of
+    /// the icon's parents, so its size on screen is the same wherever the icon sits;
+    /// addToAnimatedList sorts its renderers in front of or behind the UI.
     /// </summary>
     public static DrawnObject CreateIcon_ForNGUI( GameObject prefab, Component_NGUI_DrawnObjectIcon parentIcon, bool fillScale, bool scaleBackPixels = false, RenderQueueModifierID addToAnimatedList = RenderQueueModifierID.NONE )
     {
@@ -155,9 +162,12 @@ public class DrawnObject : MonoBehaviour
 
         icon.transform.SetParent( parentIcon.transform, false );
         icon.transform.localPosition = Vector3.zero;
-        float scale = scaleBackPixels ? 1f : k_iconPixelsPerUnit;
-        if( fillScale ) { scale *= k_iconFillFactor; }
-        icon.transform.localScale = Vector3.Scale( icon.m_restingScale, Vector3.one * scale );
+        Vector3 scale = Vector3.one * ( parentIcon.m_scale * ( fillScale ? k_iconFillFactor : 1f ) );
+        Vector3 parentScale = parentIcon.transform.lossyScale;
+        if( scaleBackPixels && parentScale.x != 0f && parentScale.y != 0f && parentScale.z != 0f ) {
+            scale = new Vector3( scale.x / parentScale.x, scale.y / parentScale.y, scale.z / parentScale.z );
+        }
+        icon.transform.localScale = Vector3.Scale( icon.m_restingScale, scale );
 
         if( addToAnimatedList != RenderQueueModifierID.NONE ) {
             int shift = addToAnimatedList == RenderQueueModifierID.FRONT ? k_iconSortingShift : -k_iconSortingShift;
@@ -267,9 +277,9 @@ public class DrawnObject : MonoBehaviour
 
         if( !DrawnObjectLists.ContainsKey( def ) ) { DrawnObjectLists.Add( def, new List<DrawnObject>() ); }
         DrawnObjectLists[def].Add( this );
-        if( def.ChainName != string.Empty ) {
-            if( !CategoryObjects.ContainsKey( def.ChainName ) ) { CategoryObjects.Add( def.ChainName, new List<DrawnObject>() ); }
-            CategoryObjects[def.ChainName].Add( this );
+        if( Category != CategoryID.None ) {
+            if( !CategoryObjects.ContainsKey( Category ) ) { CategoryObjects.Add( Category, new List<DrawnObject>() ); }
+            CategoryObjects[Category].Add( this );
         }
     }
 
@@ -532,7 +542,7 @@ public class DrawnObject : MonoBehaviour
 
         if( !IsIcon && Definition != null ) {
             if( DrawnObjectLists.ContainsKey( Definition ) ) { DrawnObjectLists[Definition].Remove( this ); }
-            if( CategoryObjects.ContainsKey( Definition.ChainName ) ) { CategoryObjects[Definition.ChainName].Remove( this ); }
+            if( CategoryObjects.ContainsKey( Category ) ) { CategoryObjects[Category].Remove( this ); }
         }
         LeaveMetaCell();
         Deselect();

@@ -17,6 +17,31 @@ public static class GGUtils
     }
 
     /// <summary>
+    /// Compares dotted versions part by part as numbers: below zero when a is older, zero when equal,
+    /// above zero when a is newer. A missing part counts as 0.
+    /// </summary>
+    public static int CompareAppVersions(string a, string b)
+    {
+        string[] partsA = a.Split('.');
+        string[] partsB = b.Split('.');
+        for (int i = 0; i < Mathf.Max(partsA.Length, partsB.Length); i++)
+        {
+            int numberA = i < partsA.Length ? int.Parse(partsA[i]) : 0;
+            int numberB = i < partsB.Length ? int.Parse(partsB[i]) : 0;
+            if (numberA != numberB)
+            {
+                return numberA.CompareTo(numberB);
+            }
+        }
+        return 0;
+    }
+
+    public static void OpenMergeDragonsStorePage()
+    {
+        Application.OpenURL(BrataRen.MergeDragons.BrataRen.Game.Version.GGAppVersionConsts.GOOGLE_PLAY_LINK);
+    }
+
+    /// <summary>
     /// Measures the frame rate over each half second.
     /// </summary>
     public class FPSCounter : MonoBehaviour

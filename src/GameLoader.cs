@@ -1,18 +1,17 @@
+using System.Collections;
 using UnityEngine;
 using BrataRen.MergeDragons;
 
 /// <summary>
 /// The start-up screen: the splash with its progress bar while the game data loads. It keeps
-/// the start-up scene's objects across scene loads, and once Game has loaded its data it hides
-/// the splash and loads the world map.
+/// the start-up scene's objects across scene loads, and once Game has loaded its data it loads
+/// the world map and then hides the splash.
 /// </summary>
 public class GameLoader : Singleton<GameLoader>
 {
     public GameObject Splash;
     public UISlider ProgressBar;
     public UILabel Label_DebugLoadText;
-
-    private bool m_splashShowing;
 
     void Awake()
     {
@@ -25,23 +24,29 @@ public class GameLoader : Singleton<GameLoader>
         Label_DebugLoadText.gameObject.SetActive(Debug.isDebugBuild);
     }
 
-    void Update()
-    {
-        if (m_splashShowing && Game.Instance.m_gameDataLoaded)
-        {
-            m_splashShowing = false;
-            Splash.SetActive(false);
-
-            // Nothing has been shown yet that could be saved.
-            Game.Instance.Request_LoadWorldMap(false);
-        }
-    }
-
     public void ShowSplashAndProgressBar()
     {
-        m_splashShowing = true;
         Splash.SetActive(true);
         ShowProgress(0f);
+        StartCoroutine(Coroutine_LeaveSplashWhenLoaded());
+    }
+
+    private IEnumerator Coroutine_LeaveSplashWhenLoaded()
+    {
+        while (!Game.Instance.m_gameDataLoaded)
+        {
+            yield return null;
+        }
+
+        // Nothing has been shown yet that could be saved.
+        Game.Instance.Request_LoadWorldMap(false);
+
+        // The splash covers the load until the world map is up.
+        while (Game.GameState != GameStateID.WorldMap)
+        {
+            yield return null;
+        }
+        Splash.SetActive(false);
     }
 
     public void ShowProgress(float progress)

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Game-wide values from the Globals sheet, plus small helpers used everywhere.
 /// </summary>
-public static class Globals
+public static partial class Globals
 {
     const string k_DataResourceFileName = "_Data_Globals";
     const string k_TabName              = "Globals";
@@ -72,4 +72,81 @@ public static class Globals
     {
         return array[UnityEngine.Random.Range( 0, array.Length )];
     }
+
+    public static GameObject CreateFromPrefab( string prefabName )
+    {
+        return CreateFromPrefab( PrefabDB.GetPrefab( prefabName ) );
+    }
+
+    public static GameObject CreateFromPrefab( GameObject prefab )
+    {
+        GameObject obj = (GameObject)UnityEngine.Object.Instantiate( prefab );
+        obj.name = prefab.name;
+        return obj;
+    }
+
+    public static GameObject CreateFromPrefabAt( string prefabName, Vector3 position )
+    {
+        GameObject obj = CreateFromPrefab( prefabName );
+        obj.transform.position = position;
+        return obj;
+    }
+
+    /// <summary>
+    /// Spawns a particle effect under the parent, placed over the widget.
+    /// </summary>
+    public static GameObject CreateParticlesOverUI( string prefabName, UIWidget overWidget, GameObject parent )
+    {
+        GameObject obj = CreateUIParticles( prefabName, parent );
+        obj.transform.position = overWidget.transform.position;
+        return obj;
+    }
+
+    /// <summary>
+    /// Spawns a particle effect as a child of the UI object, at its place.
+    /// </summary>
+    public static GameObject CreateUIParticles( string prefabName, GameObject parent )
+    {
+        GameObject obj = CreateFromPrefab( prefabName );
+        obj.transform.SetParent( parent.transform, false );
+        return obj;
+    }
+
+    const string k_feedbackEmail = "feedback@gamehints.example";
+
+    public static void LogUnityMessage( string message )
+    {
+        Debug.Log( message );
+    }
+
+    public static void GarbageCollect()
+    {
+        GC.Collect();
+    }
+
+    /// <summary>
+    /// Opens a mail to the developers with the subject filled in.
+    /// </summary>
+    public static void SendFeedbackEmail_General( string subject )
+    {
+        Application.OpenURL( "mailto:" + k_feedbackEmail + "?subject=" + Uri.EscapeDataString( subject ) );
+    }
+
+    public static void SendFeedbackEmail_Negative()
+    {
+        SendFeedbackEmail_General( "Feedback" );
+    }
+
+    /// <summary>
+    /// 1234567 gives "1,234,567".
+    /// </summary>
+    public static string FormatWithCommas( long value )
+    {
+        return value.ToString( "#,0", System.Globalization.CultureInfo.InvariantCulture );
+    }
+
+    /// <summary>
+    /// The material that shows an object as a black silhouette.
+    /// </summary>
+    public static Material HSV_BLACK_Material = new Material();
 }

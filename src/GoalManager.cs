@@ -1,11 +1,9 @@
-using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// The star goals of every level, as read from the goals sheet, and the goals of the level being
-/// played.
+/// The star goals of every level, as read from the goals sheet.
 /// </summary>
-public class GoalManager
+public partial class GoalManager
 {
     const string k_DataResourceFileName = "_Data_Goals";
     const string k_TabName              = "Goals";
@@ -29,103 +27,6 @@ public class GoalManager
 
             if( !GoalRowsPerLevel.ContainsKey( levelID ) ) { GoalRowsPerLevel.Add( levelID, new List<ExcelRow>() ); }
             GoalRowsPerLevel[levelID].Add( row );
-        }
-    }
-
-    // Off while a level loads, so that the objects it puts back make no progress.
-    static bool s_goalProgressionEnabled = true;
-
-    public static void DisableGoalProgression()
-    {
-        s_goalProgressionEnabled = false;
-    }
-
-    public static void EnableGoalProgression()
-    {
-        s_goalProgressionEnabled = true;
-    }
-
-    /// <summary>
-    /// The level's goals, one a row of the sheet, at no progress.
-    /// </summary>
-    public static void CreateGoalsForLevel( LevelData data )
-    {
-        data.ActiveStarGoals.Clear();
-        if( !GoalRowsPerLevel.ContainsKey( data.LevelID ) ) { return; }
-
-        List<ExcelRow> rows = GoalRowsPerLevel[data.LevelID];
-        for( int i = 0; i < rows.Count; i++ ) { data.ActiveStarGoals.Add( new Goal( rows[i], data.LevelID + "_" + i, i ) ); }
-    }
-
-    static List<Goal> CurrentGoals {
-        get {
-            Level level = Game.Instance != null ? Game.Instance.CurrentLevel : null;
-            return level != null ? level.Data.ActiveStarGoals : new List<Goal>();
-        }
-    }
-
-    /// <summary>
-    /// A new object on the board counts for the goals about its kind.
-    /// </summary>
-    public static void ObjectCreated( DrawnObject drawn )
-    {
-        if( !s_goalProgressionEnabled ) { return; }
-
-        foreach( Goal goal in CurrentGoals ) {
-            if( goal.m_target != drawn.Definition ) { continue; }
-            if( goal.m_type == Goal.k_typeMakeObject ) { goal.AddProgress(); }
-            else if( goal.m_type == Goal.k_typeHaveObject ) { goal.SetProgress( DrawnObject.DrawnObjectLists[drawn.Definition].Count ); }
-        }
-    }
-
-    /// <summary>
-    /// A camp put back from its save counts what it holds for its HaveObject goals.
-    /// </summary>
-    public static void HomeLoaded_RefreshHaveObjectGoals()
-    {
-        foreach( Goal goal in CurrentGoals ) {
-            if( goal.m_type != Goal.k_typeHaveObject ) { continue; }
-            goal.SetProgress( DrawnObject.DrawnObjectLists.ContainsKey( goal.m_target ) ? DrawnObject.DrawnObjectLists[goal.m_target].Count : 0 );
-        }
-    }
-
-    public static void ResetCurrentGoals()
-    {
-        foreach( Goal goal in CurrentGoals ) { goal.ResetProgress(); }
-    }
-
-    /// <summary>
-    /// When every goal of a level with a win condition is done, the level is won.
-    /// </summary>
-    public static void GoalCompleted()
-    {
-        Level level = Game.Instance.CurrentLevel;
-        if( level == null || !level.Data.HasWinCondition || level.State != LevelStateID.Playing ) { return; }
-        if( level.Data.ActiveStarGoals.TrueForAll( goal => goal.Complete ) ) { Game.Instance.LevelCompleted(); }
-    }
-
-    /// <summary>
-    /// Fills the goal info panel with the goal in the given HUD slot, which now counts as seen.
-    /// </summary>
-    public static void SetGoalInfoPanelTextAndState( int index )
-    {
-        InLevel_UIEventHandler ui = Singleton<InLevel_UIEventHandler>.Instance;
-        LevelData data = Game.Instance.CurrentLevel.Data;
-        Goal goal = data.ActiveStarGoals[index];
-        goal.m_everViewed = true;
-
-        ui.Universal_Goals_GoalTitle.text = goal.m_target.Name;
-        ui.Universal_Goals_ObjectiveCount.text = goal.CountLabelText;
-        ui.Universal_Goals_GoalText.text = goal.Text;
-        ui.Universal_Goals_CompleteStamp.SetActive( goal.Complete );
-        ui.SkipQuestPanel.SetActive( goal.CanPayToSkip );
-        ui.SkipQuestCostLabel.text = goal.SkipCostGems.ToString();
-        DrawnObject.CreateIcon_ForNGUI( goal.m_target.Prefab, ui.GoalIcon_DrawnObject, true );
-
-        GameObject reward = data.GoalRewardPrefab;
-        ui.Universal_Goals_RewardContainerObj.SetActive( reward != null && !goal.Complete );
-        if( reward != null && MatchObjectDefinition.Definitions.ContainsKey( reward.name ) ) {
-            ui.Universal_Goals_RewardItemName.text = MatchObjectDefinition.Definitions[reward.name].Name;
         }
     }
 }

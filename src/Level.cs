@@ -158,13 +158,23 @@ public class Level
     }
 
     /// <summary>
-    /// The rewards are kept: the won level's save is dropped and the player goes back to the map.
+    /// The rewards are kept, so the won level's save goes when the player leaves. The win screen
+    /// shows the stars earned and the button back to the world map.
     /// </summary>
     public void BringHomeMenuDone()
     {
         RewardsSavedToFile = true;
         Game.Instance.DeleteCurrentLevel = true;
-        Game.Instance.Request_LoadWorldMap();
+
+        InLevel_UIEventHandler ui = Singleton<InLevel_UIEventHandler>.Instance;
+        int stars = Data.GoalsCompleteInAllChains;
+        ui.Headline_LevelCompleteBanner.SetActive( true );
+        ui.Win_Star_Container.SetActive( true );
+        ui.Win_Star1_Full.SetActive( stars >= 1 );
+        ui.Win_Star2_Full.SetActive( stars >= 2 );
+        ui.Win_Star3_Full.SetActive( stars >= 3 );
+        ui.Win_Label_YourTime.text = Timer.GetDisplayString( m_timePlayed );
+        ui.Obj_NormalLevel_ExitButton.SetActive( true );
     }
 
     /// <summary>

@@ -28,6 +28,8 @@ public class MatchObjectDefinition
     public int               ItemLevel;
     /// <summary>The prefab that merging this one makes; empty at the top of a chain or in none.</summary>
     public string            NextInChainPrefab = string.Empty;
+    /// <summary>The name of the shop category whose prices rise with each of these on the board; empty for none.</summary>
+    public string            Category = string.Empty;
     public MatchObjectRarity Rarity;
     public int               DupeCostGems;
     public float             FloatRegister2;
@@ -120,6 +122,7 @@ public class MatchObjectDefinition
         Rarity                = MatchObjectRarity.For( row["Rarity"].Enum<ItemRarenessID>() );
         DupeCostGems          = row["Dupe Cost Gems"];
         FloatRegister2        = row["Float Register 2"];
+        if( row.HasColumn( "Category" ) ) { Category = row["Category"]; }
         if( row.HasColumn( "Timed Unlock Seconds" ) ) { TimedUnlockSeconds = row["Timed Unlock Seconds"]; }
 
         MatchRecipe recipe = MatchRecipe.ForPrefab( PrefabName );

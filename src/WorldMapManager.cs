@@ -45,8 +45,8 @@ public class WorldMapManager : Singleton<WorldMapManager>
     }
 
     /// <summary>
-    /// Shows the markers unlocked, then marks a level just completed for the first time and, after
-    /// a win, asks for a rating or else for notifications.
+    /// Shows the markers unlocked and brings the map's HUD up to date, then marks a level just
+    /// completed for the first time and, after a win, asks for a rating or else for notifications.
     /// </summary>
     public void WorldFinishedLoading()
     {
@@ -63,6 +63,7 @@ public class WorldMapManager : Singleton<WorldMapManager>
             location.gameObject.SetActive(location.UnlockedOnMap);
             location.UpdateDeadState();
         }
+        Singleton<WorldMap_UIEventHandler>.Instance.UpdateUI();
 
         Game game = Game.Instance;
         if (game.m_levelIDJustCompletedForFirstTime != string.Empty)

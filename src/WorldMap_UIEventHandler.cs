@@ -29,6 +29,7 @@ public class WorldMap_UIEventHandler : Singleton<WorldMap_UIEventHandler>
         LoadTransitionScreen.SetActive(false);
 
         LevelInfoPanel.Transitioner = HiddenPanel(LevelInfoPanel.gameObject);
+        LayOutLevelInfoPanel();
         Modal_Settings.m_transitioner = HiddenPanel(Modal_Settings.gameObject);
         LiveEventModal_EventOver.transitioner = HiddenPanel(LiveEventModal_EventOver.gameObject);
         HiddenPanel(Modal_CloudSaveSettings.gameObject);
@@ -43,9 +44,28 @@ public class WorldMap_UIEventHandler : Singleton<WorldMap_UIEventHandler>
         grid.AddComponent<UIGrid>();
     }
 
-    void Start()
+    /// <summary>
+    /// The info panel's three reward slots, each an icon with its rarity label, and its rewards
+    /// header, a widget.
+    /// </summary>
+    private void LayOutLevelInfoPanel()
     {
-        UpdateUI();
+        const int k_rewardSlots = 3;
+        LevelInfoPanel.EggIconObjects = new GameObject[k_rewardSlots];
+        LevelInfoPanel.EggDrawnObjectIcons = new Component_NGUI_DrawnObjectIcon[k_rewardSlots];
+        LevelInfoPanel.EggRarityLabels = new UILabel[k_rewardSlots];
+        for (int i = 0; i < k_rewardSlots; i++)
+        {
+            GameObject slot = new GameObject("EggIcon_" + i);
+            slot.transform.SetParent(LevelInfoPanel.transform, false);
+            LevelInfoPanel.EggIconObjects[i] = slot;
+            LevelInfoPanel.EggDrawnObjectIcons[i] = slot.AddComponent<Component_NGUI_DrawnObjectIcon>();
+
+            GameObject label = new GameObject("EggRarityLabel_" + i);
+            label.transform.SetParent(LevelInfoPanel.transform, false);
+            LevelInfoPanel.EggRarityLabels[i] = label.AddComponent<UILabel>();
+        }
+        LevelInfoPanel.Obj_LabelRewards.AddComponent<UIWidget>();
     }
 
     private static Component_NGUI_UITransition HiddenPanel(GameObject panel)

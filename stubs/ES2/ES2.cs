@@ -8,7 +8,7 @@ using UnityEngine;
 
 public static class ES2
 {
-    public static string FullPath(string path)
+    internal static string FullPath(string path)
     {
         return Path.Combine(Application.persistentDataPath, path);
     }

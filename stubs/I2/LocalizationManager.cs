@@ -10,6 +10,9 @@ namespace I2.Loc
     {
         static Dictionary<string, string> s_texts;
 
+        /// <summary>The language chosen; the texts stay English, the only language the stand-in has.</summary>
+        public static string CurrentLanguage { get; set; } = "English";
+
         public static string GetTranslation(string Term)
         {
             if (s_texts == null)

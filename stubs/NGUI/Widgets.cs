@@ -5,16 +5,26 @@ using UnityEngine;
 public class UIWidget : MonoBehaviour
 {
     /// <summary>An edge's anchor: its offset in pixels (the stand-in anchors to the parent's centre).</summary>
-    public struct AnchorPoint
+    [System.Serializable]
+    public class AnchorPoint
     {
+        public Transform target;
+        public float relative;
         public int absolute;
+
+        public void Set(Transform t, float relativeOffset, float absoluteOffset)
+        {
+            target = t;
+            relative = relativeOffset;
+            absolute = (int)absoluteOffset;
+        }
     }
 
     public Color color = Color.white;
     public int width = 100;
     public int height = 100;
-    public AnchorPoint bottomAnchor;
-    public AnchorPoint topAnchor;
+    public AnchorPoint bottomAnchor = new AnchorPoint();
+    public AnchorPoint topAnchor = new AnchorPoint();
 
     public float alpha
     {

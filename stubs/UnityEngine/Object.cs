@@ -174,6 +174,8 @@ namespace UnityEngine
                 return null;
             if (map.TryGetValue(value, out object mapped))
                 return mapped;
+            if (value is Object)
+                return value;
             if (value is Array arr)
             {
                 var copy = Array.CreateInstance(arr.GetType().GetElementType(), arr.Length);
@@ -188,8 +190,22 @@ namespace UnityEngine
                     copy.Add(Remap(item, map));
                 return copy;
             }
+            Type type = value.GetType();
+            if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && !(value is string) && !(value is Delegate))
+            {
+                object copy = s_memberwiseClone.Invoke(value, null);
+                map[value] = copy;
+                for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+                {
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        f.SetValue(copy, Remap(f.GetValue(value), map));
+                }
+                return copy;
+            }
             return value;
         }
+
+        static readonly MethodInfo s_memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
     }
 
     [AttributeUsage(AttributeTargets.Field)]

@@ -446,6 +446,28 @@ namespace UnityEngine
             }
         }
 
+        static Dictionary<string, Type[]> s_sceneObjects;
+
+        /// <summary>
+        /// A GameObject field's object in the scene was an instance of the prefab of that name, when
+        /// Resources/Prefabs.txt lists one (its name, then the component types on its root).
+        /// </summary>
+        static Type[] SceneObjectComponents(string objectName)
+        {
+            if (s_sceneObjects == null)
+            {
+                s_sceneObjects = new Dictionary<string, Type[]>();
+                var list = Resources.Load("Prefabs") as TextAsset;
+                foreach (string line in list == null ? new string[0] : list.text.Split('\n'))
+                {
+                    string[] words = line.Split(new[] { ' ', '\t', '\r' }, StringSplitOptions.RemoveEmptyEntries);
+                    if (words.Length > 1)
+                        s_sceneObjects[words[0]] = words.Skip(1).Select(n => typeof(PlayerLoop).Assembly.GetType(n)).Where(t => t != null).ToArray();
+                }
+            }
+            return s_sceneObjects.TryGetValue(objectName, out Type[] types) ? types : Type.EmptyTypes;
+        }
+
         static bool IsSerialized(FieldInfo field)
         {
             if (field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute)) || field.IsDefined(typeof(HideInInspector)))
@@ -468,7 +490,11 @@ namespace UnityEngine
             var child = new GameObject(field.Name);
             child.transform.SetParent(owner.transform, false);
             if (type == typeof(GameObject))
+            {
+                foreach (Type listed in SceneObjectComponents(field.Name))
+                    child.AddComponent(listed);
                 return child;
+            }
             if (type == typeof(Transform))
                 return child.transform;
             return child.AddComponent(type);

@@ -1,6 +1,3 @@
-// Pending: this file joins the tests (renamed to ServicesInitTests.cs) once GGServices.cs is in the build; it needs
-// GGCloudSaveFix, which needs GGCloudSaveUtilities, and GGAnalyticsHelper, which needs MatchObjectDefinition and
-// PremiumCurrencyPackDefinition.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,0 +1,68 @@
+using System;
+using System.IO;
+using System.Linq;
+using BrataRen.MergeDragons;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The game started as run/ starts it: a GameObject with Game, then frames.</summary>
+public class GameTests
+{
+#pragma warning disable xUnit1013
+    /// <summary>A fresh data folder: a new install.</summary>
+    public static string NewInstall()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "md-game-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        System.Environment.SetEnvironmentVariable("MD_DATA_DIR", dir);
+        return dir;
+    }
+
+    /// <summary>Starts the program over the data folder and runs frames until the world map shows.</summary>
+    public static void Start()
+    {
+        PlayerLoop.Reset();
+        new GameObject("Game").AddComponent<Game>();
+        RunUntil(() => Game.GameState == GameStateID.WorldMap && Application.loadedLevelName == "Scene_WorldMap");
+    }
+
+    /// <summary>Ends the program as the player does.</summary>
+    public static void Quit()
+    {
+        PlayerLoop.Quit();
+        PlayerLoop.Reset();
+    }
+
+    public static void RunUntil(Func<bool> condition, int maxFrames = 1200)
+    {
+        for (int i = 0; i < maxFrames && !condition(); i++)
+            PlayerLoop.RunFrame();
+        Assert.True(condition(), "not reached; exceptions: " + string.Join("; ", PlayerLoop.Exceptions.Select(e => e.Message)));
+    }
+
+#pragma warning restore xUnit1013
+
+    [Fact]
+    public void J1_StartLoadsEveryTableAndShowsTheWorldMap_ASecondStartLoadsTheSave()
+    {
+        NewInstall();
+        Start();
+
+        Assert.Empty(PlayerLoop.Exceptions);
+        Assert.NotEmpty(MatchObjectDefinition.Definitions);
+        Assert.NotEmpty(LevelDataManager.LevelData);
+        Assert.NotEmpty(Component_NGUI_ShopMenu.MenuItemDefinitionsPerTag);
+        Assert.NotEmpty(Component_NGUI_BuildMenu.MenuItemDefinitions);
+        Assert.Contains(Singleton<WorldMapManager>.Instance.WorldMapLocations, l => l.m_levelID == "Level_Grasslands_1");
+        Assert.Contains(Singleton<WorldMapManager>.Instance.WorldMapLocations, l => l.m_levelID == "Level_Home");
+
+        int coins = Currencies.GetCurrencyAmount(CurrencyID.Coins);
+        Currencies.Credit(CurrencyID.Coins, 7);
+        SaveLoad.SavePlayerData();
+        Quit();
+
+        Currencies.CurrencyAmounts.Clear();
+        Start();
+        Assert.Equal(coins + 7, Currencies.GetCurrencyAmount(CurrencyID.Coins));
+    }
+}
