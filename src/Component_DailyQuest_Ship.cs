@@ -129,7 +129,7 @@ public class Component_DailyQuest_Ship : MonoBehaviour
 
 	void OnDestroy()
 	{
-		Destroy( progressPopup );
+		if ( progressPopup != null ) { Destroy( progressPopup.gameObject ); }
 	}
 
 	void CreatePopup()

@@ -5,7 +5,8 @@ using UnityEngine;
 /// <summary>
 /// The menu after a won level that lists the rewards taken home: the reward eggs the level's info
 /// panel shows. Each one listed joins the saved bring-home rewards, which the menu's Done button
-/// (InLevel_UIEventHandler.DoneWithBringHomeMenuClicked) writes to disk.
+/// (InLevel_UIEventHandler.DoneWithBringHomeMenuClicked) writes to disk; the world map's loot
+/// button then counts them.
 /// </summary>
 public class Component_NGUI_BringHomeMenu : MonoBehaviour
 {
@@ -33,6 +34,7 @@ public class Component_NGUI_BringHomeMenu : MonoBehaviour
             s_selectedRewards.Add(def);
             SaveLoad.AddItemToSavedBringHomeRewards(def.PrefabName);
         }
+        Component_NGUI_LevelLootWorldButton.CurrentLevelRewardCount = s_selectedRewards.Count;
         ui.BringHomeMenu_Grid.Reposition();
         ui.BringHomeMenu_SelectedObjectCount.text = s_selectedRewards.Count.ToString();
         ui.BringHomeMenu_Container.gameObject.SetActive(true);

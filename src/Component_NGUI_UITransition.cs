@@ -6,6 +6,14 @@ using UnityEngine;
 /// </summary>
 public class Component_NGUI_UITransition : MonoBehaviour
 {
+    /// <summary>
+    /// The panel starts hidden, as the scene held it, until it is shown.
+    /// </summary>
+    void Awake()
+    {
+        gameObject.SetActive(false);
+    }
+
     public bool IsShowing
     {
         get { return gameObject.activeSelf; }

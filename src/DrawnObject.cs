@@ -14,6 +14,7 @@ public class DrawnObject : MonoBehaviour
     const float k_iconFillFactor     = 1.25f;
     const int   k_iconSortingShift   = 100;
     const string k_matchParticles    = "ParticleRoot_Match";
+    const string k_purpleStar        = "Star_Purple_Root";
 
     /// <summary>
     /// The board objects of each definition.
@@ -109,6 +110,7 @@ public class DrawnObject : MonoBehaviour
         else               { drawn.UpdateZ( true ); }
 
         GoalManager.ObjectCreated( drawn );
+        Menu_ItemsDiscovered.ObjectMade( drawn.Definition );
         return drawn;
     }
 
@@ -386,7 +388,8 @@ public class DrawnObject : MonoBehaviour
     /// <summary>
     /// What a tap does: a dead object does nothing; an orb pops; a bag spills its loot and goes;
     /// a build site builds; a dragon home lets its rested dragons out; a spawner gives out one
-    /// object from its loot table. A neighbor healer hurries its healing.
+    /// object from its loot table; the quest ship, while it shows, opens its quest. A neighbor
+    /// healer hurries its healing.
     /// </summary>
     public virtual void TapAction()
     {
@@ -398,6 +401,7 @@ public class DrawnObject : MonoBehaviour
         LootOrb orb = GetComponent<LootOrb>();
         Component_Constructible site = GetComponent<Component_Constructible>();
         Component_MonsterHome home = GetComponent<Component_MonsterHome>();
+        Component_DailyQuest_Ship ship = GetComponent<Component_DailyQuest_Ship>();
         if( orb != null ) {
             orb.Open();
         } else if( CustomLootBundle.Count > 0 ) {
@@ -409,6 +413,8 @@ public class DrawnObject : MonoBehaviour
             home.EjectRested();
         } else if( m_spawnComponent != null ) {
             Spawn();
+        } else if( ship != null && ship.shipCollider.enabled ) {
+            Game.Instance.DailyQuestManager.OnTap();
         }
     }
 
@@ -456,7 +462,8 @@ public class DrawnObject : MonoBehaviour
 
     /// <summary>
     /// Merges this object with its MatchPartners of the same definition: three make one of the
-    /// next object up the chain and five make two, in this one's cell, whose land the merge heals.
+    /// next object up the chain and five make two, in this one's cell, whose land the merge heals;
+    /// a merge that makes a dragon may also leave a purple star, as PurpleStarManager rolls.
     /// False, with nothing merged, for any other number or at the top of a chain. The partners are
     /// cleared either way.
     /// </summary>
@@ -482,6 +489,7 @@ public class DrawnObject : MonoBehaviour
         DrawnObject made = Create( next.Prefab, cell, 0f );
         if( cell == null ) { made.SetRootPosition( at ); }
         if( group.Count == 5 ) { CreateAtPointAndSwoopToFreeCell( next.PrefabName, at ); }
+        if( next.IsAMonsterDef && PurpleStarManager.CanCreatePurpleStar() ) { CreateAtPointAndSwoopToFreeCell( k_purpleStar, at ); }
 
         LevelUtils.Stats.mergeCount++;
         return true;
@@ -524,8 +532,19 @@ public class DrawnObject : MonoBehaviour
         return true;
     }
 
+    /// <summary>
+    /// An object container shows its object while the object is alive; a time-down meter (a
+    /// glass case's) shows the time left on the object's offer, or its end once none is left.
+    /// </summary>
     protected virtual void Update()
     {
+        if( ObjContainer != null ) { ObjContainer.SetActive( !Dead ); }
+        ProgressMeter_TimeDown meter = GetComponentInChildren<ProgressMeter_TimeDown>();
+        if( meter != null ) {
+            BrataRen.Framework.Services.Timing.TimerData offer = BrataRen.MergeDragons.GGServices.GetTimerManager().GetTimer( Singleton<BrataRen.MergeDragons.GGProgressionDupeController>.Instance.GetTimerId( this ) );
+            meter.m_duration = offer != null ? offer.Duration : 0f;
+            meter.m_secondsLeft = offer != null ? offer.RemainingTime : 0f;
+        }
         if( !m_dying || m_removed ) { return; }
 
         m_deathTimer.Update( Time.deltaTime );

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
 /// The fog areas of the board, each registered by its component while it covers land.
@@ -8,7 +9,35 @@ public class FogMap
     public const string k_premiumLandID  = "premium_land";
     public const string k_premiumLandID2 = "premium_land_2";
 
+    const string k_DataResourceFileName = "_Data_FogAreas";
+    const string k_TabName              = "FogAreas";
+
     public List<Component_FogArea> FogAreas = new List<Component_FogArea>();
+
+    /// <summary>
+    /// Lays the level's fog over the board as its scene held it, one area a row of the fog sheet:
+    /// the cells it covers, the premium land it is sold as, if any, and the goal that lifts it.
+    /// </summary>
+    public void CreateFogAreas( string levelID )
+    {
+        ExcelTextDatabase db = new ExcelTextDatabase( k_DataResourceFileName, k_TabName );
+        int index = 0;
+        foreach( ExcelRow row in db.Rows ) {
+            if( (string)row["Level ID"] != levelID ) { continue; }
+
+            GameObject fog = new GameObject( "FogArea_" + index );
+            fog.transform.SetParent( Singleton<Board>.Instance.transform, false );
+            Component_FogArea area = fog.AddComponent<Component_FogArea>();
+            area.m_x = row["X"];
+            area.m_y = row["Y"];
+            area.m_width = row["Width"];
+            area.m_height = row["Height"];
+            area.m_premiumLandId = row["Premium Land"];
+            // Not one of the HUD's star goals, so it has no goal button.
+            area.m_fogGoal = new Goal( row, levelID + "_Fog_" + index, -1 );
+            index++;
+        }
+    }
 
     /// <summary>
     /// The fog area sold as the first premium land, or null when there is none.

@@ -2,10 +2,10 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The clock of a challenge level. It counts down while the level is being played; at zero it
-/// stops and offers more time, and turning the offer down loses the level. The first time boost of
-/// a level is free. Until the player has won a challenge, each challenge level also runs the shop
-/// tutorial, which puts the "shop_tutorial" items in the shop.
+/// The clock of a challenge level. It counts down while the level is being played, from when the
+/// intro is closed; at zero it stops and offers more time, and turning the offer down loses the
+/// level. The first time boost of a level is free. Until the player has won a challenge, each
+/// challenge level also runs the shop tutorial, which puts the "shop_tutorial" items in the shop.
 /// </summary>
 public class GGChallengeLevelController : Singleton<GGChallengeLevelController>
 {
@@ -34,6 +34,17 @@ public class GGChallengeLevelController : Singleton<GGChallengeLevelController>
         m_timeBoostsBought = 0;
         m_outOfTime = false;
         m_running = true;
+
+        // The intro's countdown is a modal of the level's UI beside the intro, as the scene had it,
+        // hidden until the intro's StartLevel shows it.
+        InLevel_UIEventHandler ui = Singleton<InLevel_UIEventHandler>.Instance;
+        GameObject countdown = ui.Component_NGUI_ModalChallengeIntro.ModalCountdown;
+        countdown.transform.SetParent(ui.transform, false);
+        countdown.SetActive(false);
+        if (countdown.GetComponent<Component_NGUI_ModalChallengeCountdown>() == null)
+        {
+            countdown.AddComponent<Component_NGUI_ModalChallengeCountdown>();
+        }
 
         ShopTutorialState = TutorialState.Disabled;
         if (!HasWonAChallenge())
@@ -93,7 +104,8 @@ public class GGChallengeLevelController : Singleton<GGChallengeLevelController>
 
     void Update()
     {
-        if (!m_running || m_outOfTime || !Game.InLevelOrHome || Game.IsModalShowingInLevel)
+        if (!m_running || m_outOfTime || !Game.InLevelOrHome || Game.IsModalShowingInLevel
+            || Singleton<InLevel_UIEventHandler>.Instance.Component_NGUI_ModalChallengeIntro.gameObject.activeSelf)
         {
             return;
         }

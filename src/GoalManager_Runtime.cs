@@ -32,6 +32,36 @@ public partial class GoalManager
         for( int i = 0; i < rows.Count; i++ ) { data.ActiveStarGoals.Add( new Goal( rows[i], data.LevelID + "_" + i, i ) ); }
     }
 
+    /// <summary>
+    /// The level's HUD, one goal button a goal, as the scene laid them out: the empty star, the
+    /// full star once done, the "new" label until the goal is looked at, and the progress popup.
+    /// </summary>
+    public static void LayOutGoalButtons( LevelData data )
+    {
+        InLevel_UIEventHandler ui = Singleton<InLevel_UIEventHandler>.Instance;
+        int count = data.ActiveStarGoals.Count;
+        ui.GoalButtons_Empty = new GameObject[count];
+        ui.GoalButtons_Full = new GameObject[count];
+        ui.GoalStarNewLabels = new GameObject[count];
+        ui.GoalProgressPopups = new Component_NGUI_GoalProgressPopup[count];
+        for( int i = 0; i < count; i++ ) {
+            Goal goal = data.ActiveStarGoals[i];
+            ui.GoalButtons_Empty[i] = HUDChild( ui, "GoalButton_Empty_" + i, !goal.Complete );
+            ui.GoalButtons_Full[i] = HUDChild( ui, "GoalButton_Full_" + i, goal.Complete );
+            ui.GoalStarNewLabels[i] = HUDChild( ui, "GoalStarNewLabel_" + i, !goal.m_everViewed );
+            ui.GoalProgressPopups[i] = HUDChild( ui, "GoalProgressPopup_" + i, true ).AddComponent<Component_NGUI_GoalProgressPopup>();
+            ui.GoalProgressPopups[i].GetComponent<UIWidget>().alpha = 0f;
+        }
+    }
+
+    static GameObject HUDChild( InLevel_UIEventHandler ui, string name, bool active )
+    {
+        GameObject child = new GameObject( name );
+        child.transform.SetParent( ui.transform, false );
+        child.SetActive( active );
+        return child;
+    }
+
     static List<Goal> CurrentGoals {
         get {
             Level level = Game.Instance != null ? Game.Instance.CurrentLevel : null;
@@ -88,6 +118,7 @@ public partial class GoalManager
         LevelData data = Game.Instance.CurrentLevel.Data;
         Goal goal = data.ActiveStarGoals[index];
         goal.m_everViewed = true;
+        ui.GoalStarNewLabels[index].SetActive( false );
 
         ui.Universal_Goals_GoalTitle.text = goal.m_target.Name;
         ui.Universal_Goals_ObjectiveCount.text = goal.CountLabelText;

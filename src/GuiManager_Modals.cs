@@ -49,14 +49,6 @@ public partial class GuiManager : Singleton<GuiManager>
     }
 
     /// <summary>
-    /// A confirmation whose second button cancels.
-    /// </summary>
-    public static void ShowModal_2Button(string header, string body, string button1Text, bool pauseGame, Action onButton1)
-    {
-        ShowModal_2Button(header, body, button1Text, ScriptLocalization.Script.Button_Cancel, onButton1, null, null, pauseGame);
-    }
-
-    /// <summary>
     /// The first button shows the price and buys; the second cancels.
     /// </summary>
     public static void ShowModal_PurchaseConfirmation(string header, string body, CurrencyID currency, int cost, bool pauseGame, Action onConfirm, string iconPrefabName = null, bool iconFillScale = false)

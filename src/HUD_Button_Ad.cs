@@ -34,6 +34,7 @@ public class HUD_Button_Ad : Singleton<HUD_Button_Ad>
     void Start()
     {
         SetPrefabForReward();
+        RefreshButtonRewardIcon();
     }
 
     /// <summary>
@@ -92,9 +93,7 @@ public class HUD_Button_Ad : Singleton<HUD_Button_Ad>
 
     public void Event_TriggerAd()
     {
-        // This is a fresh random pick, independent of m_prefabForCurrentReward, so the reward can
-        // differ from the egg drawn on the button.
-        GameObject rewardObj = Globals.RandomElement(PossibleRewardPrefabs);
+        GameObject rewardObj = m_prefabForCurrentReward;
 
         GameObject displayObj = null;
 

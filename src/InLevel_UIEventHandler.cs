@@ -332,7 +332,6 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
 		GachaButton.SetActive(isEventLevel);
 		Obj_ChalicesEnergy.gameObject.SetActive(!isEventLevel);
 		CountdownClock.gameObject.SetActive(isEventLevel);
-		UpdateTimedEventOfferButton(isHome, isEventLevel);
 
 		if (isEventLevel)
 		{
@@ -349,9 +348,7 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
 			GGEventDefinition currentEvent = Singleton<GGEventManager>.Instance.GetCurrentEvent();
 
 			// Marks the event level as started only once, on the first entry.
-			// UpdateTimedEventOfferButton reads this flag, but it already ran earlier in this
-			// method. So on the very first entry the offer button is evaluated before the flag is
-			// set.
+			// UpdateTimedEventOfferButton reads this flag, so it runs after this.
 			if (!Singleton<GGEventManager>.Instance.HasEventBeenStarted(currentEvent.GetLevelId()))
 			{
 				Singleton<GGEventManager>.Instance.AddLevelToStartedList(currentEvent.GetLevelId());
@@ -406,6 +403,7 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
 			CheckToShowEventTeasers();
 			Singleton<GGEventManager>.Instance.CheckForEventOverPopup();
 		}
+		UpdateTimedEventOfferButton(isHome, isEventLevel);
 
 		// Determines whether to show the To Win Panel goal star
 		ToWinGoalStar.SetActive(Game.Instance.CurrentLevel.Data.HasWinCondition && !isEventLevel);
@@ -567,7 +565,7 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
 			// device, the offer is not bought, an active event exists, and the player is in a home
 			// area or the event level.
 			EventTimedOfferButton.SetActive(eventStarted && !purchasedOffer && Singleton<GGEventManager>.Instance.DoesCurrentAndActiveEventExist() && (isHome || isEventLevel));
-			EventTimedOfferButton.GetComponentInChildren<UILabel>().text = GGEventDefinition.FormatTimeSpanWithUnits(currentEvent.GetTimeUntilEventEnds());
+			EventTimedOfferButton.GetComponentInChildren<UILabel>(true).text = GGEventDefinition.FormatTimeSpanWithUnits(currentEvent.GetTimeUntilEventEnds());
 		}
 		else
 		{
@@ -916,6 +914,7 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
 			return;
 		}
 		
+		m_currentFogAreaForGoalPanel = fogArea;
 		FogGoals_GoalText.text = fogArea.m_fogGoal.Text;
 		FogGoals_ObjectiveCount.text = fogArea.m_fogGoal.CountLabelText;
 	}

@@ -38,7 +38,7 @@ public class Level
     /// </summary>
     public static bool LevelSaveFileExists( string levelID )
     {
-        return ES2.Exists( GetSaveFileName( levelID ) ) || ES2.Exists( GetBackupSaveFileName( levelID ) );
+        return ES2.Exists( SaveLoad.SavePath( GetSaveFileName( levelID ) ) ) || ES2.Exists( SaveLoad.SavePath( GetBackupSaveFileName( levelID ) ) );
     }
 
     /// <summary>
@@ -47,7 +47,7 @@ public class Level
     /// </summary>
     public static SaveData_Level LoadSaveFileWithID( string levelID )
     {
-        foreach( string fileName in new[] { GetSaveFileName( levelID ), GetBackupSaveFileName( levelID ) } ) {
+        foreach( string fileName in new[] { SaveLoad.SavePath( GetSaveFileName( levelID ) ), SaveLoad.SavePath( GetBackupSaveFileName( levelID ) ) } ) {
             if( !ES2.Exists( fileName ) ) { continue; }
             try {
                 using( ES2Reader reader = ES2Reader.Create( fileName ) ) { return new SaveData_Level( reader ); }
@@ -66,8 +66,8 @@ public class Level
 
     /// <summary>
     /// Makes the level the current one and sets it up: the board (healed in a camp, dead in a
-    /// level), the goals, what its save holds, and the owned dragons that are in it. Null, with
-    /// no current level, when that fails.
+    /// level), the goals, what its save holds (without one, the objects its scene laid out), and
+    /// the owned dragons that are in it. Null, with no current level, when that fails.
     /// </summary>
     public static Level Load( string levelID )
     {
@@ -79,10 +79,14 @@ public class Level
         Game.Instance.CurrentLevel = level;
         try {
             Singleton<Board>.Instance.Init( data.BoardWidth, data.BoardHeight, data.IsAHomeArea );
+            Singleton<Board>.Instance.m_fogMap.CreateFogAreas( levelID );
             GoalManager.CreateGoalsForLevel( data );
 
             SaveData_Level save = data.Saves ? LoadSaveFileWithID( levelID ) : null;
             if( save != null ) { level.LoadFromSaveData( save ); }
+            else               { PlaceLevelObjects( levelID ); }
+            GoalManager.LayOutGoalButtons( data );
+            Component_NGUI_LevelLootWorldButton.ClearLevelLootCount();
 
             foreach( SaveData_DrawnObject monsterData in OwnedMonsterManager.GetMonstersWithCurrentLevel( levelID ) ) {
                 DrawnObject.CreateFromSaveData( monsterData );
@@ -95,8 +99,27 @@ public class Level
         }
     }
 
+    /// <summary>
+    /// The objects the level's scene laid out, from the level objects sheet: each in its cell, a
+    /// spawn nexus told the enemy it spawns, and immune to death where the sheet says so, so that
+    /// it works on dead land.
+    /// </summary>
+    static void PlaceLevelObjects( string levelID )
+    {
+        foreach( ExcelRow row in new ExcelTextDatabase( "_Data_Level Objects", "Level Objects" ).Rows ) {
+            if( (string)row["Level ID"] != levelID ) { continue; }
+
+            DrawnObject drawn = DrawnObject.Create( PrefabDB.GetPrefab( row["Prefab"] ), Singleton<Board>.Instance.GetCell( row["Cell X"], row["Cell Y"] ).Meta, 0f );
+            if( drawn == null ) { continue; }
+            drawn.MakeImmuneToDeathOnCreation = row["Immune To Death"];
+            EnemySpawnNexus nexus = drawn.GetComponent<EnemySpawnNexus>();
+            if( nexus != null ) { nexus.InitZomblinType_NoPositionChange( row["Enemy"] ); }
+        }
+    }
+
     public void LoadComplete_StartPlaying()
     {
+        Singleton<InLevel_UIEventHandler>.Instance.ScrollLockButton.Init_LevelLoaded();
         SetState( LevelStateID.Playing );
     }
 
@@ -127,6 +150,10 @@ public class Level
     {
         MasterObjectMover.Instance.Update( Time.deltaTime );
         if( ShouldSimulateLevel() ) { m_timePlayed += Time.deltaTime; }
+
+        // The shop and build buttons' pips count what can be bought now.
+        Component_NGUI_ShopMenu.RefreshShopCountButtonAndPips();
+        Component_NGUI_BuildMenu.RefreshBuildCountButtonAndPips();
     }
 
     /// <summary>

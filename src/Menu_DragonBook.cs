@@ -45,18 +45,22 @@ public class Menu_DragonBook : MonoBehaviour
     }
 
     /// <summary>
-    /// Opening the book lists the dragons as they are now.
+    /// The HUD's book button: opening the book lists the dragons as they are now, a row each,
+    /// named after the dragon's prefab. The rows stay while the book is hidden behind a dialog
+    /// of its own.
     /// </summary>
-    void OnEnable()
+    public static void Open()
     {
-        ClearRows();
+        Menu_DragonBook book = Singleton<InLevel_UIEventHandler>.Instance.Modal_DragonBook;
+        book.gameObject.SetActive(true);
+        book.ClearRows();
         foreach (Monster dragon in Dragons())
         {
-            GameObject row = new GameObject("ScrollItem_DragonBookDragon");
-            row.transform.SetParent(m_dragonGrid.transform, false);
+            GameObject row = new GameObject("ScrollItem_" + dragon.Definition.PrefabName);
+            row.transform.SetParent(book.m_dragonGrid.transform, false);
             row.AddComponent<ScrollItem_DragonBookDragon>().SetInfo(dragon);
         }
-        m_dragonGrid.Reposition();
+        book.m_dragonGrid.Reposition();
     }
 
     public void CloseAndClear()

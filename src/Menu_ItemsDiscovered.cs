@@ -18,6 +18,18 @@ public class Menu_ItemsDiscovered : MonoBehaviour
     MatchObjectDefinition m_shownDefinition;
 
     /// <summary>
+    /// An object made for the first time joins the list, and the HUD's discovery button shows.
+    /// </summary>
+    public static void ObjectMade(MatchObjectDefinition definition)
+    {
+        if (definition.m_discoveryState != DiscoveryItemStateID.Undiscovered) { return; }
+
+        definition.m_discoveryState = DiscoveryItemStateID.JustDiscoveredAndUnlockable;
+        NewDiscoveryList.Add(definition);
+        if (Game.InLevelOrHome) { Singleton<HUDButtonSpotManager>.Instance.UpdateButtonVisibility(); }
+    }
+
+    /// <summary>
     /// Discovery, the only kind of menu, shows a new object.
     /// </summary>
     public void ShowFor(MatchObjectDefinition definition, DiscoveryMenuTypeID menuType)

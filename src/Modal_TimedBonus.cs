@@ -174,9 +174,7 @@ public class Modal_TimedBonus : MonoBehaviour
 		var bodyText = I2.Loc.ScriptLocalization.Get( body );
 		if( bonusType == TimedBonusType.ALARM )
 		{
-			// The success text substitutes only the base reduction, without the clock's
-			// sleepReduction, unlike the offer text.
-			bodyText = bodyText.Replace( "{SLEEPBONUS}", GGAlarmClockManager.GetSleepReduction().ToString() );
+			bodyText = TryDoStringSubstitutions( bodyText, bonusType, alarmClock );
 		}
 
 		GuiManager.ShowModal_1Button( ScriptLocalization.Script.SuccessExclamation, bodyText, ScriptLocalization.Script.Button_Awesome, true, iconDefID );

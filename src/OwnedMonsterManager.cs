@@ -226,7 +226,7 @@ public class OwnedMonsterManager
                 SaveData_DrawnObject readInData = new SaveData_DrawnObject(r);
 
                 // Broken entries are still read in full, so the reader stays aligned for the next
-                // monster, and are then skipped.
+                // monster, and are then skipped; a fallback camp dragon takes the place of each.
                 if(IsInvalidMonsterData(readInData, i))
                 {
                     errorCount += 1;
@@ -238,7 +238,10 @@ public class OwnedMonsterManager
         }
 
         if (errorCount > 0)
+        {
             GuiManager.ErrorMessage("Total errors when loading saved monster data: " + errorCount);
+            AddFailDragons(errorCount);
+        }
     }
 
     /// <summary>

@@ -48,7 +48,14 @@ public static class SaveLoad
                 write( writer );
                 writer.Save();
             }
-            if( File.Exists( path ) ) { File.Copy( path, SavePath( SuffixedFileName( fileName, "_BACKUP" ) ), true ); }
+            // A file written again unchanged, as some are twice in one save, keeps the backup it has.
+            string backupPath = SavePath( SuffixedFileName( fileName, "_BACKUP" ) );
+            if( File.Exists( path ) && File.Exists( backupPath ) && File.ReadAllBytes( path ).AsSpan().SequenceEqual( File.ReadAllBytes( tempPath ) ) )
+            {
+                File.Delete( tempPath );
+                return;
+            }
+            if( File.Exists( path ) ) { File.Copy( path, backupPath, true ); }
             File.Move( tempPath, path, true );
         }
         catch( Exception e )

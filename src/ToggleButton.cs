@@ -23,9 +23,15 @@ public class ToggleButton : MonoBehaviour
         Turn(true);
     }
 
+    /// <summary>
+    /// The modal's handler that the scene wired to the tap.
+    /// </summary>
+    [System.NonSerialized] public System.Action m_onTapped;
+
     // NGUI sends OnClick to the object tapped.
     public void OnClick()
     {
         Turn(!isOn);
+        if (m_onTapped != null) { m_onTapped(); }
     }
 }

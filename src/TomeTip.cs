@@ -2,7 +2,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// A tip from the tome: one or more pages shown in the tip dialog, each shown once. Which tips
-/// have been shown is kept in TipsShownBefore, which the tutorial save holds.
+/// have been shown is kept in TipsShownBefore, which the tutorial save holds. Each page shown is
+/// logged, as the dialog would show it.
 /// </summary>
 public class TomeTip
 {
@@ -34,11 +35,18 @@ public class TomeTip
     public void Advance()
     {
         m_currentPage++;
+        if( !DialogComplete ) { LogPage(); }
     }
 
     public void GoBackOnePage()
     {
         if( m_currentPage > 0 ) { m_currentPage--; }
+        LogPage();
+    }
+
+    void LogPage()
+    {
+        UnityEngine.Debug.Log( "TomeTip " + TipID + " " + CurrentStep.PageNumber + "/" + NumPages + ": " + CurrentStep.Header + " | " + CurrentStep.Text );
     }
 
     /// <summary>
@@ -48,6 +56,7 @@ public class TomeTip
     {
         if( !TipsShownBefore.Contains( m_guid ) ) { TipsShownBefore.Add( m_guid ); }
         m_currentPage = 0;
+        UnityEngine.Debug.Log( "TomeTip " + TipID + " finished" );
     }
 
     /// <summary>
@@ -66,6 +75,7 @@ public class TomeTip
         NGUI_TomeTipDialog dialog = Singleton<InLevel_UIEventHandler>.Instance.TomeTipWindowComponent;
         dialog.SetData( tip );
         dialog.m_transitioner.Show();
+        tip.LogPage();
     }
 
     public static void ResetAllProgress()
@@ -76,13 +86,14 @@ public class TomeTip
     /// <summary>
     /// Reads up to k_rowsPerFrame rows a call; while rows remain, loadState is StillLoading and
     /// progress the part done. Each row is a page, and rows with the same Tip ID make one tip in
-    /// sheet order.
+    /// sheet order; a new load reads the tips anew.
     /// </summary>
     public static void LoadTips( ref DataLoadStateID loadState, ref float progress )
     {
         if( s_loadingDatabase == null ) {
             s_loadingDatabase = new ExcelTextDatabase( k_DataResourceFileName, k_TabName );
             s_nextRowToLoad = 0;
+            Tips.Clear();
         }
 
         int numRows = s_loadingDatabase.Rows.Count;

@@ -25,7 +25,7 @@ public class Twitter_Button : Singleton<Twitter_Button>
         GGAnalyticsHelper.SendUIEvent("HUD", k_TWITTER );
 
         // Logs the press first, then asks for confirmation before leaving the app.
-        GuiManager.ShowModal_2Button(k_TWITTER, ScriptLocalization.Script.Twitter_Dialog_Body, ScriptLocalization.Script.Twitter_Dialog_Button, true, Twitter_Confirmed);
+        GuiManager.ShowModal_1Button(k_TWITTER, ScriptLocalization.Script.Twitter_Dialog_Body, ScriptLocalization.Script.Twitter_Dialog_Button, true, Twitter_Confirmed);
     }
 
     void Twitter_Confirmed()

@@ -3,8 +3,8 @@ using BrataRen.MergeDragons;
 
 /// <summary>
 /// The world map's UI: the HUD (settings, cloud save, the event button, the gem shortcut, the
-/// camp countdown), the level info panel and the map's modals. The panels start hidden, each
-/// shown by its transition on its own object, as the scene had them.
+/// camp countdown, the loot of the level last won), the level info panel and the map's modals.
+/// The panels start hidden, each shown by its transition on its own object, as the scene had them.
 /// </summary>
 public class WorldMap_UIEventHandler : Singleton<WorldMap_UIEventHandler>
 {
@@ -15,6 +15,7 @@ public class WorldMap_UIEventHandler : Singleton<WorldMap_UIEventHandler>
     public EventButton EventButton;
     public Component_NGUI_ToUnlockCamp ToUnlockCamp;
     public Component_NGUI_WorldPremiumShortcut PremiumShortcut;
+    public Component_NGUI_LevelLootWorldButton LevelLootWorldButton;
 
     public GameObject PremiumMenu_Menu;
     public Modal_Settings Modal_Settings;
@@ -30,7 +31,10 @@ public class WorldMap_UIEventHandler : Singleton<WorldMap_UIEventHandler>
 
         LevelInfoPanel.Transitioner = HiddenPanel(LevelInfoPanel.gameObject);
         LayOutLevelInfoPanel();
+        // The camp countdown's label holds its term's text, which the countdown fills in.
+        ToUnlockCamp.m_label.text = I2.Loc.LocalizationManager.GetTranslation("WorldMap/ToUnlockCamp");
         Modal_Settings.m_transitioner = HiddenPanel(Modal_Settings.gameObject);
+        WireSettings();
         LiveEventModal_EventOver.transitioner = HiddenPanel(LiveEventModal_EventOver.gameObject);
         HiddenPanel(Modal_CloudSaveSettings.gameObject);
         HiddenPanel(Modal_CloudSaveFound.gameObject);
@@ -66,6 +70,20 @@ public class WorldMap_UIEventHandler : Singleton<WorldMap_UIEventHandler>
             LevelInfoPanel.EggRarityLabels[i] = label.AddComponent<UILabel>();
         }
         LevelInfoPanel.Obj_LabelRewards.AddComponent<UIWidget>();
+    }
+
+    /// <summary>
+    /// A tap on a settings toggle turns it over and then runs the modal's handler for it; picking
+    /// a language runs the modal's handler for the list.
+    /// </summary>
+    private void WireSettings()
+    {
+        Modal_Settings.m_soundToggle.m_onTapped = Modal_Settings.Event_SoundToggled;
+        Modal_Settings.m_musicToggle.m_onTapped = Modal_Settings.Event_MusicToggled;
+        Modal_Settings.m_tapConfirmToggle.m_onTapped = Modal_Settings.Event_TapConfirmToggled;
+        Modal_Settings.m_tutorialToggle.m_onTapped = Modal_Settings.Event_TutorialToggled;
+        Modal_Settings.m_notificationsToggle.m_onTapped = Modal_Settings.Event_NotificationsTogglePressed;
+        Modal_Settings.m_languagePopup.onChange = Modal_Settings.Event_LanguageValueChanged;
     }
 
     private static Component_NGUI_UITransition HiddenPanel(GameObject panel)
@@ -125,9 +143,53 @@ public class WorldMap_UIEventHandler : Singleton<WorldMap_UIEventHandler>
         LiveEventModal_EventOver.transitioner.Show();
     }
 
+    /// <summary>
+    /// A save found in the cloud on connecting. One made by another version of the app cannot be
+    /// loaded here, so its modal offers only keeping the current game; otherwise the player picks
+    /// the cloud save or the current game. Closing without a choice leaves cloud save off.
+    /// </summary>
     public void ShowCloudSaveFoundDialog(GGCloudSaveMismatch mismatch)
     {
-        Modal_CloudSaveFound.Show(mismatch);
+        if (mismatch.remoteMetadata.appVersion != AppSettings.version)
+        {
+            Modal_CloudSaveFound.Show(mismatch);
+            return;
+        }
+
+        string body = I2.Loc.ScriptLocalization.Script.CloudSave_SaveFound_When
+            .Replace("{DATE}", mismatch.remoteMetadata.date.ToString("dd/MM/yyyy")).Replace("{TIME}", mismatch.remoteMetadata.date.ToString("H:mm"))
+            + "\n" + I2.Loc.ScriptLocalization.Script.CloudSave + ": " + SaveProgress(mismatch.remoteMetadata)
+            + "\n" + I2.Loc.ScriptLocalization.Script.CurrentGame + ": " + SaveProgress(mismatch.localMetadata);
+        GuiManager.ShowModal_2Button("Save Found", body, I2.Loc.ScriptLocalization.Script.CloudSave, I2.Loc.ScriptLocalization.Script.CurrentGame,
+            () => LoadCloudSave(mismatch), () => ShowCloudSaveUploadChoiceDialog(mismatch));
+    }
+
+    private static string SaveProgress(GGSaveMetaData metadata)
+    {
+        return I2.Loc.ScriptLocalization.Script.CloudSave_StarProgress.Replace("{STARCOUNT}", metadata.stars.ToString()) + ", "
+            + I2.Loc.ScriptLocalization.Script.CloudSave_DragonPowerProgress.Replace("{DPCOUNT}", metadata.dragonPower.ToString());
+    }
+
+    /// <summary>
+    /// The cloud save replaces the local one, and the game reloads everything from it and flies
+    /// back to the map; sync stays on.
+    /// </summary>
+    private void LoadCloudSave(GGCloudSaveMismatch mismatch)
+    {
+        GGAnalyticsHelper.SendCloudSaveEvent("load_cloud", "cloud_save_found");
+
+        Game.Instance.CloudSave.ResolveMismatch(mismatch, GGCloudSaveMismatchAction.LoadFromRemote, (success) =>
+        {
+            if (success)
+            {
+                Game.Instance.ReloadFromSave();
+            }
+            else
+            {
+                GuiManager.ShowModal_1Button("Whoops!", "The cloud save could not be loaded. Cloud save will not be used for now. Try again later.");
+                Singleton<HUD_Button_CloudSettings>.Instance.RefreshVisualState();
+            }
+        });
     }
 
     public void ShowCloudSaveUploadChoiceDialog(GGCloudSaveMismatch mismatch)

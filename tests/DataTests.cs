@@ -61,7 +61,7 @@ public class DataTests
 
         Assert.Equal(30, Globals.CurrencyBaseStorageAmounts[CurrencyID.Energy]);
         Assert.Equal(3, TilesetManager.Instance.GetTileset("Land").TileSprites.Count);
-        Assert.Equal(32 + 13 + 2, MatchObjectDefinition.Definitions.Count);
+        Assert.Equal(37 + 13 + 2, MatchObjectDefinition.Definitions.Count);
 
         MonsterDefinition grass3 = MatchObjectDefinition.Definitions["Dragon_Grass_3_Root"].AsMonsterDef;
         Assert.Equal("Grass Dragon", grass3.ChainName);

@@ -1,8 +1,10 @@
 // Stand-in for the framework's game backend service (GameSparks over the network): the server is the data kept by
 // BackendStore. Requests about the player need an authenticated session; authenticating succeeds while the
 // server's data can be read. The sub-services are on as the "Context_GameBackend" context says. Answers come at
-// once, inside the call.
+// once, inside the call, except a data write's: it reaches the server and is answered on the next frame, as an
+// upload over the network is in flight for a while.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using BrataRen.Framework.Services.GameBackend.Common;
@@ -38,6 +40,7 @@ namespace BrataRen.Framework.Services.GameBackend
         PushNotificationBackendService m_push;
         LiveEventBackendService m_liveEvents;
         CommonBackendSubService m_common;
+        GameBackendConnection m_connection;
 
         public bool IsAvailable
         {
@@ -154,9 +157,20 @@ namespace BrataRen.Framework.Services.GameBackend
 
         public void SetData(string key, string value, Action onSuccess, Action<GameBackendServiceException> onError)
         {
+            if (m_connection == null)
+            {
+                m_connection = new GameObject("~GameBackendConnection").AddComponent<GameBackendConnection>();
+                UnityEngine.Object.DontDestroyOnLoad(m_connection.gameObject);
+            }
+            m_connection.StartCoroutine(SetDataNextFrame(key, value, onSuccess, onError));
+        }
+
+        IEnumerator SetDataNextFrame(string key, string value, Action onSuccess, Action<GameBackendServiceException> onError)
+        {
+            yield return null;
             BackendData data = LoadForPlayer(onError);
             if (data == null)
-                return;
+                yield break;
             data.playerData[key] = value;
             BackendStore.Save(data);
             onSuccess();
@@ -196,5 +210,10 @@ namespace BrataRen.Framework.Services.GameBackend
         {
             return m_common;
         }
+    }
+
+    /// <summary>The network connection the data writes are in flight on.</summary>
+    public class GameBackendConnection : MonoBehaviour
+    {
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for NGUI's controls (UIButton, UIButtonScale, UISlider, UIPopupList, UIScrollView): each keeps the
-// values the game sets. No input reaches them and nothing is drawn; the game's handlers are sent by the host.
+// values the game sets. Only a popup list's item tap reaches them and nothing is drawn; the game's handlers are
+// sent by the host.
 using UnityEngine;
 
 public class UIButton : MonoBehaviour
@@ -49,6 +50,9 @@ public class UIPopupList : MonoBehaviour
 
     string m_value;
 
+    /// <summary>What the scene wired to a change of value; it reads current.</summary>
+    public System.Action onChange;
+
     public string value
     {
         get { return m_value; }
@@ -56,7 +60,15 @@ public class UIPopupList : MonoBehaviour
         {
             m_value = value;
             current = this;
+            if (onChange != null)
+                onChange();
         }
+    }
+
+    /// <summary>A tap on one of the list's items picks it.</summary>
+    public void OnItemClick(string item)
+    {
+        value = item;
     }
 }
 

@@ -1,6 +1,8 @@
 // Stand-in for UnityEngine.AndroidJavaObject / AndroidJavaClass (there is no device and no Java VM):
-// android.util.Log's calls write their line to the console, as the device log would; every other Java call
-// returns its type's default.
+// android.util.Log's calls write their line to the console, as the device log would; a call or static field that
+// gives a Java object gives a stand-in object for it (so a chain such as UnityPlayer.currentActivity.moveTaskToBack
+// goes through), each instance call is logged as what the device would do, and every other value is its type's
+// default.
 using System;
 
 namespace UnityEngine
@@ -16,16 +18,23 @@ namespace UnityEngine
 
         public T Call<T>(string methodName, params object[] args)
         {
-            return default(T);
+            Call(methodName, args);
+            return JavaValue<T>(m_className + "." + methodName + "()");
         }
 
         public void Call(string methodName, params object[] args)
         {
+            Debug.Log("[Android] " + m_className + "." + methodName + "(" + string.Join(", ", args) + ")");
         }
 
         public T GetStatic<T>(string fieldName)
         {
-            return default(T);
+            return JavaValue<T>(m_className + "." + fieldName);
+        }
+
+        static T JavaValue<T>(string name)
+        {
+            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(name) : default(T);
         }
 
         public T CallStatic<T>(string methodName, params object[] args)

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Object (the Unity engine is not here): names, Unity's null check on destroyed objects,
-// Destroy at the end of the frame, Instantiate (a fresh copy with the same component types and field values),
-// DontDestroyOnLoad.
+// Destroy at the end of the frame, Instantiate (a fresh copy of the hierarchy with the same component types and
+// field values, but no plain object of a class that is not [Serializable]), DontDestroyOnLoad.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -112,7 +112,7 @@ namespace UnityEngine
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<object, object>();
             GameObject copy = CloneHierarchy(source, map);
-            foreach (var pair in map)
+            foreach (var pair in new List<KeyValuePair<object, object>>(map))
             {
                 if (pair.Key is Component from && !(from is Transform))
                     CopyFields(from, (Component)pair.Value, map);
@@ -120,7 +120,11 @@ namespace UnityEngine
             copy.name = source.name + "(Clone)";
             if (parent != null)
                 copy.transform.SetParent(parent, false);
-            PlayerLoop.Register(copy);
+            foreach (var pair in map)
+            {
+                if (pair.Value is GameObject clone)
+                    PlayerLoop.Register(clone);
+            }
             foreach (var pair in map)
             {
                 if (pair.Value is MonoBehaviour mb)
@@ -163,7 +167,13 @@ namespace UnityEngine
                 {
                     if (f.IsInitOnly)
                         continue;
-                    f.SetValue(to, Remap(f.GetValue(from), map));
+                    // Unity does not serialize an object of a plain class that is not [Serializable]: the copy
+                    // keeps the one its own field initializer made, so copies share no such object (a Timer).
+                    object value = f.GetValue(from);
+                    if (value != null && value.GetType().IsClass && !(value is Object) && !(value is string) && !(value is Delegate)
+                        && !(value is IList) && !value.GetType().IsDefined(typeof(SerializableAttribute), false))
+                        continue;
+                    f.SetValue(to, Remap(value, map));
                 }
             }
         }

@@ -175,7 +175,9 @@ namespace UnityEngine
         /// <summary>Calls a method by name with no argument or the one given; true when the object has it.</summary>
         internal static bool Call(MonoBehaviour mb, string methodName, object value, bool passValue)
         {
-            MethodInfo method = FindMethod(mb.GetType(), methodName);
+            // A message reaches a public static method too, as NGUI's button delegates did.
+            MethodInfo method = FindMethod(mb.GetType(), methodName) ?? (passValue ? mb.GetType().GetMethods(BindingFlags.Static | BindingFlags.Public)
+                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length <= 1) : null);
             if (method == null)
                 return false;
             ParameterInfo[] parameters = method.GetParameters();
@@ -185,6 +187,8 @@ namespace UnityEngine
                 object arg = passValue ? value : null;
                 if (arg == null && parameters[0].ParameterType.IsValueType)
                     arg = Activator.CreateInstance(parameters[0].ParameterType);
+                else if (arg is string name && parameters[0].ParameterType.IsEnum)
+                    arg = Enum.Parse(parameters[0].ParameterType, name);
                 else if (arg != null && !parameters[0].ParameterType.IsInstanceOfType(arg) && arg is IConvertible)
                     arg = Convert.ChangeType(arg, parameters[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture);
                 args = new[] { arg };
@@ -449,7 +453,7 @@ namespace UnityEngine
         static Dictionary<string, Type[]> s_sceneObjects;
 
         /// <summary>
-        /// A GameObject field's object in the scene was an instance of the prefab of that name, when
+        /// A field's object in the scene was an instance of the prefab of that name, when
         /// Resources/Prefabs.txt lists one (its name, then the component types on its root).
         /// </summary>
         static Type[] SceneObjectComponents(string objectName)
@@ -497,7 +501,14 @@ namespace UnityEngine
             }
             if (type == typeof(Transform))
                 return child.transform;
-            return child.AddComponent(type);
+            // The listed subtype of the field's type, if any, is the component the field holds.
+            Component added = child.AddComponent(SceneObjectComponents(field.Name).FirstOrDefault(type.IsAssignableFrom) ?? type);
+            foreach (Type listed in SceneObjectComponents(field.Name))
+            {
+                if (child.GetComponent(listed) == null)
+                    child.AddComponent(listed);
+            }
+            return added;
         }
     }
 }

@@ -68,8 +68,8 @@ namespace BrataRen.MergeDragons
         {
             GGAlarmClock clock = CurrentClock;
             CurrentClock = null;
-            GGServices.GetDB().SetInt(k_sleepReductionKey, GetSleepReduction() + clock.sleepReduction, true);
             Modal_TimedBonus.Event_PurchaseSuccess(clock);
+            GGServices.GetDB().SetInt(k_sleepReductionKey, GetSleepReduction() + clock.sleepReduction, true);
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using I2.Loc;
 using UnityEngine;
 using BrataRen.Framework.Services.Database;
+using BrataRen.Framework.Services.Notifications;
 
 namespace BrataRen.MergeDragons
 {
@@ -127,6 +128,7 @@ namespace BrataRen.MergeDragons
 		}
 
 		public void ClearAllNotifications() {
+			LocalNotifications.ClearAll();
 		}
 
 		/// <summary>
@@ -199,7 +201,7 @@ namespace BrataRen.MergeDragons
 						SaveData_MonsterHome monsterHome = drawnObjectSaveFile.m_monsterHomeComponent;
 
 						// make sure homes have dragons in them and we have an appointment
-						if( monsterHome.m_existsSleepAppt && drawnObjectSaveFile.Definition != null && monsterHome.m_relaxerGuids != null ) {
+						if( monsterHome.m_existsSleepAppt && drawnObjectSaveFile.Definition != null && monsterHome.m_sleeperGuids != null ) {
 							hasHomes = true;
 							int numDragonsSleeping = monsterHome.m_sleeperGuids.Count;
 							// FloatRegister2 is multiplied by 60, giving seconds per dragon.
@@ -207,7 +209,7 @@ namespace BrataRen.MergeDragons
 
 							// get the number of seconds that will full pass after the current set appointment
 							// has expired
-							ulong currTime = monsterHome.m_sleepTimeAppointment.m_timestamp - ( ulong ) new TimeStamp();
+							long currTime = ( long ) monsterHome.m_sleepTimeAppointment.m_timestamp - ( long ) ( ulong ) new TimeStamp();
 
 							// we want a notification AT LEAST 30 seconds after all dragons have alread been awake
 							// so lets set that value to ensure they cant get showin the past at all
@@ -233,6 +235,7 @@ namespace BrataRen.MergeDragons
 		}
 
 		private void ScheduleLocalNotification(string text, DateTime fireTime) {
+			LocalNotifications.Schedule( text, fireTime );
 		}
 	}
 }

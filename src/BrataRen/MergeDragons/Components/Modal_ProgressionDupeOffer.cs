@@ -134,7 +134,7 @@ namespace BrataRen.MergeDragons.Components
                     string.Format(I2.Loc.ScriptLocalization.Script.Time_Second_Unit, timeSpan.Seconds)
                 );
             }
-            else if (timeSpan.TotalMinutes > 0)
+            else if (timeSpan.Minutes > 0)
             {
                 return string.Format("{0} {1}",
                     string.Format(I2.Loc.ScriptLocalization.Script.Time_Minute_Unit, timeSpan.Minutes),

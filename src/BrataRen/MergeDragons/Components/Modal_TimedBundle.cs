@@ -131,10 +131,7 @@ namespace BrataRen.MergeDragons.Components
                     string.Format (ScriptLocalization.Script.Time_Second_Unit, timeSpan.Seconds));
             }
             
-            // TotalMinutes is above zero for any positive span, so this branch also catches spans
-            // under a minute and shows "0" minutes; the seconds-only return is reached only at
-            // exactly zero.
-            if (timeSpan.TotalMinutes > 0) {
+            if (timeSpan.Minutes > 0) {
                 return string.Format ("{0} {1}",
                     string.Format (ScriptLocalization.Script.Time_Minute_Unit, timeSpan.Minutes),                    
                     string.Format (ScriptLocalization.Script.Time_Second_Unit, timeSpan.Seconds));

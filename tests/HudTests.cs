@@ -1,0 +1,254 @@
+using BrataRen.Framework.Context;
+using UnityEngine;
+using Xunit;
+
+/// <summary>A level's HUD and goals (J14).</summary>
+public class HudTests
+{
+    static InLevel_UIEventHandler UI
+    {
+        get { return Singleton<InLevel_UIEventHandler>.Instance; }
+    }
+
+    /// <summary>A new install, in a new process, entering the level given.</summary>
+    static void StartIn(string levelID, params string[] levelsWon)
+    {
+        GameTests.NewInstall();
+        Context.GetInstance().RemoveData("mdsettingsctx", "sttg/challengelevelsenabled");
+        Context.GetInstance().RemoveData("mdsettingsctx", "sttg/retentionchestsenabled");
+        LevelDataManager.LevelData.Clear();
+        GameTests.Start();
+        foreach (string won in levelsWon)
+            LevelDataManager.LevelData[won].EverCompleted = true;
+        Enter(levelID);
+    }
+
+    static void Enter(string levelID)
+    {
+        Game.Instance.LoadLevel(levelID);
+        GameTests.RunUntil(() => Game.InLevelOrHome && Game.Instance.CurrentLevel.ID == levelID && Game.Instance.CurrentLevel.State == LevelStateID.Playing);
+    }
+
+    static void Tap(GameObject target, string handler)
+    {
+        target.SendMessage(handler);
+        PlayerLoop.RunFrame();
+    }
+
+    static int Gems
+    {
+        get { return Currencies.GetCurrencyAmount(CurrencyID.Premium); }
+        set { Currencies.CurrencyAmounts[CurrencyID.Premium] = value; }
+    }
+
+    static bool OnBoard(string prefabName)
+    {
+        MatchObjectDefinition def = MatchObjectDefinition.Definitions[prefabName];
+        return DrawnObject.DrawnObjectLists.ContainsKey(def) && DrawnObject.DrawnObjectLists[def].Count > 0;
+    }
+
+    /// <summary>Opens the goal's panel and pays its gems to skip it.</summary>
+    static void Skip(int goal)
+    {
+        UI.ShowGoalInfoPanel(goal);
+        Tap(UI.gameObject, "SkipQuest");
+    }
+
+    [Fact]
+    public void J14_AGoalsPanelShowsItsProgress_SkippingItForGemsCompletesItAndDropsTheReward_ToWinAndOptions()
+    {
+        StartIn("Level_Grasslands_1");
+        Tap(UI.gameObject, "Goal1_InfoPanelToggle");
+        Assert.True(UI.Universal_Goals_InfoPanel.activeSelf);
+        Assert.Equal("0/2", UI.Universal_Goals_ObjectiveCount.text);
+        Assert.Equal("5", UI.SkipQuestCostLabel.text);
+        Assert.False(UI.GoalStarNewLabels[0].activeSelf);
+
+        DrawnObject.Create("Life_Flower_2_Root");
+        PlayerLoop.RunFrames(100);
+        Assert.Equal("1/2", UI.GoalProgressPopups[0].m_countLabel.text);
+        Assert.Equal("1/2", UI.Universal_Goals_ObjectiveCount.text);
+
+        Gems = 7;
+        Tap(UI.gameObject, "SkipQuest");
+        Assert.Equal(2, Gems);
+        Assert.True(UI.GoalButtons_Full[0].activeSelf);
+        Assert.False(UI.GoalButtons_Empty[0].activeSelf);
+        Assert.True(UI.Universal_Goals_CompleteStamp.activeSelf);
+        Assert.False(OnBoard("Chest_Basic_1_Root"));
+        PlayerLoop.RunFrames(100);
+        Assert.True(OnBoard("Chest_Basic_1_Root"));
+
+        Tap(UI.gameObject, "ToWinGoal_InfoPanelToggle");
+        Assert.True(UI.ToWinPanel.gameObject.activeSelf);
+        Assert.Equal("x1", UI.ToWinPanel.m_targetCountLabel.text);
+        Tap(UI.gameObject, "LevelOptionsButtonClicked");
+        Assert.True(UI.Modal_LevelOptions.gameObject.activeSelf);
+        Assert.True(Game.PausedByPlayer);
+        Tap(UI.Modal_LevelOptions.gameObject, "Event_Resume");
+        Assert.False(Game.PausedByPlayer);
+        GameTests.Quit();
+    }
+
+    [Fact]
+    public void WithoutTheGemsASkipOpensTheGemStoreAndLeavesTheGoal_ADoneGoalCannotBeSkipped()
+    {
+        StartIn("Level_Grasslands_1");
+        Gems = 4;
+        Skip(0);
+        Assert.Equal(4, Gems);
+        Assert.False(Game.Instance.CurrentLevel.Data.ActiveStarGoals[0].Complete);
+        Assert.True(UI.IsAnyShopShowing);
+        Assert.True(UI.SkipQuestPanel.activeSelf);
+
+        Gems = 15;
+        Tap(UI.gameObject, "SkipQuest");
+        Tap(UI.gameObject, "SkipQuest");
+        Assert.Equal(10, Gems);
+        Assert.False(UI.SkipQuestPanel.activeSelf);
+        GameTests.Quit();
+    }
+
+    [Theory]
+    [InlineData("Level_Grasslands_1", 0)]
+    [InlineData("Level_Grasslands_3", 2)]
+    public void TheLastGoalWinsTheLevel_TheBringHomeMenuListsTheRewardsOnceTheyAreUnlocked_TheMapCountsThem(string levelID, int rewards)
+    {
+        StartIn(levelID);
+        Gems = 100;
+        for (int goal = 0; goal < Game.Instance.CurrentLevel.Data.ActiveStarGoals.Count; goal++)
+            Skip(goal);
+        PlayerLoop.RunFrames(200);
+
+        Assert.Equal(LevelStateID.Complete, Game.Instance.CurrentLevel.State);
+        Assert.False(UI.GoalButtons_Full[0].activeSelf);
+        Assert.Equal(rewards > 0, UI.BringHomeMenu_Container.gameObject.activeSelf);
+        if (rewards > 0)
+        {
+            Assert.Equal(rewards.ToString(), UI.BringHomeMenu_SelectedObjectCount.text);
+            Assert.False(UI.Headline_LevelCompleteBanner.activeSelf);
+            Tap(UI.gameObject, "DoneWithBringHomeMenuClicked");
+            Assert.False(UI.BringHomeMenu_Container.gameObject.activeSelf);
+        }
+        Assert.True(UI.Headline_LevelCompleteBanner.activeSelf);
+        Assert.True(UI.Win_Star1_Full.activeSelf);
+
+        UI.Event_WorldMapButtonClicked();
+        GameTests.RunUntil(() => Game.InWorld && Singleton<WorldMap_UIEventHandler>.Exists);
+        PlayerLoop.RunFrame();
+        Component_NGUI_LevelLootWorldButton loot = Singleton<WorldMap_UIEventHandler>.Instance.LevelLootWorldButton;
+        Assert.Equal(rewards > 0, loot.gameObject.activeSelf);
+        if (rewards > 0)
+        {
+            Assert.Equal("2", loot.m_labelCount.text);
+            Tap(loot.gameObject, "Event_Pressed");
+            Assert.True(loot.m_transitionerForModal.IsShowing);
+        }
+        GameTests.Quit();
+    }
+
+    [Fact]
+    public void InCampTheStarTallyCountsDoneGoals_AFogTapShowsItsGoalOnce_APremiumLandShowsItsOffer()
+    {
+        StartIn("Level_Home");
+        Assert.False(UI.StarTally_Obj.activeSelf);
+        Gems = 15;
+        Skip(0);
+        PlayerLoop.RunFrames(200);
+        Assert.Equal("1", UI.StarTally_Label.text);
+        Tap(UI.gameObject, "StarTallyTapped");
+        GameObject modal = GameObject.Find("Modal_1Button");
+        Assert.Equal("You have earned 1 stars in your camp.", modal.GetComponent<GuiModal>().Label_Body.text);
+        Tap(modal, "Event_Button1");
+
+        Tap(GameObject.Find("FogArea_0"), "OnMouseUpAsButton");
+        Assert.True(UI.FogGoals_InfoPanel.activeSelf);
+        Assert.Equal("0/2", UI.FogGoals_ObjectiveCount.text);
+        Assert.StartsWith("Make 2 ", UI.FogGoals_GoalText.text);
+        UI.FogGoals_ObjectiveCount.text = "as shown";
+        Tap(GameObject.Find("FogArea_0"), "OnMouseUpAsButton");
+        Assert.Equal("as shown", UI.FogGoals_ObjectiveCount.text);
+
+        Tap(GameObject.Find("FogArea_1"), "OnMouseUpAsButton");
+        Component_NGUI_PremiumLand premium = UI.FogGoals_PremiumLand_InfoPanel.GetComponent<Component_NGUI_PremiumLand>();
+        Assert.True(premium.gameObject.activeSelf);
+        Assert.False(premium.PurchaseButton.isEnabled);
+        GameTests.Quit();
+    }
+
+    [Fact]
+    public void TheScrollLockShowsAfterAWin_ATapTurnsItOverAndTheNextLevelKeepsIt()
+    {
+        StartIn("Level_Grasslands_1");
+        Assert.False(UI.ScrollLockButton.gameObject.activeSelf);
+        LevelDataManager.LevelData["Level_Grasslands_1"].EverCompleted = true;
+        Enter("Level_Grasslands_2");
+        Component_NGUI_Button_ScrollLock scrollLock = UI.ScrollLockButton;
+        Assert.True(scrollLock.gameObject.activeSelf);
+        Assert.True(scrollLock.Obj_LabelLocked.activeSelf);
+
+        Tap(scrollLock.gameObject, "Event_ButtonPressed");
+        Assert.False(Game.Instance.ScrollLockActive);
+        Assert.True(scrollLock.Obj_LabelUnlocked.activeSelf);
+        Assert.False(scrollLock.Obj_LabelLocked.activeSelf);
+
+        Enter("Level_Grasslands_1");
+        Assert.True(UI.ScrollLockButton.Obj_LabelUnlocked.activeSelf);
+        Game.Instance.ScrollLockActive = true;
+        GameTests.Quit();
+    }
+
+    [Fact]
+    public void AnObjectMadeForTheFirstTimeShowsTheDiscoveryButton_ItsCardMarksItFound()
+    {
+        StartIn("Level_Grasslands_1");
+        MatchObjectDefinition def = MatchObjectDefinition.Definitions["Egg_Grass_1_Root"];
+        def.m_discoveryState = DiscoveryItemStateID.Undiscovered;
+        Menu_ItemsDiscovered.NewDiscoveryList.Clear();
+        Assert.False(UI.DiscoveryHudButton.gameObject.activeSelf);
+
+        DrawnObject.Create("Egg_Grass_1_Root");
+        DrawnObject.Create("Egg_Grass_1_Root");
+        Assert.Single(Menu_ItemsDiscovered.NewDiscoveryList);
+        Assert.True(UI.DiscoveryHudButton.gameObject.activeSelf);
+        Tap(UI.DiscoveryHudButton.gameObject, "Pressed");
+        Assert.True(UI.DiscoveryMenu.gameObject.activeSelf);
+        Assert.Equal(def.Name, UI.DiscoveryMenu.m_nameLabel.text);
+
+        Tap(UI.DiscoveryMenu.gameObject, "Event_Close");
+        Assert.Equal(DiscoveryItemStateID.Discovered, def.m_discoveryState);
+        Assert.False(UI.DiscoveryHudButton.gameObject.activeSelf);
+        UI.DiscoveryHudButton.gameObject.SetActive(true);
+        Tap(UI.DiscoveryHudButton.gameObject, "Pressed");
+        Assert.False(UI.DiscoveryHudButton.gameObject.activeSelf);
+        GameTests.Quit();
+    }
+
+    [Fact]
+    public void TheTwitterButtonAsksOnceThenOpensTheSearch_TheMysticCloudLockShowsItsPictures()
+    {
+        StartIn("Level_Grasslands_1");
+        Twitter_Button twitter = Singleton<Twitter_Button>.Instance;
+        PlayerLoop.RunFrame();
+        Assert.False(twitter.ButtonContainerObj.activeSelf);
+        Tap(twitter.gameObject, "Event_Pressed");
+        GameObject modal = GameObject.Find("Modal_1Button");
+        Assert.Equal("Twitter", modal.GetComponent<GuiModal>().Label_Header.text);
+        Assert.False(modal.GetComponent<GuiModal>().Button2.activeSelf);
+        var console = new System.IO.StringWriter();
+        System.IO.TextWriter original = System.Console.Out;
+        System.Console.SetOut(console);
+        try { Tap(modal, "Event_Button1"); }
+        finally { System.Console.SetOut(original); }
+        Assert.Contains("Application.OpenURL: https://twitter.com/search?src=typd&q=%23mergedragons", console.ToString());
+
+        Modal_MysticCloudLock cloudLock = UI.CloudDungeon_LockInfoPanel_Transitioner.GetComponent<Modal_MysticCloudLock>();
+        cloudLock.Show();
+        PlayerLoop.RunFrame();
+        Assert.True(cloudLock.gameObject.activeSelf);
+        Assert.True(cloudLock.m_drawnIcon_lock.HasDrawnObject);
+        cloudLock.Hide();
+        Assert.False(cloudLock.gameObject.activeSelf);
+        GameTests.Quit();
+    }
+}

@@ -1,0 +1,77 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>The tome tips in their dialog (J23).</summary>
+public class TomeTipTests
+{
+    static NGUI_TomeTipDialog Dialog
+    {
+        get { return Singleton<InLevel_UIEventHandler>.Instance.TomeTipWindowComponent; }
+    }
+
+    static void EnterGrasslands1()
+    {
+        GameObject.Find("Level_Grasslands_1").SendMessage("OnClick");
+        GameObject.Find("LevelInfoPanel").SendMessage("PlayLevelButtonClicked");
+        GameTests.RunUntil(() => Game.InLevelOrHome && Game.Instance.CurrentLevel.State == LevelStateID.Playing);
+    }
+
+    static void Tap(string handler)
+    {
+        Dialog.SendMessage(handler);
+        PlayerLoop.RunFrame();
+    }
+
+    [Fact]
+    public void J23_TheLevelsStartTipPagesForwardAndBack_AndOnceFinishedStaysFinishedAfterARestart()
+    {
+        BoardObjectTests.NewStart();
+        EnterGrasslands1();
+
+        Assert.True(Dialog.IsShowing);
+        Assert.Equal("The Dead Lands", Dialog.m_label_header.text);
+        Assert.Equal("This land is dead. Merge three objects alike to heal the land under them.", Dialog.m_label_textWide.text);
+        Assert.Equal("1/2", Dialog.m_label_pageCount.text);
+        Assert.False(Dialog.m_obj_prevArrow.activeSelf);
+        Assert.True(Dialog.m_obj_nextArrow.activeSelf);
+
+        Tap("Tapped");
+        Assert.Equal("2/2", Dialog.m_label_pageCount.text);
+        Assert.True(Dialog.m_obj_textNarrow.activeSelf);
+        Assert.StartsWith("A Healing Orb heals", Dialog.m_label_textNarrow.text);
+        Assert.Equal("Healing Orb", Dialog.m_label_focusObject.text);
+        Assert.True(Dialog.m_obj_doneCheckmark.activeSelf);
+
+        Tap("PreviousTapped");
+        Assert.Equal("1/2", Dialog.m_label_pageCount.text);
+        Tap("Tapped");
+        Tap("Tapped");
+        Assert.False(Dialog.IsShowing);
+
+        GameObject.Find("InLevel_UIEventHandler").SendMessage("Event_WorldMapButtonClicked");
+        GameTests.RunUntil(() => Game.GameState == GameStateID.WorldMap);
+        GameTests.Quit();
+        TomeTip.TipsShownBefore.Clear();
+        GameTests.Start();
+        EnterGrasslands1();
+        Assert.False(Dialog.IsShowing);
+        Assert.Null(Dialog.m_currentTomeTip);
+    }
+
+    [Fact]
+    public void AOnePageTip_ShowsNoPageCount_AndOneTapFinishesIt()
+    {
+        BoardObjectTests.NewStart();
+        EnterGrasslands1();
+        Tap("Tapped");
+        Tap("Tapped");
+
+        TomeTip.ShowGameTip(GameTipTypeID.Tip_ScreenDragLock);
+        Assert.True(Dialog.IsShowing);
+        Assert.False(Dialog.m_obj_pageCount.activeSelf);
+        Assert.True(Dialog.m_obj_doneCheckmark.activeSelf);
+        Tap("Tapped");
+        Assert.False(Dialog.IsShowing);
+        Assert.Contains("Tip_ScreenDragLock", TomeTip.TipsShownBefore);
+    }
+}
