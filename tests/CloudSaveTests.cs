@@ -5,6 +5,7 @@ using BrataRen.Framework.Services.GameBackend.Persistency;
 using BrataRen.MergeDragons;
 using UnityEngine;
 using Xunit;
+using static GameTests;
 
 /// <summary>Cloud save (J13): connect with Facebook, upload on a scene change, a save found in the backend.</summary>
 public class CloudSaveTests : IDisposable
@@ -21,17 +22,6 @@ public class CloudSaveTests : IDisposable
     public void Dispose()
     {
         System.Environment.SetEnvironmentVariable("MD_FB_USER", null);
-    }
-
-    static void Tap(GameObject target, string handler)
-    {
-        target.SendMessage(handler);
-        PlayerLoop.RunFrame();
-    }
-
-    static void Tap(string objectName, string handler)
-    {
-        Tap(GameObject.Find(objectName), handler);
     }
 
     /// <summary>The map's cloud button, then the settings modal's connect button.</summary>

@@ -22,6 +22,8 @@ public class GameTests
     public static void Start()
     {
         PlayerLoop.Reset();
+        // A new process starts without the level records of the last one.
+        LevelDataManager.LevelData.Clear();
         new GameObject("Game").AddComponent<Game>();
         RunUntil(() => Game.GameState == GameStateID.WorldMap && Application.loadedLevelName == "Scene_WorldMap");
     }
@@ -40,6 +42,17 @@ public class GameTests
         Assert.True(condition(), "not reached; exceptions: " + string.Join("; ", PlayerLoop.Exceptions.Select(e => e.Message)));
     }
 
+    /// <summary>A tap: the handler's message to the object, then a frame.</summary>
+    public static void Tap(GameObject target, string handler, string arg = null)
+    {
+        target.SendMessage(handler, arg);
+        PlayerLoop.RunFrame();
+    }
+
+    public static void Tap(string objectName, string handler, string arg = null)
+    {
+        Tap(GameObject.Find(objectName), handler, arg);
+    }
 #pragma warning restore xUnit1013
 
     [Fact]

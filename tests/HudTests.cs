@@ -1,6 +1,7 @@
 using BrataRen.Framework.Context;
 using UnityEngine;
 using Xunit;
+using static GameTests;
 
 /// <summary>A level's HUD and goals (J14).</summary>
 public class HudTests
@@ -27,12 +28,6 @@ public class HudTests
     {
         Game.Instance.LoadLevel(levelID);
         GameTests.RunUntil(() => Game.InLevelOrHome && Game.Instance.CurrentLevel.ID == levelID && Game.Instance.CurrentLevel.State == LevelStateID.Playing);
-    }
-
-    static void Tap(GameObject target, string handler)
-    {
-        target.SendMessage(handler);
-        PlayerLoop.RunFrame();
     }
 
     static int Gems

@@ -7,6 +7,7 @@ using BrataRen.MergeDragons;
 using I2.Loc;
 using UnityEngine;
 using Xunit;
+using static GameTests;
 
 /// <summary>Scene changes and their saves (J3), pause, prompts and back (J4), the save files (J12).</summary>
 public class SceneFlowTests : IDisposable
@@ -22,12 +23,6 @@ public class SceneFlowTests : IDisposable
         foreach (string flag in k_flags)
             Context.GetInstance().RemoveData("mdsettingsctx", flag);
         PermaCostIncManager.PermaIncrements = new UberDictionary<string, int>("PermaIncrements", "PermaCostIncManager.cs");
-    }
-
-    static void Tap(string objectName, string handler)
-    {
-        GameObject.Find(objectName).SendMessage(handler);
-        PlayerLoop.RunFrame();
     }
 
     static void EnterLevel(string levelID)

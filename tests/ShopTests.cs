@@ -3,6 +3,7 @@ using BrataRen.Framework.Context;
 using BrataRen.MergeDragons;
 using UnityEngine;
 using Xunit;
+using static GameTests;
 
 /// <summary>The in-level shops: chest and egg shop, build menu, gem store and offers, the ad button.</summary>
 public class ShopTests
@@ -22,12 +23,6 @@ public class ShopTests
         GameTests.Start();
         Game.Instance.LoadLevel(levelID);
         GameTests.RunUntil(() => Game.Instance.CurrentLevel != null && Game.Instance.CurrentLevel.State == LevelStateID.Playing);
-        PlayerLoop.RunFrame();
-    }
-
-    static void Tap(string objectName, string handler, string arg = null)
-    {
-        GameObject.Find(objectName).SendMessage(handler, arg);
         PlayerLoop.RunFrame();
     }
 
