@@ -54,14 +54,6 @@ public class Board : Singleton<Board>
         return m_cells[x, y];
     }
 
-    /// <summary>
-    /// The cell under a world position, or null off the board.
-    /// </summary>
-    public Cell GetCellAt( Vector3 position )
-    {
-        return GetCell( Mathf.FloorToInt( position.x / k_cellSize ), Mathf.FloorToInt( position.y / k_cellSize ) );
-    }
-
     public List<Cell> GetNeighbors( Cell cell )
     {
         List<Cell> neighbors = new List<Cell>();

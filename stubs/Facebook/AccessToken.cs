@@ -12,13 +12,10 @@ namespace Facebook.Unity
 
         public string UserId { get; private set; }
 
-        public IEnumerable<string> Permissions { get; private set; }
-
         internal AccessToken(string tokenString, string userId, IEnumerable<string> permissions)
         {
             TokenString = tokenString;
             UserId = userId;
-            Permissions = permissions;
         }
     }
 }

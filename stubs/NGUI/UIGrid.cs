@@ -62,7 +62,6 @@ public static class NGUITools
         {
             go.transform.localPosition = Vector3.zero;
             go.transform.localScale = Vector3.one;
-            go.layer = parent.layer;
         }
         return go;
     }

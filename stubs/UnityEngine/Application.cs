@@ -99,11 +99,6 @@ namespace UnityEngine
             s_pressed.Add(key);
         }
 
-        public static bool GetKeyDown(KeyCode key)
-        {
-            return s_pressed.Contains(key);
-        }
-
         public static bool GetKeyUp(KeyCode key)
         {
             return s_pressed.Contains(key);
@@ -155,16 +150,6 @@ namespace UnityEngine
         public static void LogError(object message, Object context)
         {
             LogError(message);
-        }
-
-        public static void LogErrorFormat(string format, params object[] args)
-        {
-            LogError(string.Format(format, args));
-        }
-
-        public static void LogException(Exception exception)
-        {
-            LogError(exception);
         }
     }
 }

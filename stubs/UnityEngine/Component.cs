@@ -32,12 +32,6 @@ namespace UnityEngine
             set { m_gameObject.name = value; }
         }
 
-        public string tag
-        {
-            get { return m_gameObject.tag; }
-            set { m_gameObject.tag = value; }
-        }
-
         public T GetComponent<T>()
         {
             return m_gameObject.GetComponent<T>();
@@ -63,20 +57,11 @@ namespace UnityEngine
             return m_gameObject.GetComponentsInChildren<T>(includeInactive);
         }
 
-        public T GetComponentInParent<T>()
-        {
-            return m_gameObject.GetComponentInParent<T>();
-        }
-
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             m_gameObject.SendMessage(methodName, value, options);
         }
 
-        public bool CompareTag(string value)
-        {
-            return m_gameObject.CompareTag(value);
-        }
     }
 
     public class Behaviour : Component
@@ -112,18 +97,6 @@ namespace UnityEngine
             return PlayerLoop.StartCoroutine(this, routine);
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return PlayerLoop.StartCoroutine(this, (IEnumerator)GetType().GetMethod(methodName,
-                System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Invoke(this, null));
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-                routine.m_done = true;
-        }
-
         public void StopCoroutine(IEnumerator routine)
         {
             PlayerLoop.StopCoroutines(this, routine);
@@ -136,27 +109,12 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time)
         {
-            PlayerLoop.Invoke(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            PlayerLoop.Invoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            PlayerLoop.CancelInvoke(this, null);
+            PlayerLoop.Invoke(this, methodName, time);
         }
 
         public void CancelInvoke(string methodName)
         {
             PlayerLoop.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return PlayerLoop.IsInvoking(this, methodName);
         }
 
         public static void print(object message)
@@ -185,10 +143,6 @@ namespace UnityEngine
         {
             m_seconds = seconds;
         }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
     }
 
     public class Transform : Component, IEnumerable
@@ -260,14 +214,6 @@ namespace UnityEngine
                     return child;
             }
             return null;
-        }
-
-        public void SetAsLastSibling()
-        {
-            if (m_parent == null)
-                return;
-            m_parent.m_children.Remove(this);
-            m_parent.m_children.Add(this);
         }
 
         public IEnumerator GetEnumerator()

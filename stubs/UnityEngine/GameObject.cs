@@ -19,9 +19,6 @@ namespace UnityEngine
         internal bool m_dontDestroyOnLoad;
         Transform m_transform;
 
-        public string tag = "Untagged";
-        public int layer;
-
         public GameObject() : this("New Game Object")
         {
         }
@@ -143,17 +140,6 @@ namespace UnityEngine
                 CollectInChildren(child.gameObject, includeInactive, result);
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_transform; t != null; t = t.parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null)
-                    return c;
-            }
-            return default(T);
-        }
-
         /// <summary>Finds an active object by name, or by a "parent/child" path.</summary>
         public static GameObject Find(string name)
         {
@@ -185,16 +171,6 @@ namespace UnityEngine
             }
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver on " + name + "!");
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
-        }
-
-        public bool CompareTag(string value)
-        {
-            return tag == value;
         }
     }
 }

@@ -263,13 +263,8 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random s_random = new System.Random(0);
-
-        /// <summary>A fixed seed, so that runs are repeatable; InitState sets another.</summary>
-        public static void InitState(int seed)
-        {
-            s_random = new System.Random(seed);
-        }
+        /// <summary>A fixed seed, so that runs are repeatable.</summary>
+        static readonly System.Random s_random = new System.Random(0);
 
         /// <summary>An int in [min, max), as Unity's int overload.</summary>
         public static int Range(int min, int max)

@@ -137,8 +137,6 @@ namespace UnityEngine
         {
             var copy = new GameObject(source.name, false);
             copy.m_activeSelf = source.m_activeSelf;
-            copy.tag = source.tag;
-            copy.layer = source.layer;
             map[source] = copy;
             map[source.transform] = copy.transform;
             copy.transform.localPosition = source.transform.localPosition;

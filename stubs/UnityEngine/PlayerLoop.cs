@@ -18,7 +18,6 @@ namespace UnityEngine
             public MonoBehaviour m_owner;
             public string m_method;
             public float m_time;
-            public float m_repeat;
         }
 
         const BindingFlags k_instanceMembers = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -317,19 +316,14 @@ namespace UnityEngine
 
         // Invoke
 
-        internal static void Invoke(MonoBehaviour owner, string methodName, float delay, float repeat)
+        internal static void Invoke(MonoBehaviour owner, string methodName, float delay)
         {
-            s_invokes.Add(new InvokeEntry { m_owner = owner, m_method = methodName, m_time = Time.time + delay, m_repeat = repeat });
+            s_invokes.Add(new InvokeEntry { m_owner = owner, m_method = methodName, m_time = Time.time + delay });
         }
 
         internal static void CancelInvoke(MonoBehaviour owner, string methodName)
         {
             s_invokes.RemoveAll(e => e.m_owner == (object)owner && (methodName == null || e.m_method == methodName));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-        {
-            return s_invokes.Any(e => e.m_owner == (object)owner && e.m_method == methodName);
         }
 
         static void RunInvokes()
@@ -343,10 +337,7 @@ namespace UnityEngine
                 }
                 if (entry.m_time > Time.time + 0.0001f || !s_invokes.Contains(entry))
                     continue;
-                if (entry.m_repeat < 0f)
-                    s_invokes.Remove(entry);
-                else
-                    entry.m_time += Math.Max(entry.m_repeat, Time.deltaTime);
+                s_invokes.Remove(entry);
                 Call(entry.m_owner, entry.m_method, null, false);
             }
         }

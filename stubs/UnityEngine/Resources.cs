@@ -67,19 +67,9 @@ namespace UnityEngine
             Values.Remove(key);
         }
 
-        public static void DeleteAll()
-        {
-            Values.Clear();
-        }
-
         public static int GetInt(string key, int defaultValue = 0)
         {
             return Values.TryGetValue(key, out object v) && (v is long || v is int) ? Convert.ToInt32(v) : defaultValue;
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return Values.TryGetValue(key, out object v) && (v is double || v is float) ? Convert.ToSingle(v) : defaultValue;
         }
 
         public static string GetString(string key, string defaultValue = "")
@@ -90,11 +80,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value)
         {
             Values[key] = (long)value;
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Values[key] = (double)value;
         }
 
         public static void SetString(string key, string value)

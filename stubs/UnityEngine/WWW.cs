@@ -53,11 +53,6 @@ namespace UnityEngine
             get { return false; }
         }
 
-        public bool isDone
-        {
-            get { return true; }
-        }
-
         public string error
         {
             get { return m_error; }
