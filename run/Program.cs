@@ -1,6 +1,7 @@
 // The start: does Unity's part and no more. It creates what the first scene held (a GameObject with Game), runs
 // frames until the game is idle, then reads commands from standard input, one a line:
-//   <object name> <method> [string argument]   send that message to the named GameObject (a tap on a button)
+//   <object name> <method> [string argument]   send that message to the named GameObject (a tap on a button);
+//                                              "name#N" is the N-th active object of that name
 //   key <KeyCode>                              press a key for one frame (Escape is Android's back button)
 //   frames N                                   run N frames
 //   quit                                       stop (so does the end of input)
@@ -36,11 +37,11 @@ static class Program
             }
             else if (parts.Length >= 2)
             {
-                GameObject target = GameObject.Find(parts[0]);
+                GameObject target = Find(parts[0]);
                 if (target == null)
                     Console.WriteLine("No object named " + parts[0]);
                 else
-                    target.SendMessage(parts[1], parts.Length > 2 ? parts[2] : null);
+                    UICamera.Tap(target, parts[1], parts.Length > 2 ? parts[2] : null);
             }
             else
             {
@@ -50,6 +51,28 @@ static class Program
             RunUntilIdle();
         }
         PlayerLoop.Quit();
+    }
+
+    /// <summary>
+    /// The active object of that name or "parent/child" path; "name#N" is the N-th of them, in the order they were made.
+    /// </summary>
+    static GameObject Find(string name)
+    {
+        int hash = name.LastIndexOf('#');
+        int n = 1;
+        if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n))
+            name = name.Substring(0, hash);
+        string[] path = name.Trim('/').Split('/');
+        foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+        {
+            Transform at = t;
+            int i = path.Length - 1;
+            for (; i >= 0 && at != null && at.name == path[i]; i--)
+                at = at.parent;
+            if (i < 0 && --n == 0)
+                return t.gameObject;
+        }
+        return null;
     }
 
     /// <summary>Runs frames until nothing has been waiting for half a second of game time (or a minute has passed).</summary>

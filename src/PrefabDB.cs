@@ -8,7 +8,7 @@ using System.Reflection;
 /// component types on its root; a name not listed is a bare object of that name. A line named
 /// "Prefab/Child" adds a child of that name with its components ("Prefab/A/B" a child of A), one
 /// child a line. As the prefab was wired: an empty array field is filled with the children named
-/// after it, and a part's DrawnObject field refers to the prefab's own DrawnObject. Each prefab is built once, under a hidden inactive root so that it never runs, and
+/// after it, and a part's DrawnObject or UIButton field refers to the prefab's own (a row is its button). Each prefab is built once, under a hidden inactive root so that it never runs, and
 /// instantiating it gives a fresh copy with its components.
 /// </summary>
 public static class PrefabDB
@@ -83,7 +83,7 @@ public static class PrefabDB
             }
             // A blank placeholder is a child named after the field.
             Component placeholder = field.GetValue( component ) as Component;
-            Component own = typeof( DrawnObject ).IsAssignableFrom( type ) ? prefab.GetComponent( type ) : null;
+            Component own = typeof( DrawnObject ).IsAssignableFrom( type ) || type == typeof( UIButton ) ? prefab.GetComponent( type ) : null;
             if( placeholder != null && own != null && placeholder.gameObject.name == field.Name && placeholder.transform.parent == component.transform ) {
                 field.SetValue( component, own );
                 UnityEngine.Object.DestroyImmediate( placeholder.gameObject );

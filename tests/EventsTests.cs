@@ -102,6 +102,7 @@ public class EventsTests : IDisposable
         GGChallengeLevelController clock = EnterChallenge();
         Component_NGUI_ModalChallengeIntro intro = UI.Component_NGUI_ModalChallengeIntro;
         Assert.Equal("5:00", intro.TimeLimit.text);
+        Assert.False(UI.ChallengeVictory.gameObject.activeSelf || UI.ModalBuyTime.gameObject.activeSelf || UI.Headline_Defeat.activeSelf);
         Assert.Equal("x1", intro.ItemTargetCount.text);
         PlayerLoop.RunFrames(60);
         Assert.Equal(300f, clock.TimeLeftInSeconds);

@@ -42,10 +42,10 @@ public class GameTests
         Assert.True(condition(), "not reached; exceptions: " + string.Join("; ", PlayerLoop.Exceptions.Select(e => e.Message)));
     }
 
-    /// <summary>A tap: the handler's message to the object, then a frame.</summary>
+    /// <summary>A tap, as run/ delivers it (a disabled button takes none), then a frame.</summary>
     public static void Tap(GameObject target, string handler, string arg = null)
     {
-        target.SendMessage(handler, arg);
+        UICamera.Tap(target, handler, arg);
         PlayerLoop.RunFrame();
     }
 

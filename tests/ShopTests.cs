@@ -53,15 +53,19 @@ public class ShopTests
     public void J15_ChestShopRowBuysTheChestIntoAFreeCellAndRaisesItsNextPrice()
     {
         StartIn("Level_Grasslands_1");
-        Currencies.Credit(CurrencyID.Coins, 100);
 
         Tap("ShopButton", "ShopMenuButtonPressed", "ChestShop");
         Assert.True(UI.ShopMenu_Container.gameObject.activeSelf);
         var rows = Component_NGUI_ShopMenu.NGUI_ChestButton_ShopItems;
         Assert.Equal(new[] { "Small Chest", "Victory Chest" }, rows.Select(r => r.m_itemName.text));
         Assert.Equal("100", rows[0].m_cost.text);
+        // Unaffordable, the row's button is disabled and takes no tap.
+        Tap(rows[0].gameObject, "Event_Pressed");
+        Assert.Empty(OnBoard("Chest_Basic_1_Root"));
 
-        rows[0].SendMessage("Event_Pressed");
+        Currencies.Credit(CurrencyID.Coins, 100);
+        Tap("ShopButton", "ShopMenuButtonPressed", "ChestShop");
+        Tap(rows[0].gameObject, "Event_Pressed");
         PlayerLoop.RunFrames(60);
         DrawnObject chest = OnBoard("Chest_Basic_1_Root").Single();
         Assert.Same(chest, chest.m_metaCell.Occupant);

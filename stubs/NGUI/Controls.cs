@@ -82,3 +82,43 @@ public class UIScrollView : MonoBehaviour
         dragAmount = new Vector2(Mathf.Clamp(x, 0f, 1f), Mathf.Clamp(y, 0f, 1f));
     }
 }
+
+/// <summary>
+/// NGUI's event camera, which turns the player's touch into a click; the host hands it each tap. A disabled button
+/// takes no tap. A button whose own object has no handler of that name clicks the nearest parent that has one, as
+/// a button's click delegate calls its panel.
+/// </summary>
+public static class UICamera
+{
+    const System.Reflection.BindingFlags k_handlers = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static
+        | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+
+    /// <summary>Sends the tap's handler; false, with one line said, when the button is disabled.</summary>
+    public static bool Tap(GameObject target, string handler, object arg)
+    {
+        UIButton button = target.GetComponent<UIButton>();
+        if (button != null && !button.isEnabled)
+        {
+            Debug.Log(target.name + " is disabled: the tap does nothing.");
+            return false;
+        }
+        GameObject receiver = target;
+        while (button != null && !HasHandler(receiver, handler) && receiver.transform.parent != null)
+            receiver = receiver.transform.parent.gameObject;
+        (HasHandler(receiver, handler) ? receiver : target).SendMessage(handler, arg);
+        return true;
+    }
+
+    static bool HasHandler(GameObject go, string handler)
+    {
+        foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+        {
+            for (System.Type t = mb.GetType(); t != null; t = t.BaseType)
+            {
+                if (System.Array.Exists(t.GetMethods(k_handlers | System.Reflection.BindingFlags.DeclaredOnly), m => m.Name == handler))
+                    return true;
+            }
+        }
+        return false;
+    }
+}

@@ -133,6 +133,7 @@ namespace UnityEngine
         internal MonoBehaviour m_owner;
         internal object m_waitFor;
         internal bool m_done;
+        internal bool m_repeating;
     }
 
     public sealed class WaitForSeconds : YieldInstruction

@@ -92,6 +92,18 @@ namespace UnityEngine
             return null;
         }
 
+        /// <summary>The active objects' components of the type, in the order the objects were made.</summary>
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            var found = new List<T>();
+            foreach (GameObject go in PlayerLoop.AllObjects())
+            {
+                if (go.activeInHierarchy)
+                    found.AddRange(go.GetComponents<T>());
+            }
+            return found.ToArray();
+        }
+
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Instantiate((Object)original);

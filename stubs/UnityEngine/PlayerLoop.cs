@@ -34,10 +34,13 @@ namespace UnityEngine
         /// <summary>Exceptions thrown by the game's messages and coroutines: logged and kept, as Unity goes on.</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
 
-        /// <summary>True while no coroutine, Invoke, level load or destroy is waiting.</summary>
+        /// <summary>
+        /// True while no coroutine, Invoke, level load or destroy is waiting. A coroutine that woke from a timed wait
+        /// only to wait again (a poll or a repeating timer) is not work waiting: it never ends.
+        /// </summary>
         public static bool IsIdle
         {
-            get { return s_coroutines.Count == 0 && s_invokes.Count == 0 && s_levelToLoad == null && s_destroyQueue.Count == 0; }
+            get { return s_coroutines.TrueForAll(co => co.m_repeating) && s_invokes.Count == 0 && s_levelToLoad == null && s_destroyQueue.Count == 0; }
         }
 
         public static void RunFrames(int count)
@@ -254,6 +257,7 @@ namespace UnityEngine
 
         static void Step(Coroutine co)
         {
+            bool wokeFromTimer = co.m_waitFor is float;
             co.m_waitFor = null;
             while (!co.m_done)
             {
@@ -282,6 +286,7 @@ namespace UnityEngine
                     co.m_stack.Push(nested);
                     continue;
                 }
+                co.m_repeating = wokeFromTimer && current is WaitForSeconds;
                 if (current is WaitForSeconds wait)
                     co.m_waitFor = Time.time + wait.m_seconds;
                 else if (current is Coroutine other)
@@ -442,10 +447,12 @@ namespace UnityEngine
         }
 
         static Dictionary<string, Type[]> s_sceneObjects;
+        static readonly HashSet<string> s_hiddenSceneObjects = new HashSet<string>();
 
         /// <summary>
         /// A field's object in the scene was an instance of the prefab of that name, when
-        /// Resources/Prefabs.txt lists one (its name, then the component types on its root).
+        /// Resources/Prefabs.txt lists one (its name, then the component types on its root; the word
+        /// "inactive" among them marks an object that the scene holds hidden).
         /// </summary>
         static Type[] SceneObjectComponents(string objectName)
         {
@@ -458,6 +465,8 @@ namespace UnityEngine
                     string[] words = line.Split(new[] { ' ', '\t', '\r' }, StringSplitOptions.RemoveEmptyEntries);
                     if (words.Length > 1)
                         s_sceneObjects[words[0]] = words.Skip(1).Select(n => typeof(PlayerLoop).Assembly.GetType(n)).Where(t => t != null).ToArray();
+                    if (words.Contains("inactive"))
+                        s_hiddenSceneObjects.Add(words[0]);
                 }
             }
             return s_sceneObjects.TryGetValue(objectName, out Type[] types) ? types : Type.EmptyTypes;
@@ -484,9 +493,12 @@ namespace UnityEngine
                 return null;
             var child = new GameObject(field.Name);
             child.transform.SetParent(owner.transform, false);
+            Type[] listedTypes = SceneObjectComponents(field.Name);
+            if (s_hiddenSceneObjects.Contains(field.Name))
+                child.SetActive(false);
             if (type == typeof(GameObject))
             {
-                foreach (Type listed in SceneObjectComponents(field.Name))
+                foreach (Type listed in listedTypes)
                     child.AddComponent(listed);
                 return child;
             }
