@@ -3,15 +3,21 @@
 //   <object name> <method> [string argument]   send that message to the named GameObject (a tap on a button);
 //                                              "name#N" is the N-th active object of that name
 //   key <KeyCode>                              press a key for one frame (Escape is Android's back button)
+//   drag <object> <x> <y>                      drag the board object to cell x, y; "drag x0,y0 x y" starts at
+//                                              cell x0, y0, on what stands there or on empty board; a drag that
+//                                              does not move is a tap
+//   look <object>                              print the text of the labels shown in the object
 //   frames N                                   run N frames
 //   quit                                       stop (so does the end of input)
 using System;
+using System.Reflection;
 using UnityEngine;
 
 static class Program
 {
     const int k_maxFramesToIdle = 3600;
     const int k_idleFrames = 30;
+    const int k_dragFrames = 10;
 
     static void Main()
     {
@@ -31,7 +37,17 @@ static class Program
                 PlayerLoop.RunFrames(int.Parse(parts[1]));
                 continue;
             }
-            if (parts[0] == "key" && parts.Length > 1)
+            string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (parts[0] == "drag" && words.Length == 4)
+            {
+                Drag(words[1], int.Parse(words[2]), int.Parse(words[3]));
+            }
+            else if (parts[0] == "look" && parts.Length > 1)
+            {
+                Look(parts[1]);
+                continue;
+            }
+            else if (parts[0] == "key" && parts.Length > 1)
             {
                 Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1]));
             }
@@ -51,6 +67,80 @@ static class Program
             RunUntilIdle();
         }
         PlayerLoop.Quit();
+    }
+
+    /// <summary>
+    /// As a finger does: pressed on the object (its collider's OnMouseDown), moved on the screen to the middle of
+    /// cell x, y over some frames (OnMouseDrag each frame), then lifted (OnMouseUp, and OnMouseUpAsButton, since the
+    /// object under the finger is the one pressed). A start at a cell "x0,y0" presses the board there, no object.
+    /// </summary>
+    static void Drag(string from, int x, int y)
+    {
+        Camera camera = CameraManager.Camera;
+        string[] cell = from.Split(',');
+        GameObject pressed = null;
+        Vector3 start;
+        if (cell.Length == 2 && int.TryParse(cell[0], out int startX) && int.TryParse(cell[1], out int startY))
+        {
+            start = camera.WorldToScreenPoint(CellCenter(startX, startY));
+            pressed = ObjectAt(CellCenter(startX, startY));
+        }
+        else if ((pressed = Find(from)) != null)
+            start = camera.WorldToScreenPoint(pressed.transform.position);
+        else
+        {
+            Console.WriteLine("No object named " + from);
+            return;
+        }
+        Vector3 end = camera.WorldToScreenPoint(CellCenter(x, y));
+
+        Input.SetMouse(start, true);
+        pressed?.SendMessage("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
+        PlayerLoop.RunFrame();
+        for (int i = 1; i <= k_dragFrames; i++)
+        {
+            Input.SetMouse(start + (end - start) * ((float)i / k_dragFrames), true);
+            pressed?.SendMessage("OnMouseDrag", null, SendMessageOptions.DontRequireReceiver);
+            PlayerLoop.RunFrame();
+        }
+        Input.SetMouse(end, false);
+        pressed?.SendMessage("OnMouseUp", null, SendMessageOptions.DontRequireReceiver);
+        pressed?.SendMessage("OnMouseUpAsButton", null, SendMessageOptions.DontRequireReceiver);
+    }
+
+    /// <summary>What the screen shows of the object: the text of each label shown in it.</summary>
+    static void Look(string name)
+    {
+        GameObject target = Find(name);
+        if (target == null)
+        {
+            Console.WriteLine("No object named " + name);
+            return;
+        }
+        foreach (UILabel label in target.GetComponentsInChildren<UILabel>())
+        {
+            if (label.text != string.Empty)
+                Console.WriteLine(label.name + ": " + label.text);
+        }
+    }
+
+    /// <summary>The object whose collider is under the point: one that takes presses, its collider covering its cell.</summary>
+    static GameObject ObjectAt(Vector3 point)
+    {
+        float half = Board.k_cellSize / 2f;
+        foreach (MonoBehaviour mb in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
+        {
+            Vector3 at = mb.transform.position;
+            if (Math.Abs(at.x - point.x) < half && Math.Abs(at.y - point.y) < half
+                && mb.GetType().GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null)
+                return mb.gameObject;
+        }
+        return null;
+    }
+
+    static Vector3 CellCenter(int x, int y)
+    {
+        return new Vector3((x + 0.5f) * Board.k_cellSize, (y + 0.5f) * Board.k_cellSize, 0f);
     }
 
     /// <summary>

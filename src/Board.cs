@@ -66,6 +66,23 @@ public class Board : Singleton<Board>
         return neighbors;
     }
 
+    /// <summary>
+    /// The object and the objects alike that it joins through side-by-side cells, nearest first.
+    /// </summary>
+    public List<DrawnObject> GetConnectedAlike( DrawnObject drawn )
+    {
+        List<DrawnObject> group = new List<DrawnObject> { drawn };
+        for( int i = 0; i < group.Count; i++ ) {
+            MetaCell at = group[i].m_metaCell;
+            if( at == null ) { continue; }
+            foreach( Cell side in new[] { GetCell( at.Anchor.X + 1, at.Anchor.Y ), GetCell( at.Anchor.X - 1, at.Anchor.Y ), GetCell( at.Anchor.X, at.Anchor.Y + 1 ), GetCell( at.Anchor.X, at.Anchor.Y - 1 ) } ) {
+                DrawnObject occupant = side != null ? side.Meta.Occupant : null;
+                if( occupant != null && occupant.Definition == drawn.Definition && !occupant.IsDying() && !group.Contains( occupant ) ) { group.Add( occupant ); }
+            }
+        }
+        return group;
+    }
+
     public int GetHealedCellCount()
     {
         int count = 0;

@@ -329,6 +329,7 @@ public class DrawnObject : MonoBehaviour
         LeaveMetaCell();
         m_metaCell = cell;
         cell.Occupant = this;
+        Debug.Log( name + " in cell " + cell.Anchor.X + "," + cell.Anchor.Y );
     }
 
     protected void LeaveMetaCell()
@@ -385,11 +386,24 @@ public class DrawnObject : MonoBehaviour
         InputManager.ObjectTapped( this );
     }
 
+    void OnMouseDown()
+    {
+        if( IsIcon || Definition == null || m_dying ) { return; }
+        InputManager.ObjectPressed( this );
+    }
+
+    void OnMouseUp()
+    {
+        InputManager.ObjectReleased( this );
+    }
+
     /// <summary>
     /// What a tap does: a dead object does nothing; an orb pops; a bag spills its loot and goes;
-    /// a build site builds; a dragon home lets its rested dragons out; a spawner gives out one
-    /// object from its loot table; the quest ship, while it shows, opens its quest. A neighbor
-    /// healer hurries its healing.
+    /// a build site builds; a dragon home lets its rested dragons out; an egg hatches its dragon
+    /// in its cell; coins, stone and gems, and in an event level the event's currency objects, are
+    /// collected; a spawner gives out one object from its loot table; a glass case opens its offer
+    /// while the offer lasts; the quest ship, while it shows, opens its quest. A neighbor healer
+    /// hurries its healing.
     /// </summary>
     public virtual void TapAction()
     {
@@ -411,11 +425,55 @@ public class DrawnObject : MonoBehaviour
             site.Build();
         } else if( home != null ) {
             home.EjectRested();
+        } else if( Definition.HatchesPrefab != string.Empty ) {
+            DestroyAndReplaceWith( MatchObjectDefinition.Definitions[Definition.HatchesPrefab] );
+        } else if( Definition.CurrencyAmount > 0 || IsEventCurrency ) {
+            Collect();
         } else if( m_spawnComponent != null ) {
             Spawn();
+        } else if( GetComponent<ProgressionDupe>() != null && ObjContainer != null && ObjContainer.m_object != null ) {
+            BrataRen.Framework.Services.Timing.TimerData offer = BrataRen.MergeDragons.GGServices.GetTimerManager().GetTimer( Singleton<BrataRen.MergeDragons.GGProgressionDupeController>.Instance.GetTimerId( this ) );
+            if( offer != null && offer.Status != BrataRen.Framework.Services.Timing.EnumTimerStatus.EXPIRED ) {
+                Singleton<InLevel_UIEventHandler>.Instance.ShowProgressionDupeOffer( this, ObjContainer.m_object );
+            }
         } else if( ship != null && ship.shipCollider.enabled ) {
             Game.Instance.DailyQuestManager.OnTap();
         }
+    }
+
+    /// <summary>
+    /// The live event's currency object, in the event's level.
+    /// </summary>
+    bool IsEventCurrency {
+        get {
+            BrataRen.MergeDragons.GGEventManager events = Singleton<BrataRen.MergeDragons.GGEventManager>.Instance;
+            return Game.InAnEventArea && events.DoesCurrentAndActiveEventExist() && events.GetCurrentEvent().GetResourceId() == Definition.PrefabName;
+        }
+    }
+
+    /// <summary>
+    /// Credits what the object is worth, up to the currency's cap, and the object goes; at the
+    /// cap it stays. An event currency object counts for the live event instead, at least one.
+    /// </summary>
+    void Collect()
+    {
+        string shown;
+        if( IsEventCurrency ) {
+            int points = Mathf.Max( 1, Definition.CurrencyAmount );
+            Singleton<BrataRen.MergeDragons.GGEventManager>.Instance.RecieveEventCurrency( points );
+            shown = "+" + points;
+        } else {
+            int room = Currencies.CurrencyCaps[Definition.Currency] - Currencies.GetCurrencyAmount( Definition.Currency );
+            if( room <= 0 ) { return; }
+            int amount = Mathf.Min( Definition.CurrencyAmount, room );
+            Currencies.Credit( Definition.Currency, amount );
+            if( Definition.Currency == CurrencyID.Coins )      { LevelUtils.Stats.coinsEarned += amount; }
+            else if( Definition.Currency == CurrencyID.Stone ) { LevelUtils.Stats.stonesEarned += amount; }
+            else                                               { LevelUtils.Stats.gemsEarned += amount; }
+            shown = "+" + amount + " " + Definition.Currency;
+        }
+        FloatingText.CreateInfoText( shown, InfoTextColorID.Green, this );
+        TrySetToSetToDying( DeathReasonID.PurposeFulfilled );
     }
 
     /// <summary>
@@ -480,6 +538,9 @@ public class DrawnObject : MonoBehaviour
 
         Vector3 at = transform.position;
         MetaCell cell = m_metaCell;
+        bool firstMade = next.m_discoveryState == DiscoveryItemStateID.Undiscovered;
+        // Scored before the object is made, as making it may win the level.
+        if( Game.Instance.CurrentLevel != null ) { Game.Instance.CurrentLevel.ScoreMerge( next, group.Count == 5 ? 2 : 1, this ); }
         foreach( DrawnObject member in group ) {
             CreateMatchParticlesFor( member );
             member.DestroyDrawnObject( DeathReasonID.Merged );
@@ -492,6 +553,9 @@ public class DrawnObject : MonoBehaviour
         if( next.IsAMonsterDef && PurpleStarManager.CanCreatePurpleStar() ) { CreateAtPointAndSwoopToFreeCell( k_purpleStar, at ); }
 
         LevelUtils.Stats.mergeCount++;
+        if( group.Count == 5 ) { LevelUtils.Stats.comboCount++; }
+        if( firstMade ) { Singleton<BrataRen.MergeDragons.GGProgressionDupeController>.Instance.TryOfferDupe( next, at ); }
+        Menu_DragonBook.ForceUpdatePIPCount();
         return true;
     }
 
@@ -622,6 +686,8 @@ public class DrawnObject : MonoBehaviour
         MakeImmuneToDeathOnCreation = data.m_immuneToDeath;
         m_spawnChargesLeft = data.m_spawnChargesLeft;
         if( m_spawnComponent != null && !m_spawnComponent.HasInfiniteSpawns && m_spawnChargesLeft <= 0 ) { m_spawnComponent = null; }
+        Component_Nest nest = GetComponent<Component_Nest>();
+        if( nest != null ) { nest.Tapped( m_spawnChargesLeft ); }
         if( data.m_label != string.Empty ) { SetLabel( data.m_label ); }
         CustomLootBundle.Items.AddRange( data.m_loot );
 

@@ -25,6 +25,7 @@ public class FloatingText : MonoBehaviour
         if( location == TextAppearLocationID.Above )      { offset = new Vector3( 0f, k_offset, 0f ); }
         else if( location == TextAppearLocationID.Right ) { offset = new Vector3( k_offset, 0f, 0f ); }
         obj.transform.position = over.DrawnCenter + offset;
+        Debug.Log( "FloatingText over " + over.name + ": " + text );
 
         return obj.AddComponent<FloatingText>();
     }

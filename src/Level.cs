@@ -22,6 +22,15 @@ public class Level
     /// </summary>
     public bool RewardsSavedToFile;
 
+    /// <summary>
+    /// Points of the merges made in this visit; a win keeps the best in the level's data, and a
+    /// camp adds them to its running score.
+    /// </summary>
+    public int Score;
+
+    // The points for making an object at the bottom of its chain.
+    const int k_pointsPerObjectMade = 10;
+
     float m_timePlayed;
 
     public string ID { get { return Data.LevelID; } }
@@ -157,6 +166,28 @@ public class Level
     }
 
     /// <summary>
+    /// Scores a merge that made count of the object, by Game's merge-points rules: each scores
+    /// k_pointsPerObjectMade, times a multiplier that grows by
+    /// k_additionalMultiplierPerChainDepthForCreationPoints for each step up its chain, and the
+    /// merge scores double by a chance of k_chanceForBonusPointsOnMatch, raised by
+    /// k_chanceIncreasePerChainDepth for each step. A level 3 object scores 26, or 52 with the bonus.
+    /// The points show over the merge.
+    /// </summary>
+    public void ScoreMerge( MatchObjectDefinition made, int count, DrawnObject at )
+    {
+        int depth = Mathf.Max( 0, made.ItemLevel - 1 );
+        int points = count * Mathf.RoundToInt( k_pointsPerObjectMade * ( 1f + Game.k_additionalMultiplierPerChainDepthForCreationPoints * depth ) );
+        if( UnityEngine.Random.value < Game.k_chanceForBonusPointsOnMatch * ( 1f + Game.k_chanceIncreasePerChainDepth * depth ) ) { points *= 2; }
+
+        Score += points;
+        if( Data.IsAHomeArea ) {
+            if( Data.HomeStats == null ) { Data.HomeStats = new SaveData_HomeStats(); }
+            Data.HomeStats.m_runningScore += points;
+        }
+        FloatingText.CreateInfoText( "+" + points, InfoTextColorID.Green, at );
+    }
+
+    /// <summary>
     /// A win is recorded in the level's data (times won, stars, best time) and the win screen
     /// follows; a defeat shows the defeat headline.
     /// </summary>
@@ -180,6 +211,7 @@ public class Level
         Data.TimesWon++;
         Data.TimesExitedWithoutEnd = 0;
         Data.MaxStarsAchieved = Mathf.Max( Data.MaxStarsAchieved, Data.GoalsCompleteInAllChains );
+        Data.HighScore = Mathf.Max( Data.HighScore, Score );
         Game.Instance.m_levelJustWon = ID;
         LevelDataManager.SaveFileJustUpdated();
     }
@@ -201,7 +233,10 @@ public class Level
         ui.Win_Star2_Full.SetActive( stars >= 2 );
         ui.Win_Star3_Full.SetActive( stars >= 3 );
         ui.Win_Label_YourTime.text = Timer.GetDisplayString( m_timePlayed );
+        ui.Win_Label_YourScore.text = Globals.FormatWithCommas( Score );
+        ui.Win_Label_HighScore.text = Globals.FormatWithCommas( Data.HighScore );
         ui.Obj_NormalLevel_ExitButton.SetActive( true );
+        Debug.Log( "Level complete: " + stars + " stars | time " + ui.Win_Label_YourTime.text + " | score " + ui.Win_Label_YourScore.text + " | best " + ui.Win_Label_HighScore.text );
     }
 
     /// <summary>

@@ -35,6 +35,11 @@ public class MatchObjectDefinition
     public float             FloatRegister2;
     /// <summary>Seconds a timed chest takes to unlock; 0 for objects that are not one.</summary>
     public int               TimedUnlockSeconds;
+    /// <summary>The dragon an egg hatches when tapped; empty for objects that are not eggs.</summary>
+    public string            HatchesPrefab = string.Empty;
+    /// <summary>What a tap collects: CurrencyAmount of Currency; 0 for objects that are not collected.</summary>
+    public CurrencyID        Currency;
+    public int               CurrencyAmount;
     public SpawnDefinition   SpawnDefinition;
     public bool              RequiresCellPlacement = true;
     public bool              ImmuneToDeathComponent = false;
@@ -124,6 +129,11 @@ public class MatchObjectDefinition
         FloatRegister2        = row["Float Register 2"];
         if( row.HasColumn( "Category" ) ) { Category = row["Category"]; }
         if( row.HasColumn( "Timed Unlock Seconds" ) ) { TimedUnlockSeconds = row["Timed Unlock Seconds"]; }
+        if( row.HasColumn( "Hatches" ) ) { HatchesPrefab = row["Hatches"]; }
+        if( row.HasColumn( "Currency Amount" ) && row["Currency Amount"].HasValue ) {
+            Currency = row["Currency"].Enum<CurrencyID>();
+            CurrencyAmount = row["Currency Amount"];
+        }
 
         MatchRecipe recipe = MatchRecipe.ForPrefab( PrefabName );
         if( recipe != null ) {

@@ -341,6 +341,10 @@ public class EventsTests : IDisposable
         Assert.True(Quests.HasQuest());
         Assert.Contains(Quests.quest.activeQuestInfo.questId, new[] { "quest_flowers", "quest_stone" });
         Assert.True(ship.GetComponent<Component_DailyQuest_Ship>().kala.activeSelf);
+        // The camp starts without what is requested.
+        var held = MatchObjectDefinition.Definitions[Quests.GetRequestItemPrefab().name];
+        if (DrawnObject.DrawnObjectLists.ContainsKey(held))
+            DrawnObject.DrawnObjectLists[held].ToList().ForEach(d => d.DestroyDrawnObject());
 
         Send(ship, "TapAction");
         Modal_DailyQuest modal = UI.DailyQuestModal;

@@ -92,6 +92,12 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<KeyCode> s_pressed = new HashSet<KeyCode>();
+        static bool s_mouseHeld;
+        static bool s_mouseDown;
+        static bool s_mouseUp;
+
+        /// <summary>Where the pointer (the finger) is, in screen pixels.</summary>
+        public static Vector3 mousePosition { get; private set; }
 
         /// <summary>The host presses a key for the next frame: down and up in that frame, as a tap.</summary>
         public static void PressKey(KeyCode key)
@@ -99,19 +105,45 @@ namespace UnityEngine
             s_pressed.Add(key);
         }
 
+        /// <summary>The host moves the finger for the next frame, touching the screen or not.</summary>
+        public static void SetMouse(Vector3 position, bool held)
+        {
+            mousePosition = position;
+            s_mouseDown |= held && !s_mouseHeld;
+            s_mouseUp |= !held && s_mouseHeld;
+            s_mouseHeld = held;
+        }
+
         public static bool GetKeyUp(KeyCode key)
         {
             return s_pressed.Contains(key);
         }
 
+        public static bool GetMouseButton(int button)
+        {
+            return button == 0 && s_mouseHeld;
+        }
+
+        public static bool GetMouseButtonDown(int button)
+        {
+            return button == 0 && s_mouseDown;
+        }
+
+        public static bool GetMouseButtonUp(int button)
+        {
+            return button == 0 && s_mouseUp;
+        }
+
         internal static void EndFrame()
         {
             s_pressed.Clear();
+            s_mouseDown = s_mouseUp = false;
         }
 
         internal static void Clear()
         {
-            s_pressed.Clear();
+            EndFrame();
+            s_mouseHeld = false;
         }
     }
 

@@ -9,10 +9,30 @@ namespace BrataRen.MergeDragons
     public class GGProgressionDupeController : Singleton<GGProgressionDupeController>
     {
         const string k_timerPrefix = "progression_dupe_";
+        // How long a glass case's offer lasts.
+        const long k_offerSeconds = 300;
 
         public string GetTimerId(DrawnObject glassCase)
         {
             return k_timerPrefix + glassCase.GUID_String;
+        }
+
+        /// <summary>
+        /// An object made for the first time is offered again: a glass case holding it lands in the
+        /// free cell nearest where it was made, its offer timer running. Nothing is offered for an
+        /// object with no dupe cost, or when no cell is free.
+        /// </summary>
+        public void TryOfferDupe(MatchObjectDefinition item, Vector3 madeAt)
+        {
+            if (item.DupeCostGems <= 0 || Singleton<Board>.Instance.GetFreeMetaCellNear(madeAt) == null)
+            {
+                return;
+            }
+
+            DrawnObject glassCase = DrawnObject.CreateAtPointAndSwoopToFreeCell(GetPrefabForWidthAndHeight(item, false), madeAt);
+            Component_NGUI_DrawnObjectIcon inside = glassCase.ObjContainer.GetComponent<Component_NGUI_DrawnObjectIcon>();
+            glassCase.ObjContainer.m_object = DrawnObject.CreateIcon_ForNGUI(item.Prefab, inside, false).gameObject;
+            GGServices.GetTimerManager().StartTimer(GetTimerId(glassCase), k_offerSeconds);
         }
 
         /// <summary>
