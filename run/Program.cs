@@ -6,7 +6,7 @@
 //   drag <object> <x> <y>                      drag the board object to cell x, y; "drag x0,y0 x y" starts at
 //                                              cell x0, y0, on what stands there or on empty board; a drag that
 //                                              does not move is a tap
-//   look <object>                              print the text of the labels shown in the object
+//   look <object>                              print where the object is and the text of its labels shown
 //   frames N                                   run N frames
 //   quit                                       stop (so does the end of input)
 using System;
@@ -108,7 +108,7 @@ static class Program
         pressed?.SendMessage("OnMouseUpAsButton", null, SendMessageOptions.DontRequireReceiver);
     }
 
-    /// <summary>What the screen shows of the object: the text of each label shown in it.</summary>
+    /// <summary>What the screen shows of the object: where it is, and the text of each label shown in it.</summary>
     static void Look(string name)
     {
         GameObject target = Find(name);
@@ -117,6 +117,7 @@ static class Program
             Console.WriteLine("No object named " + name);
             return;
         }
+        Console.WriteLine(target.name + " at " + target.transform.position.x + "," + target.transform.position.y);
         foreach (UILabel label in target.GetComponentsInChildren<UILabel>())
         {
             if (label.text != string.Empty)
@@ -131,9 +132,13 @@ static class Program
         foreach (MonoBehaviour mb in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
         {
             Vector3 at = mb.transform.position;
-            if (Math.Abs(at.x - point.x) < half && Math.Abs(at.y - point.y) < half
-                && mb.GetType().GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null)
-                return mb.gameObject;
+            if (Math.Abs(at.x - point.x) >= half || Math.Abs(at.y - point.y) >= half)
+                continue;
+            for (Type t = mb.GetType(); t != null; t = t.BaseType)
+            {
+                if (t.GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly) != null)
+                    return mb.gameObject;
+            }
         }
         return null;
     }

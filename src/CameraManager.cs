@@ -46,7 +46,8 @@ public class CameraManager : MonoBehaviour
     /// </summary>
     public void SetCameraCenterOffset( int left, int right, int bottom, int top = 0 )
     {
-        m_centerOffset = new Vector3( ( left - right ) / 2f, ( bottom - top ) / 2f, 0f );
+        Vector3 center = new Vector3( Screen.width / 2f, Screen.height / 2f, 0f );
+        m_centerOffset = m_camera.ScreenToWorldPoint( center + new Vector3( ( left - right ) / 2f, ( bottom - top ) / 2f, 0f ) ) - m_camera.ScreenToWorldPoint( center );
     }
 
     public void LateUpdate_Custom()

@@ -87,7 +87,10 @@ public static class InputManager
         }
 
         Vector3 point = PointerOnBoard();
-        if( !s_dragging && Vector3.Distance( point, new Vector3( s_pressedFrom.x, s_pressedFrom.y, 0f ) ) > k_dragThreshold ) { s_dragging = true; }
+        if( !s_dragging && Vector3.Distance( point, new Vector3( s_pressedFrom.x, s_pressedFrom.y, 0f ) ) > k_dragThreshold ) {
+            s_dragging = true;
+            CameraManager.Instance.SetFollowTarget( null, false );
+        }
         if( s_dragging ) { s_pressedObject.SetRootPosition( point ); }
         if( !s_released ) { return; }
 

@@ -1,6 +1,6 @@
 // Stand-in for Unity's rendering and physics components (the Unity engine is not here; nothing is drawn and
-// nothing collides): they keep the values the game sets on them. Camera maps screen to world points 1:1 around where
-// it stands.
+// nothing collides): they keep the values the game sets on them. Camera maps screen pixels to world points around
+// where it stands.
 namespace UnityEngine
 {
     public class Sprite : Object
@@ -37,19 +37,21 @@ namespace UnityEngine
         public Color color = Color.white;
     }
 
-    /// <summary>One screen pixel is one world unit; the middle of the screen shows where the camera stands.</summary>
+    /// <summary>A world unit is k_pixelsPerUnit screen pixels; the middle of the screen shows where the camera stands.</summary>
     public class Camera : Behaviour
     {
+        const float k_pixelsPerUnit = 100f;
+
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
             Vector3 at = transform.position;
-            return new Vector3(position.x - Screen.width / 2f + at.x, position.y - Screen.height / 2f + at.y, position.z);
+            return new Vector3((position.x - Screen.width / 2f) / k_pixelsPerUnit + at.x, (position.y - Screen.height / 2f) / k_pixelsPerUnit + at.y, position.z);
         }
 
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 at = transform.position;
-            return new Vector3(position.x - at.x + Screen.width / 2f, position.y - at.y + Screen.height / 2f, position.z);
+            return new Vector3((position.x - at.x) * k_pixelsPerUnit + Screen.width / 2f, (position.y - at.y) * k_pixelsPerUnit + Screen.height / 2f, position.z);
         }
     }
 
