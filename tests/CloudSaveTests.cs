@@ -34,15 +34,15 @@ public class CloudSaveTests : IDisposable
     static void StoreInBackend(string saveData, string appVersion)
     {
         BackendData data = BackendStore.Load();
-        data.playerData["save_data"] = saveData;
-        data.playerData["save_metadata"] = GGCloudSaveUtilities.Serialize(new GGSaveMetaData { date = DateTime.Now, stars = 3, appVersion = appVersion });
+        data.Player("alice").playerData["save_data"] = saveData;
+        data.Player("alice").playerData["save_metadata"] = GGCloudSaveUtilities.Serialize(new GGSaveMetaData { date = DateTime.Now, stars = 3, appVersion = appVersion });
         BackendStore.Save(data);
     }
 
     /// <summary>The backend's save decodes to the save folder's files, each to the same bytes.</summary>
     static void AssertBackendHoldsTheSaveFolder()
     {
-        var stored = GGCloudSaveUtilities.Deserialize<Dictionary<string, string>>(BackendStore.Load().playerData["save_data"]);
+        var stored = GGCloudSaveUtilities.Deserialize<Dictionary<string, string>>(BackendStore.Load().players["alice"].playerData["save_data"]);
         string[] files = GGSave.GetSaveFilePaths(GGSave.saveDirectory);
         Assert.Equal(files.Length, stored.Count);
         foreach (string path in files)
@@ -83,6 +83,15 @@ public class CloudSaveTests : IDisposable
         Assert.NotEqual(second, GGSave.saveDirectory);
         AssertBackendHoldsTheSaveFolder();
         Assert.Equal(coins, Currencies.GetCurrencyAmount(CurrencyID.Coins));
+
+        // Another Facebook user signing in on this device has a player of their own, with no save yet.
+        Tap(Map.gameObject, "Event_CloudSaveButtonClicked");
+        Tap("Modal_CloudSaveSettings", "Event_ButtonPress_DisconnectFacebook");
+        Tap("Modal_1Button", "Event_Button1");
+        System.Environment.SetEnvironmentVariable("MD_FB_USER", "bob");
+        Connect();
+        Assert.True(Cloud.isCloudSyncActive);
+        Assert.Null(GameObject.Find("Modal_2Button"));
         Assert.Empty(PlayerLoop.Exceptions);
     }
 
@@ -133,7 +142,7 @@ public class CloudSaveTests : IDisposable
         Tap(Map.Modal_CloudSaveFound.gameObject, "Event_ButtonPress_KeepLocalSave");
         Tap(Map.Modal_CloudSaveUploadChoice.gameObject, "Event_ButtonPress_KeepLocal");
         Assert.False(Cloud.isCloudSyncActive);
-        Assert.Equal("{}", BackendStore.Load().playerData["save_data"]);
+        Assert.Equal("{}", BackendStore.Load().players["alice"].playerData["save_data"]);
 
         Connect();
         Tap(Map.Modal_CloudSaveFound.gameObject, "Event_ButtonPress_KeepLocalSave");
@@ -142,6 +151,6 @@ public class CloudSaveTests : IDisposable
         PlayerLoop.RunFrames(3);
         Assert.True(Cloud.isCloudSyncActive && Hud.Container_Connected.activeSelf);
         AssertBackendHoldsTheSaveFolder();
-        Assert.Equal(AppSettings.version, GGCloudSaveUtilities.Deserialize<GGSaveMetaData>(BackendStore.Load().playerData["save_metadata"]).appVersion);
+        Assert.Equal(AppSettings.version, GGCloudSaveUtilities.Deserialize<GGSaveMetaData>(BackendStore.Load().players["alice"].playerData["save_metadata"]).appVersion);
     }
 }

@@ -64,7 +64,7 @@ namespace BrataRen.Framework.Services.SocialNetwork.Facebook
                 return;
             }
 
-            AccessToken.CurrentAccessToken = new AccessToken("fbtoken-" + user, user, m_permissions);
+            AccessToken.CurrentAccessToken = new AccessToken(FacebookStore.TokenOf(user), user, m_permissions);
             var profile = new Dictionary<string, object> { { "id", user }, { "name", user } };
             if (m_detailedProfile)
                 profile["friends"] = FacebookStore.FriendsOf(FacebookStore.Load(), user).Select(f => f.Id).ToArray();

@@ -1,7 +1,7 @@
 // Stand-in for the game backend's server-side storage (GameSparks behind the framework's GameBackendService): what
-// the server holds — the player's data, the A/B answer, the live event, app settings, the answers of the server's
-// scripted events, registered push tokens — is kept in GameBackend.json in the data folder and read from there for
-// every request. A file that cannot be read is a server that cannot be reached.
+// the server holds — each player's data, the player the device signs in as, the A/B answer, the live event, app
+// settings, the answers of the server's scripted events, registered push tokens — is kept in GameBackend.json in the
+// data folder and read from there for every request. A file that cannot be read is a server that cannot be reached.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,14 +13,20 @@ using BrataRen.Framework.Services.GameBackend.LiveEvent;
 
 namespace BrataRen.Framework.Services.GameBackend.Persistency
 {
-    public class BackendData
+    public class BackendPlayer
     {
         /// <summary>The player's key-value data (SetData/GetData).</summary>
         public Dictionary<string, string> playerData = new Dictionary<string, string>();
-        /// <summary>The Facebook token the player is linked with, if any.</summary>
-        public string facebookToken;
         /// <summary>Why the server deactivated this player; null while the player is active.</summary>
         public string inactiveReason;
+    }
+
+    public class BackendData
+    {
+        /// <summary>Each player by id: the device's own player is "device", a Facebook user's is the user id.</summary>
+        public Dictionary<string, BackendPlayer> players = new Dictionary<string, BackendPlayer>();
+        /// <summary>The player the device signs in as: its own until a Facebook sign-in switches it to that user's.</summary>
+        public string devicePlayer = "device";
         public List<string> pushTokens = new List<string>();
         /// <summary>The A/B service's answer: {"test": key, "variant": key, "config": {name: value}}.</summary>
         public JObject abTest;
@@ -28,6 +34,15 @@ namespace BrataRen.Framework.Services.GameBackend.Persistency
         public Dictionary<string, RemoteAppSettings> appSettings = new Dictionary<string, RemoteAppSettings>();
         /// <summary>The script data each scripted event (by event key) answers with.</summary>
         public Dictionary<string, JObject> scriptEvents = new Dictionary<string, JObject>();
+
+        /// <summary>The player of that id, new and empty when the server has none yet.</summary>
+        public BackendPlayer Player(string id)
+        {
+            BackendPlayer player;
+            if (!players.TryGetValue(id, out player))
+                players[id] = player = new BackendPlayer();
+            return player;
+        }
     }
 
     public static class BackendStore

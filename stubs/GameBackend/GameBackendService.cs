@@ -1,6 +1,7 @@
 // Stand-in for the framework's game backend service (GameSparks over the network): the server is the data kept by
-// BackendStore. Requests about the player need an authenticated session; authenticating succeeds while the
-// server's data can be read. The sub-services are on as the "Context_GameBackend" context says. Answers come at
+// BackendStore. Requests about the player need an authenticated session, and are about the player the device signs
+// in as (a Facebook sign-in switches it to that user's own player); authenticating succeeds while the server's data
+// can be read. The sub-services are on as the "Context_GameBackend" context says. Answers come at
 // once, inside the call, except a data write's: it reaches the server and is answered on the next frame, as an
 // upload over the network is in flight for a while.
 using System;
@@ -136,10 +137,10 @@ namespace BrataRen.Framework.Services.GameBackend
         {
             BackendData data = LoadForPlayer(onError);
             if (data != null)
-                onSuccess(data.inactiveReason == null, data.inactiveReason);
+                onSuccess(data.Player(data.devicePlayer).inactiveReason == null, data.Player(data.devicePlayer).inactiveReason);
         }
 
-        /// <summary>Links the player with the Facebook token and answers with the player's data.</summary>
+        /// <summary>Switches the device to the player of the token's Facebook user and answers with that player's data.</summary>
         public void SyncDataWithFacebookAuth(string accessToken, Action<Dictionary<string, string>> onSuccess, Action<GameBackendServiceException> onError)
         {
             BackendData data = LoadForPlayer(onError);
@@ -150,9 +151,15 @@ namespace BrataRen.Framework.Services.GameBackend
                 onError(new GameBackendServiceException("No Facebook access token", "{\"error\":{\"accessToken\":\"REQUIRED\"}}"));
                 return;
             }
-            data.facebookToken = accessToken;
+            string user = SocialNetwork.Facebook.FacebookStore.UserOf(accessToken);
+            if (user == null)
+            {
+                onError(new GameBackendServiceException("Invalid Facebook access token", "{\"error\":{\"accessToken\":\"INVALID\"}}"));
+                return;
+            }
+            data.devicePlayer = user;
             BackendStore.Save(data);
-            onSuccess(new Dictionary<string, string>(data.playerData));
+            onSuccess(new Dictionary<string, string>(data.Player(user).playerData));
         }
 
         public void SetData(string key, string value, Action onSuccess, Action<GameBackendServiceException> onError)
@@ -171,7 +178,7 @@ namespace BrataRen.Framework.Services.GameBackend
             BackendData data = LoadForPlayer(onError);
             if (data == null)
                 yield break;
-            data.playerData[key] = value;
+            data.Player(data.devicePlayer).playerData[key] = value;
             BackendStore.Save(data);
             onSuccess();
         }
@@ -183,7 +190,7 @@ namespace BrataRen.Framework.Services.GameBackend
             if (data == null)
                 return;
             string value;
-            data.playerData.TryGetValue(key, out value);
+            data.Player(data.devicePlayer).playerData.TryGetValue(key, out value);
             onSuccess(key, value);
         }
 
