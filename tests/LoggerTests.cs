@@ -7,18 +7,7 @@ using Xunit;
 
 public class LoggerTests
 {
-    class RecordingPlugin : IPlugin
-    {
-        public readonly List<LogFormatter> Entries = new List<LogFormatter>();
-
-        public void Write(LogFormatter i_logFormatter)
-        {
-            if (i_logFormatter.isEnabled)
-                Entries.Add(i_logFormatter);
-        }
-    }
-
-    static readonly RecordingPlugin s_plugin = new RecordingPlugin();
+    static readonly TestPlugin s_plugin = new TestPlugin();
 
     static LoggerTests()
     {
@@ -27,40 +16,47 @@ public class LoggerTests
         GGLogger.GetPluginContainer().AddPlugin(s_plugin);
     }
 
+    /// <summary>The entry the write delivered to the plugins, null when its level is off.</summary>
+    static LogFormatter Delivered(Action write)
+    {
+        s_plugin.Clear();
+        write();
+        return s_plugin.Pop();
+    }
+
     [Fact]
     public void WriterDeliversTheLevelsTheRuleLeavesOn_InTheFormattersForm()
     {
         LogWriter writer = GGLogger.GetLogWriter("j5.net");
         GGLogger.SetFilterRule("j5.net.debug|info=0");
         GGLogger.SetFilterRule("j5.*.verbose=1");
-        s_plugin.Entries.Clear();
+        // A rule that does not parse is refused, and not kept for the categories made later.
+        Assert.Throws<Exception>(() => GGLogger.SetFilterRule("j5.net.debug=yes"));
 
         var console = new StringWriter();
         TextWriter original = Console.Out;
         Console.SetOut(console);
+        LogFormatter warning;
         try
         {
-            writer.Verbose("v");
-            writer.Debug("d");
-            writer.Info("i");
-            writer.Warning("w");
-            writer.Fatal("f");
+            Assert.Equal(LogLevel.Verbose, Delivered(() => writer.Verbose("v")).logLevel);
+            Assert.Null(Delivered(() => writer.Debug("d")));
+            Assert.Null(Delivered(() => writer.Info("i")));
+            warning = Delivered(() => writer.Warning("w"));
+            Assert.Equal(LogLevel.Fatal, Delivered(() => writer.Fatal("f")).logLevel);
         }
         finally
         {
             Console.SetOut(original);
         }
 
-        Assert.Equal(new[] { LogLevel.Verbose, LogLevel.Warning, LogLevel.Fatal }, s_plugin.Entries.ConvertAll(e => e.logLevel));
-        string message = s_plugin.Entries[1].BuildMessage();
-        Assert.Matches(@"^\[FW\] \[\d{4}-\d\d-\d\d \d\d:\d\d:\d\d\] \[Warning\] \[j5\.net\] w$", message);
+        Assert.Matches(@"^\[FW\] \[\d{4}-\d\d-\d\d \d\d:\d\d:\d\d\] \[Warning\] \[j5\.net\] w$", warning.BuildMessage());
         // The Android player's native backend writes each delivered entry to the device log.
         Assert.Contains("W/j5.net: ", console.ToString());
         Assert.DoesNotContain("D/j5.net", console.ToString());
 
         // A category created after the rules were set replays them.
-        GGLogger.GetLogWriter("j5.late").Verbose("late");
-        Assert.Equal("late", s_plugin.Entries[s_plugin.Entries.Count - 1].message);
+        Assert.Equal("late", Delivered(() => GGLogger.GetLogWriter("j5.late").Verbose("late")).message);
     }
 
     [Fact]

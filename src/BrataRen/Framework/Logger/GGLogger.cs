@@ -114,12 +114,12 @@ namespace BrataRen.Framework.Logger
 
         void ApplyFilterRuleToCategories(string i_rule)
         {
-            // The rule is stored before it is applied, so categories created later also receive
-            // it.
-            rulesStartedToBegining.Add(i_rule); 
+            // The rule is stored once the existing categories took it, so categories created later
+            // also receive it; an invalid rule throws there and is not stored.
             int numCategories = categories.Count;
             for(int i = 0;i < numCategories;++i)
                 categories.ElementAt(i).Value.SetFilterRule(i_rule);
+            rulesStartedToBegining.Add(i_rule); 
         }
 
         static GGLogger GetInstance()
