@@ -226,6 +226,9 @@ public class Game : MonoBehaviour
     void Start()
     {
         UniRate.Instance.OnUniRateFaild += Event_UniRateFailDetected;
+        UniRate.Instance.OnUserAttemptToRate += () => UnityCustomEventSender.MatchDragons_RatingDialog("rate");
+        UniRate.Instance.OnUserWantReminderToRate += () => UnityCustomEventSender.MatchDragons_RatingDialog("not now");
+        UniRate.Instance.OnUserDeclinedToRate += () => UnityCustomEventSender.MatchDragons_RatingDialog("no thanks");
     }
     /// <summary>
     /// Data loading is started here rather than in Awake, on the first frame, and runs only once

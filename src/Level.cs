@@ -175,6 +175,7 @@ public class Level
     void RecordWin()
     {
         if( !Data.EverCompleted ) { Game.Instance.m_levelIDJustCompletedForFirstTime = ID; }
+        if( !Data.EverCompleted ) { UnityCustomEventSender.MatchDragons_LevelWon_FirstTime( ID ); }
         Data.BestTime = Data.EverCompleted ? Mathf.Min( Data.BestTime, m_timePlayed ) : m_timePlayed;
         Data.EverCompleted = true;
         Data.TimesWon++;

@@ -49,6 +49,28 @@ public class CustomEventTests
     }
 
     [Fact]
+    public void J11_ALevelsFirstWinAndTheAnswerToAShownRatingPromptGoOut()
+    {
+        GameTests.NewInstall();
+        GameTests.Start();
+        EnterGrasslands1();
+        Assert.Contains("[UnityAnalytics] LevelFirstWin {\"level_id\":\"Level_Grasslands_1\"}", Logged(Game.Instance.LevelCompleted));
+        GameTests.Tap("InLevel_UIEventHandler", "Event_WorldMapButtonClicked");
+        GameTests.RunUntil(() => Game.InWorld);
+        EnterGrasslands1();
+        Assert.DoesNotContain("LevelFirstWin", Logged(Game.Instance.LevelCompleted));
+
+        // "Meh" on the game's own question shows no rating prompt, so no answer to one goes out.
+        Game.Instance.ShowPreRateDialog();
+        Assert.DoesNotContain("Rating_Response", Logged(() => GameTests.Tap("Modal_2Button", "Event_Button2")));
+        GameTests.Tap("Modal_1Button", "Event_Button1");
+        Game.Instance.ShowPreRateDialog();
+        GameTests.Tap("Modal_2Button", "Event_Button1");
+        Assert.Contains("[UnityAnalytics] Rating_Response {\"response\":\"not now\"}", Logged(() => GameTests.Tap("UniRate", "UniRateUserWantsToRemind")));
+        GameTests.Quit();
+    }
+
+    [Fact]
     public void AfterTheServiceRefusesForTooManyRequestsLevelLoadsStopUntilTheGameResumes()
     {
         GameTests.NewInstall();

@@ -1,7 +1,9 @@
 // Stand-in for UniRate, the plugin that asks the player to rate the app. It keeps in PlayerPrefs what the plugin
 // keeps (the player rated, or declined, this version) and answers ShouldPromptForRating from that. There is no
 // native alert and no store: the prompt and the store's rating page are written to the log as the device would
-// open them.
+// open them. The prompt's buttons are the plugin's messages to the "UniRate" object, delivered as taps:
+// `UniRate UniRateUserWantsToRate`, `UniRate UniRateUserWantsToRemind`, `UniRate UniRateUserDeclinedPrompt`; only
+// an answer to a shown prompt is reported to the game.
 using UnityEngine;
 
 public class UniRate : MonoBehaviour
@@ -19,7 +21,14 @@ public class UniRate : MonoBehaviour
 
     public event OnUniRateFaildDelegate OnUniRateFaild;
 
+    public delegate void OnUserAnswerDelegate();
+
+    public event OnUserAnswerDelegate OnUserAttemptToRate;
+    public event OnUserAnswerDelegate OnUserWantReminderToRate;
+    public event OnUserAnswerDelegate OnUserDeclinedToRate;
+
     static UniRate s_instance;
+    bool m_prompting;
 
     public static UniRate Instance
     {
@@ -52,6 +61,7 @@ public class UniRate : MonoBehaviour
 
     public void PromptIfNetworkAvailable()
     {
+        m_prompting = true;
         Debug.Log("[UniRate] Rating prompt shown");
     }
 
@@ -62,10 +72,31 @@ public class UniRate : MonoBehaviour
         Debug.Log("[UniRate] Store rating page opened");
     }
 
-    // Sent by the game (SendMessage) when the player declines to rate.
+    // The prompt's "Rate" button: the store's rating page opens.
+    void UniRateUserWantsToRate()
+    {
+        OpenRatePage();
+        Answered(OnUserAttemptToRate);
+    }
+
+    // The prompt's "Not now" button: the plugin asks again later.
+    void UniRateUserWantsToRemind()
+    {
+        Answered(OnUserWantReminderToRate);
+    }
+
+    // The prompt's "No thanks" button; the game sends it too (SendMessage) when the player declines to rate.
     void UniRateUserDeclinedPrompt()
     {
         PlayerPrefs.SetInt(DeclinedKey, 1);
         PlayerPrefs.Save();
+        Answered(OnUserDeclinedToRate);
+    }
+
+    void Answered(OnUserAnswerDelegate answer)
+    {
+        if (m_prompting && answer != null)
+            answer();
+        m_prompting = false;
     }
 }
