@@ -346,6 +346,7 @@ public class EventsTests : IDisposable
         Modal_DailyQuest modal = UI.DailyQuestModal;
         Assert.True(modal.transition.IsShowing);
         Assert.Equal(Quests.GetRequestedItemName(), modal.requestedItemNameLabel.text);
+        Assert.DoesNotContain("Daily_Quest_Giver_Intro", modal.questTextLabel.text);
         Assert.False(modal.giveNowButton.gameObject.activeSelf);
 
         int requested = Quests.GetRequestItemCount();
