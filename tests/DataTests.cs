@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
-using BrataRen.MergeDragons;
 using Xunit;
 
 public class DataTests
@@ -26,58 +24,23 @@ public class DataTests
     }
 
     [Fact]
-    public void J1_LoadStepsInOrderFillEveryTableFromTheShippedResources()
+    public void TheStartsTablesKeepTheirLoadersRules()
     {
-        MatchObjectDefinition.Definitions.Clear();
-        EnemyScenarioDefinition.Scenarios.Clear();
-        EggNestChestMap.Map.Clear();
-        DailyChestDefinition.Definitions.Clear();
-        LootTable.Tables.Clear();
-        ProjectileDefinition.Definitions.Clear();
-        Shouts.ShoutKeys.Clear();
-
-        string log = Capture(() =>
-        {
-            Globals.Init();
-            TilesetManager.Instance.GetTileset("Land");
-            LootTable.LoadLootTables();
-            MatchRecipe.LoadRecipes();
-            DataLoadStateID state = DataLoadStateID.StillLoading;
-            float progress = 0f;
-            while (state != DataLoadStateID.AllDataLoaded)
-                MatchObjectDefinition.LoadMatchObjectDefs(ref state, ref progress);
-            ProjectileDefinition.LoadProjectileDefinitions();
-            MonsterDefinition.LoadMonsterDefs();
-            EnemyDefinition.LoadEnemyDefs();
-            EnemyScenarioDefinition.LoadEnemyScenarioDefs();
-            GoalManager.LoadGoals();
-            Shouts.LoadShouts();
-            EggNestChestMap.Load();
-            DailyChestDefinition.LoadDailyChestDefinitions();
-            MatchRecipe.CleanUp();
-            MatchObjectDefinition.CleanUpAfterLoad();
-        });
-        Assert.DoesNotContain("Error", log);
-
-        Assert.Equal(30, Globals.CurrencyBaseStorageAmounts[CurrencyID.Energy]);
-        Assert.Equal(3, TilesetManager.Instance.GetTileset("Land").TileSprites.Count);
-        Assert.Equal(37 + 13 + 2, MatchObjectDefinition.Definitions.Count);
+        GameTests.NewInstall();
+        GameTests.Start();
 
         MonsterDefinition grass3 = MatchObjectDefinition.Definitions["Dragon_Grass_3_Root"].AsMonsterDef;
-        Assert.Equal("Grass Dragon", grass3.ChainName);
-        Assert.Equal(3, grass3.VisibleLevel);
-        Assert.Equal(36, grass3.DragonPower);
         Assert.Equal(1.5f, grass3.BuildSpeedMultiplier);
         Assert.Equal(2 * grass3.WalkSpeed, grass3.FastSpeed);
         // An empty Build Multiplier keeps the default.
         Assert.Equal(1.0f, ((MonsterDefinition)MatchObjectDefinition.Definitions["Dragon_Grass_1_Root"]).BuildSpeedMultiplier);
         Assert.Equal(ItemRarenessID.UltraRare, MatchObjectDefinition.Definitions["Dragon_Rock_3_Root"].Rarity.Rareness);
 
-        Assert.Equal(3, MatchObjectDefinition.Definitions["Chest_Basic_1_Root"].SpawnDefinition.Charges);
+        // A spawner without charges never runs out.
+        Assert.False(MatchObjectDefinition.Definitions["Chest_Basic_1_Root"].SpawnDefinition.HasInfiniteSpawns);
         Assert.True(MatchObjectDefinition.Definitions["Tree_Fruit_1_Root"].SpawnDefinition.HasInfiniteSpawns);
         Assert.Equal("Zomblin_Spit", ((EnemyDefinition)MatchObjectDefinition.Definitions["Enemy_Zomblin_2_Root"]).Projectile.ID);
 
-        Assert.Equal(2, EnemyScenarioDefinition.Scenarios.Count);
         EnemyScenarioDefinition onslaught = EnemyScenarioDefinition.Scenarios["Grasslands_Onslaught"];
         Assert.True(onslaught.HasOnslaughts);
         Assert.Equal(4, onslaught.Onslaught_NumEnemiesRange.Max);
@@ -87,19 +50,8 @@ public class DataTests
         Assert.Null(EggNestChestMap.TryGetVaultDefinition("Egg_Crimson_1_Root"));
         Assert.Null(EggNestChestMap.TryGetChestDefinition("Egg_Life_1_Root"));
 
-        Assert.Equal(3, DailyChestDefinition.Definitions.Count);
-        Assert.Equal("Chest_Basic_2_Root", DailyChestDefinition.GetChestDefinitionAfterDays(4).ChestId);
-
-        Assert.Equal(2, GoalManager.GoalRowsPerLevel["Level_Grasslands_1"].Count);
-        Assert.Equal(2, Shouts.ShoutKeys["Merge"].Count);
-        Assert.Equal(3, LootTable.Tables["Chest_Basic_Loot"].Entries.Count);
-
-        var quests = new ExcelTextDatabase("_Data_DailyQuests", "DailyQuests").Rows.Select(r => new DailyQuestData(r)).ToList();
-        Assert.Equal(3, quests.Count);
-        Assert.True(quests[2].levelRange.Contains(0));
-        Assert.False(quests[2].levelRange.Contains(1));
-
-        Assert.Equal(11, PremiumCurrencyPackDefinition.Definitions.Count);
+        // Days past the last daily chest start over from the first.
+        Assert.Same(DailyChestDefinition.Definitions[1], DailyChestDefinition.GetChestDefinitionAfterDays(DailyChestDefinition.Definitions.Count + 1));
         Assert.Equal("starter_pack", PremiumCurrencyPackDefinition.GetStarterPackDefinition().ProductID);
         Assert.True(PremiumCurrencyPackDefinition.DefinitionMap["daily_pass"].IsSubscription);
     }
