@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Fog over a rectangle of board cells. Nothing can be put on fogged cells; the fog lifts when
-/// its goal is complete or, for premium land, when the land is bought.
+/// its goal is complete or, for premium land on sale, when the land is bought (its goal only
+/// opens the sale).
 /// </summary>
 public class Component_FogArea : MonoBehaviour
 {
@@ -24,15 +25,31 @@ public class Component_FogArea : MonoBehaviour
 
     bool m_unfogged;
 
+    /// <summary>
+    /// Premium land while it is on sale; land that is not is plain fog.
+    /// </summary>
+    bool IsForSale { get { return m_premiumLandId != string.Empty && FogMap.IsPremiumLandOffered( m_premiumLandId ); } }
+
+    bool IsGoalComplete { get { return m_fogGoal != null && m_fogGoal.Complete; } }
+
+    bool IsBought {
+        get {
+            if( m_premiumLandId == string.Empty ) { return false; }
+            return ShopSaveManager.HardCoinEverPurchased( m_premiumLandId == FogMap.k_premiumLandID ? PremiumCurrencyPackDefinition.GetPremiumLandDefinition() : PremiumCurrencyPackDefinition.GetPremiumLand2Definition() );
+        }
+    }
+
     void Start()
     {
         Singleton<Board>.Instance.m_fogMap.FogAreas.Add( this );
         SetFogged( true );
+        // Fog lifted or land bought before this visit stays lifted, without telling it again.
+        if( IsBought || ( IsGoalComplete && !IsForSale ) ) { Unfog( false ); }
     }
 
     void Update()
     {
-        if( m_fogGoal != null && m_fogGoal.Complete ) { Unfog(); }
+        if( IsGoalComplete && !IsForSale ) { Unfog(); }
     }
 
     /// <summary>
@@ -40,12 +57,18 @@ public class Component_FogArea : MonoBehaviour
     /// </summary>
     public void Unfog()
     {
+        Unfog( true );
+    }
+
+    void Unfog( bool tell )
+    {
         if( m_unfogged ) { return; }
         m_unfogged = true;
 
         SetFogged( false );
         Singleton<Board>.Instance.m_fogMap.FogAreas.Remove( this );
         Destroy( gameObject );
+        if( tell && Game.InAHomeArea ) { UnityCustomEventSender.MatchDragons_Home_Unfog( name ); }
     }
 
     void SetFogged( bool fogged )
@@ -63,8 +86,8 @@ public class Component_FogArea : MonoBehaviour
     /// </summary>
     void OnMouseUpAsButton()
     {
-        if( m_premiumLandId != string.Empty ) {
-            Singleton<InLevel_UIEventHandler>.Instance.TryShowPremiumLandFogGoalInfoPanel( m_fogGoal != null && m_fogGoal.Complete, m_premiumLandId );
+        if( IsForSale ) {
+            Singleton<InLevel_UIEventHandler>.Instance.TryShowPremiumLandFogGoalInfoPanel( IsGoalComplete, m_premiumLandId );
         } else if( m_fogGoal != null ) {
             Singleton<InLevel_UIEventHandler>.Instance.TryShowFogGoalInfoPanel( this );
         }

@@ -89,7 +89,8 @@ public class Currencies
     }
 
     /// <summary>
-    /// Takes the amount; more than the player holds is reported and takes nothing.
+    /// Takes the amount; more than the player holds is reported and takes nothing. Gems taken
+    /// count in the player's metrics.
     /// </summary>
     public static void Charge( CurrencyID currency, int amount )
     {
@@ -98,6 +99,7 @@ public class Currencies
             return;
         }
         CurrencyAmounts[currency] -= amount;
+        if( currency == CurrencyID.Premium ) { InnerMetrics.GemsSpent += amount; }
         UpdateEnergy();
     }
 

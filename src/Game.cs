@@ -758,6 +758,7 @@ public class Game : MonoBehaviour
             m_mostRecentHomeID = CurrentLevel.Data.LevelID;
             GoalManager.HomeLoaded_RefreshHaveObjectGoals();
             GGAlarmClockManager.OnEnterHome();
+            BundleManager.OnEnterHome();
             DailyQuestManager.OnEnterCamp();
         }
 

@@ -62,10 +62,18 @@ public partial class GoalManager
         return child;
     }
 
+    /// <summary>
+    /// The level's star goals and its fog goals, which move on alike.
+    /// </summary>
     static List<Goal> CurrentGoals {
         get {
             Level level = Game.Instance != null ? Game.Instance.CurrentLevel : null;
-            return level != null ? level.Data.ActiveStarGoals : new List<Goal>();
+            List<Goal> goals = new List<Goal>();
+            if( level != null ) {
+                goals.AddRange( level.Data.ActiveStarGoals );
+                goals.AddRange( Singleton<Board>.Instance.m_fogMap.FogGoals );
+            }
+            return goals;
         }
     }
 

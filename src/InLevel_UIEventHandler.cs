@@ -1027,8 +1027,8 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
 	public bool SupportsGoal( int goalUIIndex )
 	{
 		// True when uiIndex is within the goal button array. With 3 buttons, indices 0 to 2 are
-		// supported. Negative indices also pass this check.
-		if( GoalButtons_Empty.Length >= goalUIIndex + 1 )
+		// supported; a goal without a button (a fog goal's -1) is not.
+		if( goalUIIndex >= 0 && GoalButtons_Empty.Length >= goalUIIndex + 1 )
 		{
 			return true;
 		}

@@ -253,6 +253,7 @@ public class Level
             }
         }
         foreach( Goal goal in Data.ActiveStarGoals ) { data.m_goalsData.Add( goal.GetSaveDataObject() ); }
+        foreach( Goal goal in Singleton<Board>.Instance.m_fogMap.FogGoals ) { data.m_goalsData.Add( goal.GetSaveDataObject() ); }
         return data;
     }
 
@@ -262,7 +263,7 @@ public class Level
         Singleton<Board>.Instance.SetHealedCellsFromString( save.m_healedCells );
         foreach( SaveData_DrawnObject drawnData in save.m_drawnObjectsData ) { DrawnObject.CreateFromSaveData( drawnData ); }
         foreach( SaveData_Goal goalData in save.m_goalsData ) {
-            Goal goal = Data.ActiveStarGoals.Find( g => g.m_localID == goalData.m_localID );
+            Goal goal = Data.ActiveStarGoals.Find( g => g.m_localID == goalData.m_localID ) ?? Singleton<Board>.Instance.m_fogMap.FogGoals.Find( g => g.m_localID == goalData.m_localID );
             if( goal != null ) { goal.LoadFromSaveData( goalData ); }
         }
     }

@@ -285,6 +285,56 @@ public class EventsTests : IDisposable
     }
 
     [Fact]
+    public void TheMapsEventButtonOpensTheLiveEventWhoseEnterTakesThePlayerIn()
+    {
+        StartWithEvent();
+        ToMap();
+        WorldMap_UIEventHandler map = Singleton<WorldMap_UIEventHandler>.Instance;
+        Assert.True(map.EventButton.gameObject.activeSelf);
+        GameTests.Tap(map.EventButton.gameObject, "EventButtonClicked");
+        Assert.True(map.LiveEventModal.gameObject.activeSelf);
+        Assert.Equal("0/10", map.LiveEventModal.m_tierPointsLabel.text);
+        Send(map.LiveEventModal, "Event_Enter");
+        GameTests.RunUntil(() => Game.InLevelOrHome && Game.Instance.CurrentLevel.ID == k_eventLevel);
+    }
+
+    [Fact]
+    public void TheGachaSpinsFreeWhenDueElseForEventCurrency_TheWheelsStopOnThePrizeWhichIsGiven()
+    {
+        GGEventManager events = StartWithEvent();
+        Enter(k_eventLevel);
+        string[] prizes = events.GetCurrentEvent().GetRewardsIds();
+        Func<int> prizesWon = () => prizes.Sum(BringHome);
+        Send(UI, "OpenGacha");
+        Component_NGUI_Gacha gacha = UI.GachaShop;
+        Assert.Equal("0", gacha.m_spinCostLabel.text);
+        int won = prizesWon();
+
+        // The free spin: every wheel turns, the prize's alone stops on its glowing face.
+        Send(gacha, "Event_Spin");
+        Component_NGUI_LiveEvent_RewardDisc_Slot[] wheels = gacha.GetComponentsInChildren<Component_NGUI_LiveEvent_RewardDisc_Slot>();
+        Assert.Equal(prizes.Length, wheels.Length);
+        PlayerLoop.RunFrames(2);
+        Assert.All(wheels, w => Assert.True(w.BlurredNumbers.gameObject.activeSelf));
+        GameTests.RunUntil(() => prizesWon() > won, 300);
+        Component_NGUI_LiveEvent_RewardDisc_Slot prize = wheels.Single(w => w.FrameGlow.activeSelf);
+        Assert.Equal(won + 1, prizesWon());
+        Assert.Equal(0, events.GetCurrentEventCurrency());
+        Assert.Equal("100", gacha.m_spinCostLabel.text);
+
+        // Not free again yet, and too little currency: nothing turns.
+        Send(gacha, "Event_Spin");
+        PlayerLoop.RunFrames(2);
+        Assert.False(prize.BlurredNumbers.gameObject.activeSelf);
+
+        events.RecieveEventCurrency(130);
+        won = prizesWon();
+        Send(gacha, "Event_Spin");
+        Assert.Equal(30, events.GetCurrentEventCurrency());
+        GameTests.RunUntil(() => prizesWon() > won, 300);
+    }
+
+    [Fact]
     public void ARewardDiscCallsBackAndTheSlotWheelSpinsToItsNumberThenCallsBack()
     {
         GameTests.NewInstall();

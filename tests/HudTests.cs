@@ -142,13 +142,38 @@ public class HudTests
         GameTests.Quit();
     }
 
+    static bool Fogged(int x, int y)
+    {
+        return Singleton<Board>.Instance.GetCell(x, y).Fogged;
+    }
+
     [Fact]
-    public void InCampTheStarTallyCountsDoneGoals_AFogTapShowsItsGoalOnce_APremiumLandShowsItsOffer()
+    public void InCampTheStarTallyCountsDoneGoals_AFogGoalDoneByPlayLiftsItsFog_APremiumLandOnSaleOnlyOpensItsSale()
+    {
+        // The first premium land is on sale, the second not; no bundle is.
+        Context.GetInstance().PutData("mdsettingsctx", "sttg/premiumlandenabled", true, true);
+        Context.GetInstance().PutData("mdsettingsctx", "sttg/premiumland2state", 0, true);
+        Context.GetInstance().RemoveData("mdsettingsctx", "sttg/timedchestbundlesenabled");
+        try
+        {
+            InCampPlay();
+        }
+        finally
+        {
+            Context.GetInstance().RemoveData("mdsettingsctx", "sttg/premiumlandenabled");
+            Context.GetInstance().RemoveData("mdsettingsctx", "sttg/premiumland2state");
+        }
+    }
+
+    static void InCampPlay()
     {
         StartIn("Level_Home");
+        Assert.False(UI.ModalTimedBundle.transitioner.IsShowing);
         Assert.False(UI.StarTally_Obj.activeSelf);
         Gems = 15;
+        int spent = BrataRen.MergeDragons.InnerMetrics.GemsSpent;
         Skip(0);
+        Assert.Equal(spent + 15, BrataRen.MergeDragons.InnerMetrics.GemsSpent);
         PlayerLoop.RunFrames(200);
         Assert.Equal("1", UI.StarTally_Label.text);
         Tap(UI.gameObject, "StarTallyTapped");
@@ -163,11 +188,43 @@ public class HudTests
         UI.FogGoals_ObjectiveCount.text = "as shown";
         Tap(GameObject.Find("FogArea_0"), "OnMouseUpAsButton");
         Assert.Equal("as shown", UI.FogGoals_ObjectiveCount.text);
+        Tap(UI.gameObject, "FogGoalInfoPanelClicked");
 
         Tap(GameObject.Find("FogArea_1"), "OnMouseUpAsButton");
         Component_NGUI_PremiumLand premium = UI.FogGoals_PremiumLand_InfoPanel.GetComponent<Component_NGUI_PremiumLand>();
         Assert.True(premium.gameObject.activeSelf);
         Assert.False(premium.PurchaseButton.isEnabled);
+        Tap(premium.gameObject, "Event_HidePressed");
+
+        // Play: the dragon book merges the camp's five dragons into two of the next, which every fog goal asks for.
+        var console = new System.IO.StringWriter();
+        System.IO.TextWriter original = System.Console.Out;
+        System.Console.SetOut(console);
+        try
+        {
+            Tap(GameObject.Find("Obj_DragonBookButton"), "Open");
+            Tap(GameObject.Find("ScrollItem_Dragon_Crimson_1_Root"), "Event_MergeButtonClicked");
+            Tap(GameObject.Find("Modal_2Button"), "Event_Button1");
+            PlayerLoop.RunFrame();
+        }
+        finally { System.Console.SetOut(original); }
+        Assert.Null(GameObject.Find("FogArea_0"));
+        Assert.False(Fogged(0, 8));
+        Assert.Contains("[UnityAnalytics] Unfog_Home {\"fog_id\":\"FogArea_0\"", console.ToString());
+        Assert.Null(GameObject.Find("FogArea_2"));
+        Assert.True(Fogged(8, 8));
+        Tap(GameObject.Find("FogArea_1"), "OnMouseUpAsButton");
+        Assert.True(premium.PurchaseButton.isEnabled);
+        Tap(premium.gameObject, "Event_PurchaseButtonPressed");
+        Assert.True(Fogged(8, 8));
+
+        // The goals are saved with the camp.
+        UI.Event_WorldMapButtonClicked();
+        GameTests.RunUntil(() => Game.InWorld);
+        Enter("Level_Home");
+        PlayerLoop.RunFrame();
+        Assert.False(Fogged(0, 8));
+        Assert.True(Fogged(8, 8));
         GameTests.Quit();
     }
 

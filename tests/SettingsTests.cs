@@ -139,9 +139,12 @@ public class SettingsTests
     }
 
     [Fact]
-    public void RestoreAsksTheStore_ContactUsOpensHelpWithThePlayersData_HintsAndEmailOpenTheirLinks()
+    public void RestoreGivesBackWhatTheStoreRecordedOnce_ContactUsOpensHelpWithThePlayersData_HintsAndEmailOpenTheirLinks()
     {
-        GameTests.NewInstall();
+        string dir = GameTests.NewInstall();
+        // A new process holds no purchases until its save is read.
+        InnerMetrics.NumPurchasesMade = 0;
+        InnerMetrics.GemsPurchased = 0;
         GameTests.Start();
         Modal_Settings settings = Open();
         TextWriter original = Console.Out;
@@ -149,14 +152,12 @@ public class SettingsTests
         Console.SetOut(console);
         try
         {
-            Tap(settings, "Event_RestorePurchasesButtonPressed");
-            Answer("Modal_2Button", "Restore Purchases", "Event_Button1");
-            Answer("Modal_1Button", "Restore Failed", "Event_Button1");
+            // The store recorded nothing bought, paid switch or not: the restore goes through and restores nothing.
             Billing.SetPaid(true);
-            Open();
             Tap(settings, "Event_RestorePurchasesButtonPressed");
             Answer("Modal_2Button", "Restore Purchases", "Event_Button1");
             Answer("Modal_1Button", "Purchases Restored", "Event_Button1");
+            Assert.Equal(0, Currencies.GetCurrencyAmount(CurrencyID.Premium));
 
             Open();
             Tap(settings, "Event_ContactUsTapped");
@@ -166,12 +167,24 @@ public class SettingsTests
             Open();
             Tap(settings, "Event_EmailDeveloperTapped");
             Answer("Modal_2Button", "Email the Developers", "Event_Button1");
+
+            // The store's record of a pack sold once, which the game has lost, comes back once.
+            File.WriteAllText(Path.Combine(dir, "Store.txt"), "gems_once\n");
+            for (int i = 0; i < 2; i++)
+            {
+                Open();
+                Tap(settings, "Event_RestorePurchasesButtonPressed");
+                Answer("Modal_2Button", "Restore Purchases", "Event_Button1");
+                Answer("Modal_1Button", "Purchases Restored", "Event_Button1");
+                Assert.Equal(400, Currencies.GetCurrencyAmount(CurrencyID.Premium));
+            }
         }
         finally
         {
             Console.SetOut(original);
             Billing.SetPaid(false);
             InnerMetrics.GemsPurchased = 0;
+            InnerMetrics.NumPurchasesMade = 0;
             GameTests.Quit();
         }
         string log = console.ToString();

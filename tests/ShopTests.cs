@@ -10,8 +10,9 @@ public class ShopTests
 {
     static InLevel_UIEventHandler UI { get { return InLevel_UIEventHandler.Instance; } }
 
-    /// <summary>A new install started in a level or camp. The statics a new process would not hold are cleared.</summary>
-    static void StartIn(string levelID)
+    /// <summary>A new install, whose A/B answer holds the flags given, started in a level or camp. The statics a new
+    /// process would not hold are cleared.</summary>
+    static void StartIn(string levelID, string abConfig = null)
     {
         PermaCostIncManager.PermaIncrements.Clear();
         DailyPass.Instance = null;
@@ -19,11 +20,25 @@ public class ShopTests
         Component_NGUI_ShopMenu.MenuItemDefinitionsPerTag.Clear();
         Component_NGUI_BuildMenu.SceneChangeCleanup();
         Component_NGUI_BuildMenu.MenuItemDefinitions.Clear();
-        GameTests.NewInstall();
+        string dir = GameTests.NewInstall();
+        if (abConfig != null)
+            System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "GameBackend.json"), "{\"abTest\":{\"test\":\"t\",\"variant\":\"v\",\"config\":{" + abConfig + "}}}");
         GameTests.Start();
+        Enter(levelID);
+    }
+
+    static void Enter(string levelID)
+    {
         Game.Instance.LoadLevel(levelID);
-        GameTests.RunUntil(() => Game.Instance.CurrentLevel != null && Game.Instance.CurrentLevel.State == LevelStateID.Playing);
+        GameTests.RunUntil(() => Game.InLevelOrHome && Game.Instance.CurrentLevel.ID == levelID && Game.Instance.CurrentLevel.State == LevelStateID.Playing);
         PlayerLoop.RunFrame();
+    }
+
+    /// <summary>The offers' A/B flags, kept by the shared settings context until removed.</summary>
+    static void ForgetOfferFlags()
+    {
+        foreach (string key in new[] { "sttg/premiumlandenabled", "sttg/premiumland2state", "sttg/timedchestbundlesenabled", "sttg/starterpackenabled" })
+            Context.GetInstance().RemoveData("mdsettingsctx", key);
     }
 
     static string Modal(string name)
@@ -192,6 +207,10 @@ public class ShopTests
         Tap("Modal_1Button", "Event_Button1");
 
         Billing.SetPaid(true);
+        int purchases = InnerMetrics.NumPurchasesMade;
+        var console = new System.IO.StringWriter();
+        System.IO.TextWriter original = System.Console.Out;
+        System.Console.SetOut(console);
         try
         {
             Tap("Bar_Premium", "Event_Tapped");
@@ -199,9 +218,11 @@ public class ShopTests
         }
         finally
         {
+            System.Console.SetOut(original);
             Billing.SetPaid(false);
         }
         Assert.Equal(400, Amount(CurrencyID.Premium));
+        Assert.Contains("[UnityAnalytics] Num_Purchases {\"purchase_number\":" + (purchases + 1) + ",\"gems_bought\":400}", console.ToString());
         Tap("Bar_Premium", "Event_Tapped");
         Assert.True(rows[2].m_soldOut.activeSelf);
         Assert.False(rows[2].m_button.isEnabled);
@@ -238,34 +259,56 @@ public class ShopTests
     }
 
     [Fact]
-    public void PremiumLandAndTimedBundle_SellThroughBilling_ABundleTimerUnderAMinuteShowsSecondsAlone()
+    public void InTheCampTheTimedBundleIsOffered_UnpaidBuysGiveNothing_PaidTheLandOpensAndTheBundlesItemsArrive()
     {
-        StartIn("Level_Grasslands_1");
-        UI.TryShowPremiumLandFogGoalInfoPanel(true, "premium_land");
-        Assert.Equal("$4.99", UI.FogGoals_PremiumLand_InfoPanel.GetComponent<Component_NGUI_PremiumLand>().PriceText.text);
-        Tap("FogGoals_PremiumLand_InfoPanel", "Event_PurchaseButtonPressed");
-        Assert.False(UI.FogGoals_PremiumLand_InfoPanel.activeSelf);
-        Assert.Equal(k_purchaseFailed, Modal("Modal_1Button"));
-        Tap("Modal_1Button", "Event_Button1");
+        ForgetOfferFlags();
+        try
+        {
+            StartIn("Level_Home", "\"pl_enabled\":true,\"timed_bundle_chests_enabled\":true");
+            var bundle = UI.ModalTimedBundle;
+            Assert.True(bundle.transitioner.IsShowing);
+            Assert.Equal(MatchObjectDefinition.Definitions["Chest_Victory_2_Root"].Name + " x2", bundle.names[0].text);
+            Assert.Equal("$3.99", bundle.buttonLabel.text);
+            GGServices.GetTimerManager().StartTimer("timed_bundle_chest_1", 30);
+            PlayerLoop.RunFrame();
+            Assert.Equal("30s", bundle.timer.text);
 
-        // The scene wired one name label and icon into the bundle modal.
-        var modal = UI.ModalTimedBundle;
-        modal.names.Add(new GameObject("name").AddComponent<UILabel>());
-        modal.drawnObjectIcons.Add(new GameObject("icon").AddComponent<Component_NGUI_DrawnObjectIcon>());
-        var bundle = new BundleData { ID = "timed_bundle_chest_1" };
-        bundle.BundleItems.Add(new BundleItem { BundleItemID = "Chest_Victory_1_Root" });
-        bundle.BundleItems.Add(new BundleItem { BundleItemID = "Chest_Victory_1_Root" });
-        GGServices.GetTimerManager().StartTimer("timed_bundle_chest_1", 30);
-        UI.ShowTimedBundle(bundle);
-        PlayerLoop.RunFrame();
-        Assert.Equal("Victory Chest x2", modal.names[0].text);
-        Assert.Equal("$3.99", modal.buttonLabel.text);
-        Assert.Equal("30s", modal.timer.text);
+            // The land's goal done, a tap on the land offers it.
+            DrawnObject.Create("Dragon_Crimson_2_Root");
+            Tap("FogArea_1", "OnMouseUpAsButton");
+            Assert.Equal("$4.99", UI.FogGoals_PremiumLand_InfoPanel.GetComponent<Component_NGUI_PremiumLand>().PriceText.text);
+            Tap("FogGoals_PremiumLand_InfoPanel", "Event_PurchaseButtonPressed");
+            Assert.Equal(k_purchaseFailed, Modal("Modal_1Button"));
+            Tap("Modal_1Button", "Event_Button1");
+            Tap("ModalTimedBundle", "OnPurchase");
+            Assert.False(bundle.transitioner.IsShowing);
+            Assert.Equal(k_purchaseFailed, Modal("Modal_1Button"));
+            Tap("Modal_1Button", "Event_Button1");
+            Assert.NotNull(GameObject.Find("FogArea_1"));
+            Assert.Empty(OnBoard("Chest_Victory_2_Root"));
 
-        modal.OnPurchase();
-        Assert.False(modal.transitioner.IsShowing);
-        Assert.Equal(k_purchaseFailed, Modal("Modal_1Button"));
-        Assert.Empty(OnBoard("Chest_Victory_1_Root"));
+            Billing.SetPaid(true);
+            InnerMetrics.MostRecentSpend = null;
+            Tap("FogArea_1", "OnMouseUpAsButton");
+            Tap("FogGoals_PremiumLand_InfoPanel", "Event_PurchaseButtonPressed");
+            Assert.Null(GameObject.Find("FogArea_1"));
+            Assert.False(Singleton<Board>.Instance.GetCell(8, 8).Fogged);
+            Assert.NotNull(InnerMetrics.MostRecentSpend);
+
+            // The next visit: the land stays open and the bundle is offered again.
+            UI.Event_WorldMapButtonClicked();
+            GameTests.RunUntil(() => Game.InWorld);
+            Enter("Level_Home");
+            Assert.Null(GameObject.Find("FogArea_1"));
+            Tap("ModalTimedBundle", "OnPurchase");
+            Assert.Equal(2, OnBoard("Chest_Victory_2_Root").Length);
+            Assert.Equal(0, Amount(CurrencyID.Premium));
+        }
+        finally
+        {
+            Billing.SetPaid(false);
+            ForgetOfferFlags();
+        }
     }
 
     [Fact]

@@ -14,23 +14,6 @@ using BrataRen.Framework.Services.GameBackend.PushNotification;
 
 namespace BrataRen.Framework.Services.GameBackend
 {
-    public interface IGameBackendService : IProvider
-    {
-        bool IsAvailable { get; }
-        bool IsAuthenticated { get; }
-        void AddListener(GameBackendServiceEvent eventType, Action listener);
-        void RemoveListener(GameBackendServiceEvent eventType, Action listener);
-        void Authenticate(Action onSuccess, Action<GameBackendServiceException> onError);
-        void IsPlayerActive(Action<bool, string> onSuccess, Action<GameBackendServiceException> onError);
-        void SyncDataWithFacebookAuth(string accessToken, Action<Dictionary<string, string>> onSuccess, Action<GameBackendServiceException> onError);
-        void SetData(string key, string value, Action onSuccess, Action<GameBackendServiceException> onError);
-        void GetData(string key, Action<string, string> onSuccess, Action<GameBackendServiceException> onError);
-        void GetServerTime(Action<DateTime> onSuccess, Action<GameBackendServiceException> onError);
-        PushNotificationBackendService GetPushNotificationService();
-        LiveEventBackendService GetLiveEventBackendService();
-        CommonBackendSubService GetCommonBackendSubService();
-    }
-
     public class GameBackendService : IGameBackendService
     {
         const string k_contextName = "Context_GameBackend";

@@ -535,6 +535,54 @@ namespace BrataRen.MergeDragons
 			}
 		}
 
+		#region Gacha
+
+		/// <summary>
+		/// A free gacha spin is due a day (server time) after the last one; the first is free.
+		/// </summary>
+		private const long k_secondsBetweenFreeGachas = 24 * 60 * 60;
+
+		private long GetServerTimeSeconds()
+		{
+			DateTime current_time = DateTime.UtcNow.AddSeconds(GGServices.GetTimerManager().RemoteLocalTimeDelta);
+			return (long)(current_time - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+		}
+
+		public bool IsFreeGachaDue()
+		{
+			return GetServerTimeSeconds() - currentEventSaveData.m_timeOfLastFreeGacha >= k_secondsBetweenFreeGachas;
+		}
+
+		/// <summary>
+		/// Pays for a gacha spin: free when the free spin is due, otherwise with the event
+		/// currency. With too little currency nothing is taken and false comes back.
+		/// </summary>
+		public bool PayForGachaSpin(int cost)
+		{
+			if (IsFreeGachaDue())
+				currentEventSaveData.m_timeOfLastFreeGacha = GetServerTimeSeconds();
+			else if (GetCurrentEventCurrency() >= cost)
+				currentEventSaveData.m_eventProgress -= cost;
+			else
+				return false;
+
+			SaveLoad.SavePlayerData();
+			RefreshEventUI();
+			return true;
+		}
+
+		/// <summary>
+		/// The prize, one of the event's tier rewards, goes home with the player as the tier
+		/// rewards won on the event level do.
+		/// </summary>
+		public void GiveGachaPrize(string prizeId)
+		{
+			SaveLoad.AddItemToSavedBringHomeRewards(prizeId);
+			Singleton<AudioManager>.Instance.Play(Singleton<AudioManager>.Instance.SFX_Moon_RewardObtained, 1f);
+		}
+
+		#endregion
+
 		public string GetUniqueEventIdForTimedOffer()
 		{
 			// Each event level gets its own purchase record, so buying one event's offer does not

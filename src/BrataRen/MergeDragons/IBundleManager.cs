@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using BrataRen.Framework.Services;
 
 namespace BrataRen.MergeDragons
@@ -8,10 +9,15 @@ namespace BrataRen.MergeDragons
     public interface IBundleManager : IProvider
     {
         /// <summary>
-        /// Reads the offers' settings again; call it after they change.
+        /// Reads the offers' settings and the bundles again; call it after the settings change.
         /// </summary>
         void RefreshBundleData();
 
         bool IsBundleEnabled(string i_bundleId);
+
+        /// <summary>
+        /// Every bundle with the items it gives, in the bundle sheet's order.
+        /// </summary>
+        List<BundleData> GetBundles();
     }
 }

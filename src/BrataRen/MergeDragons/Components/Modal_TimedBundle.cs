@@ -22,11 +22,32 @@ namespace BrataRen.MergeDragons.Components
         Dictionary<string, int> itemsAndQuantity;
         string bundleId;
 
+        /// <summary>
+        /// The kinds of item a bundle may give, each with its name label and icon in the popup.
+        /// </summary>
+        const int k_itemSlots = 3;
+
         public void Awake()
         {
+            // As the scene held it: the popup is its own transition, hidden until shown, with a
+            // slot for each kind of item.
+            transitioner = gameObject.AddComponent<Component_NGUI_UITransition>();
+            for (int i = names.Count; i < k_itemSlots; i++)
+            {
+                names.Add(Slot<UILabel>("Name_" + i));
+                drawnObjectIcons.Add(Slot<Component_NGUI_DrawnObjectIcon>("Icon_" + i));
+            }
+
             // Passes an empty argument to the localized time-left format, so the header keeps its
             // wording and the countdown goes in the separate timer label.
             timerLabel.text = string.Format(ScriptLocalization.Script.Daily_Quest__Giver_UI_TimeLeft, string.Empty);
+        }
+
+        T Slot<T>(string name) where T : Component
+        {
+            GameObject slot = new GameObject(name);
+            slot.transform.SetParent(transform, false);
+            return slot.AddComponent<T>();
         }
 
         public void Hide()
