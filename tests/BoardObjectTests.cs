@@ -80,6 +80,7 @@ public class BoardObjectTests
         GameTests.RunUntil(() => Game.GameState == GameStateID.WorldMap);
         EnterLevel();
         nest = Only("Chest_Egg_Grass_Root");
+        Assert.Equal(new[] { true, false }, nest.GetComponent<Component_Nest>().m_eggGameObjectRenderers.Select(e => e.activeSelf));
         PlayerLoop.RunFrames(300);
         Assert.Null(nest.transform.Find("ParticlesToRemove"));
         Assert.Single(Enemy.Enemies);

@@ -66,10 +66,12 @@ public class DragonBookTests
         Tap("ScrollItem_Dragon_Crimson_1_Root", "Event_MergeButtonClicked");
         Assert.Equal("Merge 5 Crimson Dragons?", GameObject.Find("Modal_2Button").GetComponent<GuiModal>().Label_Body.text);
         Assert.Equal(5, Count("Dragon_Crimson_1_Root"));
+        Assert.Equal("1", Singleton<InLevel_UIEventHandler>.Instance.Label_DragonBook_PipCount.text);
         Tap("Modal_2Button", "Event_Button1");
         Assert.Equal(0, Count("Dragon_Crimson_1_Root"));
         Assert.Equal(2, Count("Dragon_Crimson_2_Root"));
         Assert.False(Book.gameObject.activeSelf);
+        Assert.False(Singleton<InLevel_UIEventHandler>.Instance.DragonBook_Pip.activeSelf);
 
         Tap("Obj_DragonBookButton", "Open");
         rows = Book.GetComponentsInChildren<ScrollItem_DragonBookDragon>();

@@ -210,7 +210,10 @@ public class EventsTests : IDisposable
         Enter(k_eventLevel);
         int eggs = BringHome("Egg_Grass_1_Root"), chests = BringHome("Chest_Basic_1_Root");
 
-        List<MatchObjectDefinition> rewards = events.RecieveEventCurrency(30);
+        // A tap collects the event's currency object for the event.
+        GameTests.Tap(Singleton<Board>.Instance.GetCell(0, 0).Meta.Occupant.gameObject, "OnMouseUpAsButton");
+        Assert.Equal(5, events.GetCurrentEventCurrency());
+        List<MatchObjectDefinition> rewards = events.RecieveEventCurrency(25);
         Assert.Equal(new[] { "Egg_Grass_1_Root", "Chest_Basic_1_Root" }, rewards.Select(d => d.PrefabName));
         Assert.Equal("5/25", UI.EventProgressBar.m_tierPointsLabel.text);
         Assert.Equal("2", UI.EventProgressBar.m_tiersReachedLabel.text);

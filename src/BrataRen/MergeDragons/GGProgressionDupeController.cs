@@ -19,7 +19,8 @@ namespace BrataRen.MergeDragons
 
         /// <summary>
         /// An object made for the first time is offered again: a glass case holding it lands in the
-        /// free cell nearest where it was made, its offer timer running. Nothing is offered for an
+        /// free cell nearest where it was made, its offer timer running, and a tap on it opens the
+        /// offer while the timer runs. Nothing is offered for an
         /// object with no dupe cost, or when no cell is free.
         /// </summary>
         public void TryOfferDupe(MatchObjectDefinition item, Vector3 madeAt)
@@ -30,6 +31,8 @@ namespace BrataRen.MergeDragons
             }
 
             DrawnObject glassCase = DrawnObject.CreateAtPointAndSwoopToFreeCell(GetPrefabForWidthAndHeight(item, false), madeAt);
+            // Dead land does not keep the player from the offer.
+            glassCase.MakeImmuneToDeathOnCreation = true;
             Component_NGUI_DrawnObjectIcon inside = glassCase.ObjContainer.GetComponent<Component_NGUI_DrawnObjectIcon>();
             glassCase.ObjContainer.m_object = DrawnObject.CreateIcon_ForNGUI(item.Prefab, inside, false).gameObject;
             GGServices.GetTimerManager().StartTimer(GetTimerId(glassCase), k_offerSeconds);

@@ -1,0 +1,161 @@
+using System.Linq;
+using BrataRen.Framework.Context;
+using BrataRen.Framework.Services;
+using BrataRen.MergeDragons;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Play on the board (J27): drag and merge, score, collecting by a tap, the camera's pan, the glass case.</summary>
+public class BoardPlayTests
+{
+    /// <summary>A new install, in a new process, in the level given.</summary>
+    static void StartIn(string levelID)
+    {
+        GameTests.NewInstall();
+        Context.GetInstance().RemoveData("mdsettingsctx", "sttg/challengelevelsenabled");
+        GameTests.Start();
+        Game.Instance.LoadLevel(levelID);
+        GameTests.RunUntil(() => Game.InLevelOrHome && Game.Instance.CurrentLevel.State == LevelStateID.Playing);
+        Game.Instance.ScrollLockActive = true;
+    }
+
+    static Vector3 Screen(int x, int y)
+    {
+        return CameraManager.Camera.WorldToScreenPoint(new Vector3((x + 0.5f) * Board.k_cellSize, (y + 0.5f) * Board.k_cellSize, 0f));
+    }
+
+    /// <summary>A finger's drag as run/ delivers it: pressed on what stands in the first cell (or on empty board), moved to the second over ten frames, lifted.</summary>
+    static void Drag(int fromX, int fromY, int toX, int toY)
+    {
+        DrawnObject pressed = Singleton<Board>.Instance.GetCell(fromX, fromY).Meta.Occupant;
+        Vector3 start = Screen(fromX, fromY), end = Screen(toX, toY);
+        Input.SetMouse(start, true);
+        pressed?.SendMessage("OnMouseDown");
+        PlayerLoop.RunFrame();
+        for (int i = 1; i <= 10; i++)
+        {
+            Input.SetMouse(start + (end - start) * (i / 10f), true);
+            PlayerLoop.RunFrame();
+        }
+        Input.SetMouse(end, false);
+        pressed?.SendMessage("OnMouseUp");
+        pressed?.SendMessage("OnMouseUpAsButton");
+        PlayerLoop.RunFrames(60);
+    }
+
+    static string At(int x, int y)
+    {
+        DrawnObject occupant = Singleton<Board>.Instance.GetCell(x, y).Meta.Occupant;
+        return occupant == null || occupant.IsDying() ? null : occupant.Definition.PrefabName;
+    }
+
+    static DrawnObject Put(string prefabName, int x, int y)
+    {
+        return DrawnObject.Create(PrefabDB.GetPrefab(prefabName), Singleton<Board>.Instance.GetCell(x, y).Meta, 0f);
+    }
+
+    [Fact]
+    public void J27_DraggingAFlowerToTwoAlikeMergesThemTheMadeFlowerWinsTheLevelAndItsScoreIsKept()
+    {
+        StartIn("Level_Meadow_1");
+        Drag(3, 0, 2, 0);
+
+        Assert.Equal(new string[] { null, null, "Life_Flower_2_Root", null }, new[] { At(0, 0), At(1, 0), At(2, 0), At(3, 0) });
+        Level level = Game.Instance.CurrentLevel;
+        Assert.Equal(LevelStateID.Complete, level.State);
+        Assert.Contains(level.Score, new[] { 18, 36 });
+        Assert.Equal(level.Score, level.Data.HighScore);
+        Assert.Equal(level.Score.ToString(), Singleton<InLevel_UIEventHandler>.Instance.Win_Label_YourScore.text);
+        Assert.Equal(1, LevelUtils.Stats.mergeCount);
+        Assert.Empty(PlayerLoop.Exceptions);
+    }
+
+    [Fact]
+    public void ADropOnATakenCellOrOffTheBoardGoesBack_FourAlikeMergeThree_FiveMakeTwo_TheTopOfAChainStays()
+    {
+        StartIn("Level_Grasslands_3");
+        Put("Stone_1_Root", 4, 4);
+        Drag(3, 0, 4, 4);
+        Drag(3, 0, 9, 9);
+        Assert.Equal("Coins_1_Root", At(3, 0));
+        Assert.Equal(2, LevelUtils.Stats.movesCount);
+
+        Put("Coins_1_Root", 2, 1);
+        Drag(3, 0, 2, 0);
+        Assert.Equal("Coins_2_Root", At(2, 0));
+        Assert.Single(new[] { At(0, 0), At(1, 0), At(2, 1) }, c => c == "Coins_1_Root");
+
+        foreach (var cell in new[] { (0, 5), (1, 5), (3, 5), (0, 6), (1, 6) })
+            Put("Life_Flower_2_Root", cell.Item1, cell.Item2);
+        int score = Game.Instance.CurrentLevel.Score;
+        Drag(3, 5, 2, 5);
+        Assert.Equal(2, DrawnObject.DrawnObjectLists[MatchObjectDefinition.Definitions["Life_Flower_3_Root"]].Count);
+        Assert.Contains(Game.Instance.CurrentLevel.Score - score, new[] { 52, 104 });
+
+        foreach (var cell in new[] { (4, 1), (5, 1), (6, 3) })
+            Put("Life_Flower_3_Root", cell.Item1, cell.Item2);
+        Drag(6, 3, 6, 1);
+        Assert.Equal(new[] { "Life_Flower_3_Root", "Life_Flower_3_Root", "Life_Flower_3_Root" }, new[] { At(4, 1), At(5, 1), At(6, 1) });
+    }
+
+    [Fact]
+    public void ATapCollectsCoinsUpToTheCapHatchesAnEgg_AndADeadObjectDoesNothing()
+    {
+        StartIn("Level_Home");
+        Drag(5, 0, 5, 0);
+        Assert.Equal(20, Currencies.GetCurrencyAmount(CurrencyID.Coins));
+        Assert.Null(At(5, 0));
+
+        Currencies.CurrencyAmounts[CurrencyID.Coins] = Currencies.CurrencyCaps[CurrencyID.Coins] - 5;
+        Drag(7, 0, 7, 0);
+        Assert.Equal(Currencies.CurrencyCaps[CurrencyID.Coins], Currencies.GetCurrencyAmount(CurrencyID.Coins));
+        Drag(9, 0, 9, 0);
+        Assert.Equal("Coins_2_Root", At(9, 0));
+
+        Drag(0, 0, 0, 0);
+        Assert.Equal("Dragon_Grass_1_Root", At(0, 0));
+        Assert.IsType<Monster>(Singleton<Board>.Instance.GetCell(0, 0).Meta.Occupant);
+
+        Singleton<Board>.Instance.GetCell(5, 2).Healed = false;
+        Drag(5, 2, 5, 2);
+        Assert.Equal("Coins_2_Root", At(5, 2));
+    }
+
+    [Fact]
+    public void ADragOnEmptyBoardPansTheCameraOnlyWithTheScrollLockOff()
+    {
+        StartIn("Level_Meadow_1");
+        Transform camera = CameraManager.Camera.transform;
+        Drag(4, 4, 2, 4);
+        Assert.Equal(0f, camera.position.x);
+
+        Game.Instance.ScrollLockActive = false;
+        Drag(4, 4, 2, 4);
+        Assert.Equal(2f * Board.k_cellSize, camera.position.x, 3);
+        Drag(3, 0, 2, 0);
+        Assert.Equal(2f * Board.k_cellSize, camera.position.x, 3);
+    }
+
+    [Fact]
+    public void AnObjectMadeForTheFirstTimeLeavesAGlassCaseWhoseTapOpensItsOfferWhileItLasts()
+    {
+        StartIn("Level_Grasslands_3");
+        MatchObjectDefinition.Definitions["Life_Flower_2_Root"].m_discoveryState = DiscoveryItemStateID.Undiscovered;
+        foreach (var cell in new[] { (0, 5), (1, 5), (3, 5) })
+            Put("Life_Flower_1_Root", cell.Item1, cell.Item2);
+        Drag(3, 5, 2, 5);
+        DrawnObject glassCase = DrawnObject.DrawnObjectLists[MatchObjectDefinition.Definitions["ProgressionDupe_1x1"]].Single();
+        Assert.Equal("Life_Flower_2_Root", glassCase.ObjContainer.m_object.name);
+
+        var offer = Singleton<InLevel_UIEventHandler>.Instance.Modal_ProgressionDupeOffer;
+        Cell at = glassCase.m_metaCell.Anchor;
+        Drag(at.X, at.Y, at.X, at.Y);
+        Assert.True(offer.transitioner.IsShowing);
+        Assert.Equal("4", offer.purchaseButtonLabel.text);
+
+        offer.Hide();
+        GGServices.GetTimerManager().RemoveTimer(GGProgressionDupeController.Instance.GetTimerId(glassCase));
+        Drag(at.X, at.Y, at.X, at.Y);
+        Assert.False(offer.transitioner.IsShowing);
+    }
+}
