@@ -1,12 +1,13 @@
 using System.Collections.Generic;
 using BrataRen.MergeDragons;
+using BrataRen.MergeDragons.BrataRen.Game.RetentionChests.Victory;
 using UnityEngine;
 
 /// <summary>
 /// The menu after a won level that lists the rewards taken home: the reward eggs the level's info
 /// panel shows. Each one listed joins the saved bring-home rewards, which the menu's Done button
 /// (InLevel_UIEventHandler.DoneWithBringHomeMenuClicked) writes to disk; the world map's loot
-/// button then counts them.
+/// button then counts them until the camp takes them.
 /// </summary>
 public class Component_NGUI_BringHomeMenu : MonoBehaviour
 {
@@ -34,7 +35,12 @@ public class Component_NGUI_BringHomeMenu : MonoBehaviour
             s_selectedRewards.Add(def);
             SaveLoad.AddItemToSavedBringHomeRewards(def.PrefabName);
         }
-        Component_NGUI_LevelLootWorldButton.CurrentLevelRewardCount = s_selectedRewards.Count;
+        // With the retention chests on, the win also brings the level's victory chest for the
+        // player's tier, as the info panel showed it, while a slot is free.
+        if (MergeDragonsAppConfig.RETENTION_CHESTS_ENABLED && data.FreeRewardEgg != null && VictoryChestManager.IsThereFreeSpace())
+        {
+            VictoryChestManager.AddNewChestToInventory(data.TimedChests_BasicSize[VictoryChestManager.GetCurrentTierIndex()]);
+        }
         ui.BringHomeMenu_Grid.Reposition();
         ui.BringHomeMenu_SelectedObjectCount.text = s_selectedRewards.Count.ToString();
         ui.BringHomeMenu_Container.gameObject.SetActive(true);

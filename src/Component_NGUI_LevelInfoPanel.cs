@@ -76,6 +76,7 @@ public class Component_NGUI_LevelInfoPanel : MonoBehaviour
 		
 		// Passing false shows it without the dissolve transition.
 		Transitioner.Show(false);  // don't dissolve its also in the GuiManager EscStack
+		GuiManager.AddToEscStack(Transitioner);
 		
 		// Runs after UpdateLevelInfo because it hides StandardUI and overwrites the play button
 		// text that UpdateLevelInfo just set.

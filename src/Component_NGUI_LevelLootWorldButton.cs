@@ -34,6 +34,17 @@ public class Component_NGUI_LevelLootWorldButton : MonoBehaviour
 	{
 		BrataRen.MergeDragons.GGAnalyticsHelper.SendUIEvent("HUD", "LootWorldButton");
 		m_transitionerForModal.Show();
+		GuiManager.AddToEscStack(m_transitionerForModal);
+
+		// The modal lists the rewards waiting to go home, a row each.
+		foreach (Transform row in m_transitionerForModal.transform)
+			Destroy(row.gameObject);
+		foreach (string prefabName in SaveLoad.GetBringHomeItems())
+		{
+			GameObject row = new GameObject("RewardScrollItem_" + prefabName);
+			row.transform.SetParent(m_transitionerForModal.transform, false);
+			row.AddComponent<Component_NGUI_RewardScrollItem>().SetInfo(MatchObjectDefinition.Definitions[prefabName], RewardTierID.Normal, true);
+		}
 	}
 
 	private void OnDestroy()

@@ -1,8 +1,10 @@
 using UnityEngine;
+using I2.Loc;
 
 /// <summary>
 /// The pause menu of a level: the game is paused by the player while it shows. Resume closes it;
-/// leave goes to the world map as the HUD's world map button does.
+/// leave goes to the world map as the HUD's world map button does; reset, once confirmed, starts
+/// the level over.
 /// </summary>
 public class Component_NGUI_ModalLevelOptions : MonoBehaviour
 {
@@ -28,6 +30,23 @@ public class Component_NGUI_ModalLevelOptions : MonoBehaviour
     {
         Close();
         Singleton<InLevel_UIEventHandler>.Instance.Event_WorldMapButtonClicked();
+    }
+
+    public void Event_ResetLevel()
+    {
+        GuiManager.ShowModal_2Button(ScriptLocalization.Script.Button_ResetLevelQuestion, ScriptLocalization.Script.Dialog_ResetLevel_Body,
+            ScriptLocalization.Script.Button_ResetLevel, ScriptLocalization.Script.Button_Cancel, ResetLevel_Confirmed, null);
+    }
+
+    /// <summary>
+    /// The level's save goes as the level is left, and the level loads again as it was first laid
+    /// out, with its goals anew.
+    /// </summary>
+    void ResetLevel_Confirmed()
+    {
+        Close();
+        Game.Instance.DeleteCurrentLevel = Game.Instance.CurrentLevel.Data.Saves;
+        Game.Instance.LoadLevel(Game.Instance.CurrentLevel.ID);
     }
 
     void Close()

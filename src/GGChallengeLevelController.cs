@@ -104,7 +104,7 @@ public class GGChallengeLevelController : Singleton<GGChallengeLevelController>
 
     void Update()
     {
-        if (!m_running || m_outOfTime || !Game.InLevelOrHome || Game.IsModalShowingInLevel
+        if (!m_running || m_outOfTime || !Game.InLevelOrHome || Game.IsModalShowingInLevel || Game.PausedByPlayer
             || Singleton<InLevel_UIEventHandler>.Instance.Component_NGUI_ModalChallengeIntro.gameObject.activeSelf)
         {
             return;

@@ -818,6 +818,10 @@ public class Game : MonoBehaviour
         SaveLoad.LoadWorldMapData();
         Singleton<WorldMapManager>.Instance.WorldFinishedLoading();
 
+        // The loot button counts the rewards waiting to go home until the camp takes them.
+        Component_NGUI_LevelLootWorldButton.CurrentLevelRewardCount = SaveLoad.GetBringHomeItems().Count;
+        if (Component_NGUI_LevelLootWorldButton.CurrentLevelRewardCount > 0) { Component_NGUI_LevelLootWorldButton.ShowIfHidden(); }
+
         // Prepare new video to be available.
         GGAds.PrepareRewardedVideo();
     }

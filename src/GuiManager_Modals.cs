@@ -9,7 +9,8 @@ using UnityEngine;
 /// Modal_PurchaseConfirmation) whose button handlers close it and then run the caller's
 /// callback. One shows at a time; the others wait their turn in the order they were asked for.
 /// A modal that pauses the game holds the level paused while it shows, and every modal showing
-/// on the world map is counted in Game.NumModalsShowingOnWorldMap.
+/// on the world map is counted in Game.NumModalsShowingOnWorldMap. Escape closes the modal
+/// showing, or else the panel last shown of those in the Escape stack.
 /// </summary>
 public partial class GuiManager : Singleton<GuiManager>
 {
@@ -18,6 +19,9 @@ public partial class GuiManager : Singleton<GuiManager>
 
     // The modal showing comes first.
     private List<GuiModal> m_modals = new List<GuiModal>();
+
+    // The panels that Escape closes, the latest shown last.
+    private List<Component_NGUI_UITransition> m_escStack = new List<Component_NGUI_UITransition>();
 
     void Awake()
     {
@@ -59,13 +63,33 @@ public partial class GuiManager : Singleton<GuiManager>
     }
 
     /// <summary>
-    /// Closes the modal showing as its close button would; false when none is showing.
+    /// A panel shown joins the Escape stack, so that Escape hides it while it shows.
+    /// </summary>
+    public static void AddToEscStack(Component_NGUI_UITransition panel)
+    {
+        Instance.m_escStack.Remove(panel);
+        Instance.m_escStack.Add(panel);
+    }
+
+    /// <summary>
+    /// Closes the modal showing as its close button would, or else hides the panel of the Escape
+    /// stack shown last; false when none is showing.
     /// </summary>
     public static bool TryCloseModalShowing()
     {
-        if (!Exists || Instance.m_modals.Count == 0) { return false; }
+        if (!Exists) { return false; }
+        if (Instance.m_modals.Count > 0)
+        {
+            Instance.m_modals[0].Event_Close();
+            return true;
+        }
 
-        Instance.m_modals[0].Event_Close();
+        List<Component_NGUI_UITransition> panels = Instance.m_escStack;
+        panels.RemoveAll(panel => panel == null || !panel.IsShowing);
+        if (panels.Count == 0) { return false; }
+
+        panels[panels.Count - 1].Hide();
+        panels.RemoveAt(panels.Count - 1);
         return true;
     }
 

@@ -634,6 +634,8 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
 	{
 		ObjectInfoBar = GetComponent<Component_ObjectInfoBar>();
 		InitGoalProgressPopups();
+		// The tip dialog shows and hides by its own object, hidden until a tip shows.
+		TomeTipWindowComponent.m_transitioner = TomeTipWindowComponent.gameObject.AddComponent<Component_NGUI_UITransition>();
 	}
 
 	IEnumerator EventStatusChecker()

@@ -66,8 +66,9 @@ public class Level
 
     /// <summary>
     /// Makes the level the current one and sets it up: the board (healed in a camp, dead in a
-    /// level), the goals, what its save holds (without one, the objects its scene laid out), and
-    /// the owned dragons that are in it. Null, with no current level, when that fails.
+    /// level), the goals, what its save holds (without one, the objects its scene laid out), the
+    /// owned dragons that are in it and, in a camp, the rewards brought home. Null, with no current
+    /// level, when that fails.
     /// </summary>
     public static Level Load( string levelID )
     {
@@ -90,6 +91,13 @@ public class Level
 
             foreach( SaveData_DrawnObject monsterData in OwnedMonsterManager.GetMonstersWithCurrentLevel( levelID ) ) {
                 DrawnObject.CreateFromSaveData( monsterData );
+            }
+            // The camp takes the rewards waiting to go home onto its board; one with no free cell
+            // waits for the next visit.
+            if( data.IsAHomeArea ) {
+                foreach( string prefabName in SaveLoad.TakeBringHomeItems() ) {
+                    if( DrawnObject.CreateInFreeCell( PrefabDB.GetPrefab( prefabName ) ) == null ) { SaveLoad.AddItemToSavedBringHomeRewards( prefabName ); }
+                }
             }
             return level;
         } catch( Exception e ) {
@@ -121,18 +129,20 @@ public class Level
     {
         Singleton<InLevel_UIEventHandler>.Instance.ScrollLockButton.Init_LevelLoaded();
         SetState( LevelStateID.Playing );
+        // The discovery button waits for play to start.
+        Singleton<HUDButtonSpotManager>.Instance.UpdateButtonVisibility();
     }
 
     /// <summary>
     /// Shows the level's start tip, the tome tip named "Tip_" and the level ID, if the tome tips
-    /// have one not yet shown. True when it shows, so that the caller waits for it. There is no
-    /// level music to start: the music plays throughout.
+    /// have one not yet shown and the tutorial is on. True when it shows, so that the caller waits
+    /// for it. There is no level music to start: the music plays throughout.
     /// </summary>
     public bool ShowLevelStartTipAndStartMusic()
     {
         GameTipTypeID tipID;
         if( !Enum.TryParse( "Tip_" + ID, out tipID ) || !TomeTip.Tips.ContainsKey( tipID ) ) { return false; }
-        if( TomeTip.TipsShownBefore.Contains( TomeTip.Tips[tipID].m_guid ) ) { return false; }
+        if( !Game.TutorialOn || TomeTip.TipsShownBefore.Contains( TomeTip.Tips[tipID].m_guid ) ) { return false; }
 
         TomeTip.ShowGameTip( tipID );
         return true;
@@ -191,7 +201,7 @@ public class Level
     public void BringHomeMenuDone()
     {
         RewardsSavedToFile = true;
-        Game.Instance.DeleteCurrentLevel = true;
+        Game.Instance.DeleteCurrentLevel = Data.Saves;
 
         InLevel_UIEventHandler ui = Singleton<InLevel_UIEventHandler>.Instance;
         int stars = Data.GoalsCompleteInAllChains;

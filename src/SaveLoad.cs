@@ -187,17 +187,20 @@ public static class SaveLoad
     }
 
     /// <summary>
-    /// Every object the file does not name is undiscovered.
+    /// Every object the file does not name is undiscovered; those just discovered wait again for
+    /// their discovery card.
     /// </summary>
     public static void Load_ObjectDefState()
     {
         SaveData_ObjectDefState data = null;
         if( !ReadFile( SaveData_ObjectDefState.SaveFileName, r => data = new SaveData_ObjectDefState( r ) ) ) { return; }
 
+        Menu_ItemsDiscovered.NewDiscoveryList.Clear();
         foreach( var definition in MatchObjectDefinition.Definitions )
         {
             DiscoveryItemStateID state;
             definition.Value.m_discoveryState = data.m_discoveryStates.TryGetValue( definition.Key, out state ) ? state : DiscoveryItemStateID.Undiscovered;
+            if( state == DiscoveryItemStateID.JustDiscoveredAndUnlockable ) { Menu_ItemsDiscovered.NewDiscoveryList.Add( definition.Value ); }
         }
     }
 
@@ -350,6 +353,30 @@ public static class SaveLoad
 
         WriteFile( SaveData_BringHome.SaveFileName, data.Write );
         s_pendingBringHomeRewards.Clear();
+    }
+
+    /// <summary>
+    /// The prefab names of the rewards waiting to go home: those in the bring-home file, then
+    /// those still in memory.
+    /// </summary>
+    public static List<string> GetBringHomeItems()
+    {
+        List<string> prefabNames = new List<string>();
+        ReadFile( SaveData_BringHome.SaveFileName, r => new SaveData_BringHome( r ).m_drawnObjectsData.ForEach( reward => prefabNames.Add( reward.m_prefabName ) ) );
+        prefabNames.AddRange( s_pendingBringHomeRewards );
+        return prefabNames;
+    }
+
+    /// <summary>
+    /// The rewards waiting to go home, which are taken: the list is emptied.
+    /// </summary>
+    public static List<string> TakeBringHomeItems()
+    {
+        List<string> prefabNames = GetBringHomeItems();
+        s_pendingBringHomeRewards.Clear();
+        DeleteFile( SaveData_BringHome.SaveFileName );
+        DeleteFile( SaveData_BringHome.BackupSaveFileName );
+        return prefabNames;
     }
     #endregion
 }

@@ -60,7 +60,8 @@ public class TomeTip
     }
 
     /// <summary>
-    /// Shows the tip in the level's tip dialog, unless it was shown before or no level is up.
+    /// Shows the tip in the level's tip dialog, unless it was shown before or no level is up. While
+    /// the tutorial is off, the tip waits: it is not shown and not marked shown.
     /// </summary>
     public static void ShowGameTip( GameTipTypeID tipID )
     {
@@ -69,7 +70,7 @@ public class TomeTip
             return;
         }
         TomeTip tip = Tips[tipID];
-        if( TipsShownBefore.Contains( tip.m_guid ) || !Singleton<InLevel_UIEventHandler>.Exists ) { return; }
+        if( !Game.TutorialOn || TipsShownBefore.Contains( tip.m_guid ) || !Singleton<InLevel_UIEventHandler>.Exists ) { return; }
 
         tip.m_currentPage = 0;
         NGUI_TomeTipDialog dialog = Singleton<InLevel_UIEventHandler>.Instance.TomeTipWindowComponent;

@@ -83,7 +83,15 @@ public class WorldMap_UIEventHandler : Singleton<WorldMap_UIEventHandler>
         Modal_Settings.m_tapConfirmToggle.m_onTapped = Modal_Settings.Event_TapConfirmToggled;
         Modal_Settings.m_tutorialToggle.m_onTapped = Modal_Settings.Event_TutorialToggled;
         Modal_Settings.m_notificationsToggle.m_onTapped = Modal_Settings.Event_NotificationsTogglePressed;
+        Modal_Settings.m_dataToggle.m_onTapped = Modal_Settings.Event_DataButtonPressed;
+        Modal_Settings.m_childModeToggle.m_onTapped = Modal_Settings.Event_ChildModeToggled;
         Modal_Settings.m_languagePopup.onChange = Modal_Settings.Event_LanguageValueChanged;
+
+        // The data and notifications toggles sit in their containers, of which the modal shows
+        // one; the child-mode modal shows beside the settings, which hide for it.
+        Modal_Settings.m_dataToggle.transform.SetParent(Modal_Settings.dataToggleContainer.transform, false);
+        Modal_Settings.m_notificationsToggle.transform.SetParent(Modal_Settings.notificationsToggleContainer.transform, false);
+        Modal_Settings.m_childModeTransitioner.transform.SetParent(Modal_Settings.transform.parent, false);
     }
 
     private static Component_NGUI_UITransition HiddenPanel(GameObject panel)

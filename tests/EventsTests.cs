@@ -144,6 +144,9 @@ public class EventsTests : IDisposable
         UI.LevelOptionsButtonClicked();
         Send(UI.ModalChallengeExit, "Event_ExitAnyway");
         Assert.True(UI.Modal_LevelOptions.gameObject.activeSelf && Game.PausedByPlayer);
+        float left = clock.TimeLeftInSeconds;
+        PlayerLoop.RunFrames(60);
+        Assert.Equal(left, clock.TimeLeftInSeconds);
         Send(UI.Modal_LevelOptions, "Event_Resume");
 
         clock.TimeLeftInSeconds = 0.1f;
@@ -169,6 +172,41 @@ public class EventsTests : IDisposable
         GameTests.RunUntil(() => Game.Instance.CurrentLevel.RewardsSavedToFile);
         Assert.Equal(5, Currencies.GetCurrencyAmount(CurrencyID.Premium));
         Assert.Equal(before + 2, BringHome(k_reward));
+    }
+
+    [Fact]
+    public void AWonChallengesRewardWaitsOnTheMapsLootButton_TheCampDropsIt_AndTheNextLevelLeftKeepsItsSave()
+    {
+        Install("\"challenge_levels_enabled\":true");
+        MatchObjectDefinition reward = MatchObjectDefinition.Definitions[k_reward];
+        Enter("Level_Home");
+        int dragons = DrawnObject.DrawnObjectLists[reward].Count;
+        ToMap();
+        Enter(k_challenge, "Level_Grasslands_1");
+        DrawnObject.Create("Chest_Basic_1_Root");
+        GameTests.RunUntil(() => Game.Instance.CurrentLevel.State == LevelStateID.Complete);
+        Send(UI.ChallengeVictory, "OnOKClicked");
+        GameTests.RunUntil(() => Game.Instance.CurrentLevel.RewardsSavedToFile);
+        ToMap();
+        Component_NGUI_LevelLootWorldButton loot = Singleton<WorldMap_UIEventHandler>.Instance.LevelLootWorldButton;
+        Assert.True(loot.gameObject.activeSelf);
+        Assert.Equal("1", loot.m_labelCount.text);
+        GameTests.Tap(loot.gameObject, "Event_Pressed");
+        Assert.Equal(reward.Name, loot.m_transitionerForModal.GetComponentInChildren<Component_NGUI_RewardScrollItem>().m_itemName.text);
+        Input.PressKey(KeyCode.Escape);
+        PlayerLoop.RunFrame();
+        Assert.False(loot.m_transitionerForModal.IsShowing);
+
+        Enter("Level_Grasslands_1");
+        ToMap();
+        Assert.True(Level.LevelSaveFileExists("Level_Grasslands_1"));
+        Assert.Equal(1, LevelDataManager.LevelData["Level_Grasslands_1"].TimesExitedWithoutEnd);
+
+        Enter("Level_Home");
+        Assert.Equal(dragons + 1, DrawnObject.DrawnObjectLists[reward].Count);
+        Assert.Empty(SaveLoad.GetBringHomeItems());
+        ToMap();
+        Assert.False(Singleton<WorldMap_UIEventHandler>.Instance.LevelLootWorldButton.gameObject.activeSelf);
     }
 
     // J20 live events

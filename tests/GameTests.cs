@@ -15,6 +15,8 @@ public class GameTests
         string dir = Path.Combine(Path.GetTempPath(), "md-game-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         System.Environment.SetEnvironmentVariable("MD_DATA_DIR", dir);
+        // A new process has no rewards waiting to go home in memory.
+        SaveLoad.TakeBringHomeItems();
         return dir;
     }
 

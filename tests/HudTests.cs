@@ -1,9 +1,10 @@
 using BrataRen.Framework.Context;
+using BrataRen.MergeDragons.BrataRen.Game.RetentionChests.Victory;
 using UnityEngine;
 using Xunit;
 using static GameTests;
 
-/// <summary>A level's HUD and goals (J14).</summary>
+/// <summary>A level's HUD and goals (J14), the victory chests (J28).</summary>
 public class HudTests
 {
     static InLevel_UIEventHandler UI
@@ -82,6 +83,19 @@ public class HudTests
         Assert.True(Game.PausedByPlayer);
         Tap(UI.Modal_LevelOptions.gameObject, "Event_Resume");
         Assert.False(Game.PausedByPlayer);
+
+        // Reset asks first, then starts the level over: its goals anew, its reward gone.
+        Tap(UI.gameObject, "LevelOptionsButtonClicked");
+        Tap(UI.Modal_LevelOptions.m_resetButton, "Event_ResetLevel");
+        Tap(GameObject.Find("Modal_2Button"), "Event_Button2");
+        Assert.True(Game.Instance.CurrentLevel.Data.ActiveStarGoals[0].Complete);
+        Level played = Game.Instance.CurrentLevel;
+        Tap(UI.Modal_LevelOptions.m_resetButton, "Event_ResetLevel");
+        Tap(GameObject.Find("Modal_2Button"), "Event_Button1");
+        GameTests.RunUntil(() => Game.Instance.CurrentLevel != played && Game.Instance.CurrentLevel.State == LevelStateID.Playing);
+        Assert.False(Game.Instance.CurrentLevel.Data.ActiveStarGoals[0].Complete);
+        Assert.False(OnBoard("Chest_Basic_1_Root"));
+        Assert.False(Game.PausedByPlayer);
         GameTests.Quit();
     }
 
@@ -110,10 +124,7 @@ public class HudTests
     public void TheLastGoalWinsTheLevel_TheBringHomeMenuListsTheRewardsOnceTheyAreUnlocked_TheMapCountsThem(string levelID, int rewards)
     {
         StartIn(levelID);
-        Gems = 100;
-        for (int goal = 0; goal < Game.Instance.CurrentLevel.Data.ActiveStarGoals.Count; goal++)
-            Skip(goal);
-        PlayerLoop.RunFrames(200);
+        WinAllGoals();
 
         Assert.Equal(LevelStateID.Complete, Game.Instance.CurrentLevel.State);
         Assert.False(UI.GoalButtons_Full[0].activeSelf);
@@ -140,6 +151,67 @@ public class HudTests
             Assert.True(loot.m_transitionerForModal.IsShowing);
         }
         GameTests.Quit();
+    }
+
+    static void WinAllGoals()
+    {
+        Gems = 100;
+        for (int goal = 0; goal < Game.Instance.CurrentLevel.Data.ActiveStarGoals.Count; goal++)
+            Skip(goal);
+        PlayerLoop.RunFrames(200);
+    }
+
+    [Fact]
+    public void J28_AWinFillsAVictoryChestSlot_OneUnlocksAtATime_AReadyChestIsCollectedAndGoesHome_TheSlotsAreSaved()
+    {
+        string dir = GameTests.NewInstall();
+        System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "GameBackend.json"), "{\"abTest\":{\"test\":\"t\",\"variant\":\"v\",\"config\":{\"retention_chests_enabled\":true}}}");
+        Context.GetInstance().RemoveData("mdsettingsctx", "sttg/retentionchestsenabled");
+        VictoryChestManager.DeleteChestsInventory();
+        try
+        {
+            GameTests.Start();
+            // The sheet gives the chest no unlock time; a minute shows the clock.
+            MatchObjectDefinition.Definitions["Chest_Victory_1_Root"].TimedUnlockSeconds = 60;
+            Enter("Level_Grasslands_3");
+            WinAllGoals();
+            Component_NGUI_VictoryChestsEntryButton chests = Singleton<Component_NGUI_VictoryChestsEntryButton>.Instance;
+            Assert.True(chests.gameObject.activeSelf);
+            Assert.Equal("1", chests.m_chestCountLabel.text);
+            Assert.Equal("Victory Chest\nTap to Unlock", chests.m_slot1Label.text);
+            Tap(chests.gameObject, "Event_Slot1Pressed");
+            Assert.True(VictoryChestManager.chestsInventory[0].IsUnlocking());
+            Tap(UI.gameObject, "DoneWithBringHomeMenuClicked");
+            UI.Event_WorldMapButtonClicked();
+            GameTests.RunUntil(() => Game.InWorld);
+            GameTests.Quit();
+
+            VictoryChestManager.DeleteChestsInventory();
+            GameTests.Start();
+            MatchObjectDefinition.Definitions["Chest_Victory_1_Root"].TimedUnlockSeconds = 60;
+            Assert.True(VictoryChestManager.chestsInventory[0].IsUnlocking());
+            Enter("Level_Grasslands_3");
+            WinAllGoals();
+            chests = Singleton<Component_NGUI_VictoryChestsEntryButton>.Instance;
+            Assert.Equal("2", chests.m_chestCountLabel.text);
+            Tap(chests.gameObject, "Event_Slot2Pressed");
+            Assert.False(VictoryChestManager.chestsInventory[1].m_hasStartedUnlocking);
+            Assert.StartsWith("Victory Chest\n1m ", chests.m_slot2Label.text);
+
+            VictoryChestManager.chestsInventory[0].m_timeUnlockStarted -= System.TimeSpan.FromMinutes(1);
+            PlayerLoop.RunFrame();
+            Assert.Equal("Victory Chest\nReady! Tap to collect.", chests.m_slot1Label.text);
+            Assert.Equal("Victory Chest\nTap to Unlock", chests.m_slot2Label.text);
+            Tap(chests.gameObject, "Event_Slot1Pressed");
+            Assert.Equal("1", chests.m_chestCountLabel.text);
+            Assert.Equal(string.Empty, chests.m_slot1Label.text);
+            Assert.Contains("Chest_Victory_1_Root", SaveLoad.GetBringHomeItems());
+        }
+        finally
+        {
+            Context.GetInstance().RemoveData("mdsettingsctx", "sttg/retentionchestsenabled");
+            GameTests.Quit();
+        }
     }
 
     [Fact]
@@ -194,13 +266,14 @@ public class HudTests
     }
 
     [Fact]
-    public void AnObjectMadeForTheFirstTimeShowsTheDiscoveryButton_ItsCardMarksItFound()
+    public void AnObjectMadeForTheFirstTimeShowsTheDiscoveryButton_ItsCardMarksItFound_CardsWaitingLastARestart()
     {
         StartIn("Level_Grasslands_1");
+        // The level's objects, made for the first time as it loaded, wait for their cards once play starts.
+        Assert.True(UI.DiscoveryHudButton.gameObject.activeSelf);
         MatchObjectDefinition def = MatchObjectDefinition.Definitions["Egg_Grass_1_Root"];
         def.m_discoveryState = DiscoveryItemStateID.Undiscovered;
         Menu_ItemsDiscovered.NewDiscoveryList.Clear();
-        Assert.False(UI.DiscoveryHudButton.gameObject.activeSelf);
 
         DrawnObject.Create("Egg_Grass_1_Root");
         DrawnObject.Create("Egg_Grass_1_Root");
@@ -216,6 +289,16 @@ public class HudTests
         UI.DiscoveryHudButton.gameObject.SetActive(true);
         Tap(UI.DiscoveryHudButton.gameObject, "Pressed");
         Assert.False(UI.DiscoveryHudButton.gameObject.activeSelf);
+
+        MatchObjectDefinition.Definitions["Coins_1_Root"].m_discoveryState = DiscoveryItemStateID.Undiscovered;
+        DrawnObject.Create("Coins_1_Root");
+        GameTests.Quit();
+        Menu_ItemsDiscovered.NewDiscoveryList.Clear();
+        GameTests.Start();
+        Assert.Contains(Menu_ItemsDiscovered.NewDiscoveryList, d => d.PrefabName == "Coins_1_Root");
+        Assert.DoesNotContain(Menu_ItemsDiscovered.NewDiscoveryList, d => d.PrefabName == "Egg_Grass_1_Root");
+        Enter("Level_Home");
+        Assert.True(UI.DiscoveryHudButton.gameObject.activeSelf);
         GameTests.Quit();
     }
 

@@ -222,6 +222,13 @@ public class SceneFlowTests : IDisposable
         Input.PressKey(KeyCode.Escape);
         GameTests.RunUntil(() => Game.GameState == GameStateID.WorldMap);
 
+        // A level's info panel open: back closes it first.
+        Tap(k_level, "OnClick");
+        Input.PressKey(KeyCode.Escape);
+        PlayerLoop.RunFrame();
+        Assert.False(Singleton<WorldMap_UIEventHandler>.Instance.LevelInfoPanel.gameObject.activeSelf);
+        Assert.Null(ModalText("Modal_2Button"));
+
         Input.PressKey(KeyCode.Escape);
         PlayerLoop.RunFrame();
         Assert.Equal(ScriptLocalization.Script.Android_BackExitConfirm_Header, ModalText("Modal_2Button"));

@@ -103,7 +103,7 @@ public class SettingsTests
     }
 
     [Fact]
-    public void TheDataButtonTurnsTrackingOffAndOn_TheNotificationsToggleWorksOnlyWithTheFeature()
+    public void TheDataToggleTurnsTrackingOffAndOn_TheNotificationsToggleShowsOnlyWithTheFeature_ChildModeOpensItsModal()
     {
         GameTests.NewInstall();
         Context.GetInstance().RemoveData("mdsettingsctx", "sttg/localnotifenabled");
@@ -111,24 +111,30 @@ public class SettingsTests
         Modal_Settings settings = Open();
         try
         {
-            Tap(settings, "Event_DataButtonPressed");
+            GameTests.Tap(settings.m_dataToggle.gameObject, "OnClick");
             Answer("Modal_2Button", "Data Collection", "Event_Button2");
             Assert.False(Track.Enabled);
             Assert.False(settings.m_dataToggle.isOn);
             Answer("Modal_1Button", "Setting Changed", "Event_Button1");
-            Tap(settings, "Event_DataButtonPressed");
+            Open();
+            GameTests.Tap(settings.m_dataToggle.gameObject, "OnClick");
             Answer("Modal_2Button", "Data Collection", "Event_Button1");
             Assert.True(Track.Enabled);
             Assert.True(settings.m_dataToggle.isOn);
             Answer("Modal_1Button", "Setting Changed", "Event_Button1");
 
             Open();
-            Tap(settings.m_notificationsToggle);
-            Assert.False(Game.Instance.Notifications.isLocalNotificationsOn);
+            Assert.False(settings.m_notificationsToggle.gameObject.activeInHierarchy);
             Context.GetInstance().PutData("mdsettingsctx", "sttg/localnotifenabled", true, true);
-            settings.m_notificationsToggle.Turn(Game.Instance.Notifications.isLocalNotificationsOn);
+            Tap(settings, "Event_Done");
+            Open();
+            Assert.False(settings.m_dataToggle.gameObject.activeInHierarchy);
             Tap(settings.m_notificationsToggle);
             Assert.True(Game.Instance.Notifications.isLocalNotificationsOn);
+
+            GameTests.Tap(settings.m_childModeToggle.gameObject, "OnClick");
+            Assert.False(settings.gameObject.activeSelf);
+            Assert.True(settings.m_childModeTransitioner.gameObject.activeInHierarchy);
         }
         finally
         {

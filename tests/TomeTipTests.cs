@@ -46,7 +46,7 @@ public class TomeTipTests
         Assert.Equal("1/2", Dialog.m_label_pageCount.text);
         Tap("Tapped");
         Tap("Tapped");
-        Assert.False(Dialog.IsShowing);
+        Assert.False(Dialog.gameObject.activeSelf);
 
         GameObject.Find("InLevel_UIEventHandler").SendMessage("Event_WorldMapButtonClicked");
         GameTests.RunUntil(() => Game.GameState == GameStateID.WorldMap);
@@ -54,8 +54,39 @@ public class TomeTipTests
         TomeTip.TipsShownBefore.Clear();
         GameTests.Start();
         EnterGrasslands1();
-        Assert.False(Dialog.IsShowing);
+        Assert.False(Dialog.gameObject.activeSelf);
         Assert.Null(Dialog.m_currentTomeTip);
+    }
+
+    [Fact]
+    public void WithTheTutorialOffTheLevelsTipWaits_AndShowsOnceItIsOnAgain()
+    {
+        BoardObjectTests.NewStart();
+        TomeTip.TipsShownBefore.Clear();
+        try
+        {
+            TapTutorialToggle();
+            EnterGrasslands1();
+            TomeTip.ShowGameTip(GameTipTypeID.Tip_ScreenDragLock);
+            Assert.False(Dialog.gameObject.activeSelf);
+            Assert.DoesNotContain("Tip_Level_Grasslands_1", TomeTip.TipsShownBefore);
+
+            GameObject.Find("InLevel_UIEventHandler").SendMessage("Event_WorldMapButtonClicked");
+            GameTests.RunUntil(() => Game.GameState == GameStateID.WorldMap);
+            TapTutorialToggle();
+            EnterGrasslands1();
+            Assert.True(Dialog.gameObject.activeSelf);
+        }
+        finally
+        {
+            Game.TutorialOn = true;
+        }
+    }
+
+    static void TapTutorialToggle()
+    {
+        Singleton<WorldMap_UIEventHandler>.Instance.Event_SettingsButtonClicked();
+        GameTests.Tap(Singleton<WorldMap_UIEventHandler>.Instance.Modal_Settings.m_tutorialToggle.gameObject, "OnClick");
     }
 
     [Fact]

@@ -22,6 +22,8 @@ namespace I2.Loc
             public static string Button_NoThanks => Get("Script/Button_NoThanks");
             public static string Button_Okay => Get("Script/Button_Okay");
             public static string Button_OkayExclaim => Get("Script/Button_OkayExclaim");
+            public static string Button_ResetLevel => Get("Script/Button_ResetLevel");
+            public static string Button_ResetLevelQuestion => Get("Script/Button_ResetLevelQuestion");
             public static string Button_ResetTutorial => Get("Script/Button_ResetTutorial");
             public static string Button_ResetTutorialQuestion => Get("Script/Button_ResetTutorialQuestion");
             public static string Button_Right => Get("Script/Button_Right");
@@ -34,6 +36,7 @@ namespace I2.Loc
             public static string Challenge_Start_Make => Get("Script/Challenge_Start_Make");
             public static string Chest_Full => Get("Script/Chest_Full");
             public static string Chest_Guaranteed => Get("Script/Chest_Guaranteed");
+            public static string Chest_Ready => Get("Script/Chest_Ready");
             public static string CloudSave => Get("Script/CloudSave");
             public static string CloudSave_DragonPowerProgress => Get("Script/CloudSave_DragonPowerProgress");
             public static string CloudSave_FirstTimeGems_Received_Body => Get("Script/CloudSave_FirstTimeGems_Received_Body");
@@ -105,6 +108,7 @@ namespace I2.Loc
             public static string Dialog_PurchasesRestoreFailed_Header => Get("Script/Dialog_PurchasesRestoreFailed_Header");
             public static string Dialog_PurchasesRestored_Body => Get("Script/Dialog_PurchasesRestored_Body");
             public static string Dialog_PurchasesRestored_Header => Get("Script/Dialog_PurchasesRestored_Header");
+            public static string Dialog_ResetLevel_Body => Get("Script/Dialog_ResetLevel_Body");
             public static string Dialog_ResetTutorialSuccess_Body => Get("Script/Dialog_ResetTutorialSuccess_Body");
             public static string Dialog_ResetTutorial_Body => Get("Script/Dialog_ResetTutorial_Body");
             public static string Dialog_RestorePurchases_Body => Get("Script/Dialog_RestorePurchases_Body");
