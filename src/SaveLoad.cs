@@ -362,7 +362,11 @@ public static class SaveLoad
     public static List<string> GetBringHomeItems()
     {
         List<string> prefabNames = new List<string>();
-        ReadFile( SaveData_BringHome.SaveFileName, r => new SaveData_BringHome( r ).m_drawnObjectsData.ForEach( reward => prefabNames.Add( reward.m_prefabName ) ) );
+        SaveData_BringHome data = null;
+        if( ReadFile( SaveData_BringHome.SaveFileName, r => data = new SaveData_BringHome( r ) ) && data.m_drawnObjectsData != null )
+        {
+            data.m_drawnObjectsData.ForEach( reward => prefabNames.Add( reward.m_prefabName ) );
+        }
         prefabNames.AddRange( s_pendingBringHomeRewards );
         return prefabNames;
     }
