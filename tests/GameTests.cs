@@ -15,6 +15,10 @@ public class GameTests
         string dir = Path.Combine(Path.GetTempPath(), "md-game-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         System.Environment.SetEnvironmentVariable("MD_DATA_DIR", dir);
+        // A new process has no rewards waiting to go home in memory; a new device has sent no analytics this hour.
+        SaveLoad.TakeBringHomeItems();
+        ((System.Collections.Generic.Queue<DateTime>)typeof(UnityEngine.Analytics.Analytics).GetField("s_sent",
+            System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
         return dir;
     }
 
