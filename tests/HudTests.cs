@@ -171,8 +171,6 @@ public class HudTests
         try
         {
             GameTests.Start();
-            // The sheet gives the chest no unlock time; a minute shows the clock.
-            MatchObjectDefinition.Definitions["Chest_Victory_1_Root"].TimedUnlockSeconds = 60;
             Enter("Level_Grasslands_3");
             WinAllGoals();
             Component_NGUI_VictoryChestsEntryButton chests = Singleton<Component_NGUI_VictoryChestsEntryButton>.Instance;
@@ -188,7 +186,6 @@ public class HudTests
 
             VictoryChestManager.DeleteChestsInventory();
             GameTests.Start();
-            MatchObjectDefinition.Definitions["Chest_Victory_1_Root"].TimedUnlockSeconds = 60;
             Assert.True(VictoryChestManager.chestsInventory[0].IsUnlocking());
             Enter("Level_Grasslands_3");
             WinAllGoals();
@@ -196,9 +193,9 @@ public class HudTests
             Assert.Equal("2", chests.m_chestCountLabel.text);
             Tap(chests.gameObject, "Event_Slot2Pressed");
             Assert.False(VictoryChestManager.chestsInventory[1].m_hasStartedUnlocking);
-            Assert.StartsWith("Victory Chest\n1m ", chests.m_slot2Label.text);
+            Assert.Equal("Victory Chest\n30s", chests.m_slot2Label.text);
 
-            VictoryChestManager.chestsInventory[0].m_timeUnlockStarted -= System.TimeSpan.FromMinutes(1);
+            VictoryChestManager.chestsInventory[0].m_timeUnlockStarted -= System.TimeSpan.FromSeconds(30);
             PlayerLoop.RunFrame();
             Assert.Equal("Victory Chest\nReady! Tap to collect.", chests.m_slot1Label.text);
             Assert.Equal("Victory Chest\nTap to Unlock", chests.m_slot2Label.text);
