@@ -432,13 +432,20 @@ public class DrawnObject : MonoBehaviour
         } else if( m_spawnComponent != null ) {
             Spawn();
         } else if( GetComponent<ProgressionDupe>() != null && ObjContainer != null && ObjContainer.m_object != null ) {
-            BrataRen.Framework.Services.Timing.TimerData offer = BrataRen.MergeDragons.GGServices.GetTimerManager().GetTimer( Singleton<BrataRen.MergeDragons.GGProgressionDupeController>.Instance.GetTimerId( this ) );
+            BrataRen.Framework.Services.Timing.TimerData offer = DupeOfferTimer;
             if( offer != null && offer.Status != BrataRen.Framework.Services.Timing.EnumTimerStatus.EXPIRED ) {
                 Singleton<InLevel_UIEventHandler>.Instance.ShowProgressionDupeOffer( this, ObjContainer.m_object );
             }
         } else if( ship != null && ship.shipCollider.enabled ) {
             Game.Instance.DailyQuestManager.OnTap();
         }
+    }
+
+    /// <summary>
+    /// The timer of a glass case's offer; null when it has none.
+    /// </summary>
+    BrataRen.Framework.Services.Timing.TimerData DupeOfferTimer {
+        get { return BrataRen.MergeDragons.GGServices.GetTimerManager().GetTimer( Singleton<BrataRen.MergeDragons.GGProgressionDupeController>.Instance.GetTimerId( this ) ); }
     }
 
     /// <summary>
@@ -605,7 +612,7 @@ public class DrawnObject : MonoBehaviour
         if( ObjContainer != null ) { ObjContainer.SetActive( !Dead ); }
         ProgressMeter_TimeDown meter = GetComponentInChildren<ProgressMeter_TimeDown>();
         if( meter != null ) {
-            BrataRen.Framework.Services.Timing.TimerData offer = BrataRen.MergeDragons.GGServices.GetTimerManager().GetTimer( Singleton<BrataRen.MergeDragons.GGProgressionDupeController>.Instance.GetTimerId( this ) );
+            BrataRen.Framework.Services.Timing.TimerData offer = DupeOfferTimer;
             meter.m_duration = offer != null ? offer.Duration : 0f;
             meter.m_secondsLeft = offer != null ? offer.RemainingTime : 0f;
         }

@@ -110,8 +110,7 @@ public static class InputManager
 
         Cell cell = Singleton<Board>.Instance.GetCell( Mathf.FloorToInt( point.x / Board.k_cellSize ), Mathf.FloorToInt( point.y / Board.k_cellSize ) );
         if( cell != null && ( cell.Meta.IsFree || cell.Meta.Occupant == drawn ) ) { drawn.PlaceInMetaCell( cell.Meta ); }
-        else if( drawn.m_metaCell != null )                                         { drawn.PlaceInMetaCell( drawn.m_metaCell ); }
-        else                                                                         { drawn.SetRootPosition( s_pressedFrom ); }
+        else                                                                         { PutBack( drawn ); }
 
         // Five or more merge five, three or four merge three: the dropped object and the nearest of the rest.
         List<DrawnObject> group = Singleton<Board>.Instance.GetConnectedAlike( drawn );
@@ -122,12 +121,18 @@ public static class InputManager
 
     static void CancelDrag()
     {
-        if( s_pressedObject != null && s_dragging && s_pressedObject.Verify() ) {
-            if( s_pressedObject.m_metaCell != null ) { s_pressedObject.PlaceInMetaCell( s_pressedObject.m_metaCell ); }
-            else                                     { s_pressedObject.SetRootPosition( s_pressedFrom ); }
-        }
+        if( s_pressedObject != null && s_dragging && s_pressedObject.Verify() ) { PutBack( s_pressedObject ); }
         s_pressedObject = null;
         s_panning = false;
+    }
+
+    /// <summary>
+    /// Back into its own cell, or where it was pressed when it stands in none.
+    /// </summary>
+    static void PutBack( DrawnObject drawn )
+    {
+        if( drawn.m_metaCell != null ) { drawn.PlaceInMetaCell( drawn.m_metaCell ); }
+        else                           { drawn.SetRootPosition( s_pressedFrom ); }
     }
 
     /// <summary>
