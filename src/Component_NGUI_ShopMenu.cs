@@ -241,7 +241,8 @@ public class Component_NGUI_ShopMenu : MonoBehaviour
 	// to show these new changes immediately.
 	public static void RefreshCurrentlyShowingMenuItems()
 	{
-		UpdateAllMenuItems(s_mostRecentShopButton);
+		if (InLevel_UIEventHandler.Instance.ShopMenu_Container.gameObject.activeSelf) { UpdateAllMenuItems(ShopButtonID.ChestShop); }
+		if (InLevel_UIEventHandler.Instance.EggMenu_Container.gameObject.activeSelf) { UpdateAllMenuItems(ShopButtonID.EggShop); }
 	}
 
 	/// <summary>

@@ -6,12 +6,15 @@ using UnityEngine;
 /// </summary>
 public class Component_NGUI_UITransition : MonoBehaviour
 {
+    bool m_shown;
+
     /// <summary>
-    /// The panel starts hidden, as the scene held it, until it is shown.
+    /// The panel starts hidden, as the scene held it, until it is shown: a Show that wakes it
+    /// keeps it showing.
     /// </summary>
     void Awake()
     {
-        gameObject.SetActive(false);
+        if (!m_shown) { gameObject.SetActive(false); }
     }
 
     public bool IsShowing
@@ -24,11 +27,13 @@ public class Component_NGUI_UITransition : MonoBehaviour
     /// </summary>
     public void Show(bool dissolve = true)
     {
+        m_shown = true;
         gameObject.SetActive(true);
     }
 
     public void Hide()
     {
+        m_shown = false;
         gameObject.SetActive(false);
     }
 

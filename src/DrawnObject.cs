@@ -567,7 +567,8 @@ public class DrawnObject : MonoBehaviour
     }
 
     /// <summary>
-    /// Puts an object of another definition in this one's place.
+    /// Puts an object of another definition in this one's place; the book's pip follows, as after
+    /// a merge.
     /// </summary>
     public DrawnObject DestroyAndReplaceWith( MatchObjectDefinition def )
     {
@@ -577,6 +578,7 @@ public class DrawnObject : MonoBehaviour
 
         DrawnObject replacement = Create( def.Prefab, cell, m_zOffset );
         if( replacement != null && cell == null ) { replacement.SetRootPosition( at ); }
+        Menu_DragonBook.ForceUpdatePIPCount();
         return replacement;
     }
 
@@ -683,6 +685,12 @@ public class DrawnObject : MonoBehaviour
         EnemySpawnNexus nexus = GetComponent<EnemySpawnNexus>();
         data.m_exists_enemyNexus = nexus != null;
         if( nexus != null ) { data.m_enemyNexusData = nexus.GetSaveDataObject(); }
+
+        BrataRen.Framework.Services.Timing.TimerData offer = DupeOfferTimer;
+        if( offer != null ) {
+            data.m_dupeItem = ObjContainer.m_object.name;
+            data.m_dupeOfferEnd = System.DateTime.UtcNow.AddSeconds( offer.RemainingTime ).Ticks;
+        }
         return data;
     }
 
@@ -709,6 +717,10 @@ public class DrawnObject : MonoBehaviour
         }
         if( data.m_exists_enemyNexus ) {
             GetOrAddComponent<EnemySpawnNexus>().InitFromSaveData( data.m_enemyNexusData );
+        }
+        if( data.m_dupeItem != string.Empty ) {
+            long secondsLeft = System.Math.Max( 0L, ( data.m_dupeOfferEnd - System.DateTime.UtcNow.Ticks ) / System.TimeSpan.TicksPerSecond );
+            Singleton<BrataRen.MergeDragons.GGProgressionDupeController>.Instance.RestoreCase( this, MatchObjectDefinition.Definitions[data.m_dupeItem], secondsLeft );
         }
     }
 

@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The HUD button of the live event: the time until the event starts, or until it ends once it
-/// is live. Offline (the backend out of reach) it shows its offline mark and takes no taps.
+/// is live, counting down by itself. Offline (the backend out of reach) it shows its offline
+/// mark and takes no taps.
 /// </summary>
 public class EventButton : MonoBehaviour
 {
@@ -11,17 +12,28 @@ public class EventButton : MonoBehaviour
     public GameObject m_offlineMark;
 
     bool m_isOffline;
+    GGEventDefinition m_eventDefinition;
 
     public void Init(GGEventDefinition eventDefinition)
     {
         SetOffline(false);
-        if (eventDefinition.GetEventState() == GGEventDefinition.EventState.Countdown)
+        m_eventDefinition = eventDefinition;
+        Update();
+    }
+
+    void Update()
+    {
+        if (m_eventDefinition == null)
         {
-            m_timeLabel.text = GGEventDefinition.FormatTimeSpan(eventDefinition.GetTimeUntilEventStarts());
+            return;
+        }
+        if (m_eventDefinition.GetEventState() == GGEventDefinition.EventState.Countdown)
+        {
+            m_timeLabel.text = GGEventDefinition.FormatTimeSpan(m_eventDefinition.GetTimeUntilEventStarts());
         }
         else
         {
-            m_timeLabel.text = GGEventDefinition.FormatTimeSpan(eventDefinition.GetTimeUntilEventEnds());
+            m_timeLabel.text = GGEventDefinition.FormatTimeSpan(m_eventDefinition.GetTimeUntilEventEnds());
         }
     }
 

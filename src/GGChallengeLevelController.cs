@@ -88,6 +88,7 @@ public class GGChallengeLevelController : Singleton<GGChallengeLevelController>
         m_timeBoostsBought++;
         TimeLeftInSeconds += GetTimeAwarded();
         m_outOfTime = false;
+        Singleton<InLevel_UIEventHandler>.Instance.TimeUpBanner.SetActive(false);
     }
 
     /// <summary>
@@ -120,6 +121,7 @@ public class GGChallengeLevelController : Singleton<GGChallengeLevelController>
         {
             TimeLeftInSeconds = 0;
             m_outOfTime = true;
+            Singleton<InLevel_UIEventHandler>.Instance.TimeUpBanner.SetActive(true);
             Singleton<InLevel_UIEventHandler>.Instance.ShowBuyTimePopup();
         }
     }

@@ -636,6 +636,10 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
 		InitGoalProgressPopups();
 		// The tip dialog shows and hides by its own object, hidden until a tip shows.
 		TomeTipWindowComponent.m_transitioner = TomeTipWindowComponent.gameObject.AddComponent<Component_NGUI_UITransition>();
+		Modal_ProgressionDupeOffer.transitioner = Modal_ProgressionDupeOffer.gameObject.AddComponent<Component_NGUI_UITransition>();
+		// Each shop's rows sit in its container and hide with it.
+		ShopMenu_Grid.transform.SetParent(ShopMenu_Container.transform, false);
+		EggMenu_Grid.transform.SetParent(EggMenu_Container.transform, false);
 	}
 
 	IEnumerator EventStatusChecker()

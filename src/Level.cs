@@ -199,11 +199,13 @@ public class Level
 
     /// <summary>
     /// A win is recorded in the level's data (times won, stars, best time) and the win screen
-    /// follows; a defeat shows the defeat headline.
+    /// follows; a defeat shows the defeat headline. A level that ends takes down a challenge's
+    /// time-up banner.
     /// </summary>
     public void SetState( LevelStateID state )
     {
         State = state;
+        if( state != LevelStateID.Playing ) { Singleton<InLevel_UIEventHandler>.Instance.TimeUpBanner.SetActive( false ); }
         if( state == LevelStateID.Complete ) {
             RecordWin();
             Singleton<InLevel_UIEventHandler>.Instance.HideNonLevelWinUI();

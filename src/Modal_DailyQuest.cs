@@ -52,7 +52,7 @@ public class Modal_DailyQuest : MonoBehaviour
 		
 		// Goal
 		requestedItemNameLabel.text = questManager.GetRequestedItemName();
-		requestedItemLevelLabel.text = "(" + string.Format(I2.Loc.ScriptLocalization.Script.ObjectLevelLabel, questManager.GetRequestedItemLevel()) + ")";
+		requestedItemLevelLabel.text = "(" + string.Format(I2.Loc.ScriptLocalization.Script.ObjectLevelLabel_WithNumber, questManager.GetRequestedItemLevel()) + ")";
 		requestedItemCountLabel.text = "x" + questManager.GetRequestItemCount();
 
 		SetProgressLabel();
@@ -64,7 +64,7 @@ public class Modal_DailyQuest : MonoBehaviour
 
 		// Reward
 		rewardItemNameLabel.text = questManager.GetRewardItemName();
-		rewardItemLevelLabel.text = "(" + string.Format(I2.Loc.ScriptLocalization.Script.ObjectLevelLabel, questManager.GetRewardItemLevel()) +")";
+		rewardItemLevelLabel.text = "(" + string.Format(I2.Loc.ScriptLocalization.Script.ObjectLevelLabel_WithNumber, questManager.GetRewardItemLevel()) +")";
 		rewardItemCountLabel.text = "x" + questManager.GetRewardItemCount();
 		bonusChanceLabel.text = questManager.GetBonusChance() + "%";
 

@@ -138,7 +138,8 @@ public class Monster : DrawnObject
     protected override void LoadFromSaveData( SaveData_DrawnObject data )
     {
         base.LoadFromSaveData( data );
-        if( data.m_monsterData != null ) {
+        // New save data (loot, a bought duplicate) holds no IDs: the ones Init set stay.
+        if( data.m_monsterData != null && data.m_monsterData.m_currentLevelID != string.Empty ) {
             m_currentLevelID = data.m_monsterData.m_currentLevelID;
             m_homeLevelID = data.m_monsterData.m_homeLevelID;
         }

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// </summary>
 public class SaveData_DrawnObject
 {
-    public const int Format = 1;
+    public const int Format = 2;
 
     public ulong  m_guid;
     public string m_prefabName = string.Empty;
@@ -36,6 +36,10 @@ public class SaveData_DrawnObject
 
     public bool                m_exists_enemyNexus;
     public SaveData_EnemyNexus m_enemyNexusData;
+
+    // A glass case's item and when its offer ends (UTC ticks); empty when the object is no case.
+    public string m_dupeItem = string.Empty;
+    public long   m_dupeOfferEnd;
 
     public SaveData_DrawnObject()
     {
@@ -85,6 +89,9 @@ public class SaveData_DrawnObject
 
         w.Write( m_exists_enemyNexus );
         if( m_exists_enemyNexus ) { m_enemyNexusData.Write( w ); }
+
+        w.Write( m_dupeItem );
+        w.Write( m_dupeOfferEnd );
     }
 
     public void Read( ES2Reader r )
@@ -128,6 +135,11 @@ public class SaveData_DrawnObject
         if( m_exists_enemyNexus ) {
             m_enemyNexusData = new SaveData_EnemyNexus();
             m_enemyNexusData.Read( r );
+        }
+
+        if( format >= 2 ) {
+            m_dupeItem = r.Read<string>();
+            m_dupeOfferEnd = r.Read<long>();
         }
     }
 }

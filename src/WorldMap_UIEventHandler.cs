@@ -37,6 +37,7 @@ public class WorldMap_UIEventHandler : Singleton<WorldMap_UIEventHandler>
         LayOutLevelInfoPanel();
         // The camp countdown's label holds its term's text, which the countdown fills in.
         ToUnlockCamp.m_label.text = I2.Loc.LocalizationManager.GetTranslation("WorldMap/ToUnlockCamp");
+        ToUnlockCamp.m_label.transform.SetParent(ToUnlockCamp.m_container.transform, false);
         Modal_Settings.m_transitioner = HiddenPanel(Modal_Settings.gameObject);
         WireSettings();
         LiveEventModal_EventOver.transitioner = HiddenPanel(LiveEventModal_EventOver.gameObject);
@@ -74,6 +75,12 @@ public class WorldMap_UIEventHandler : Singleton<WorldMap_UIEventHandler>
             LevelInfoPanel.EggRarityLabels[i] = label.AddComponent<UILabel>();
         }
         LevelInfoPanel.Obj_LabelRewards.AddComponent<UIWidget>();
+
+        // The labels that the panel hides with their containers sit in them.
+        LevelInfoPanel.ChallengeTimeLimit.transform.SetParent(LevelInfoPanel.ChallengeLevelContainer, false);
+        LevelInfoPanel.RewardDescription.transform.SetParent(LevelInfoPanel.ChallengeLevelContainer, false);
+        LevelInfoPanel.Label_EnergyCost.transform.SetParent(LevelInfoPanel.EnergySpriteObj.transform, false);
+        LevelInfoPanel.Label_ItemsCollected.transform.SetParent(LevelInfoPanel.Slot3Container.transform, false);
     }
 
     /// <summary>

@@ -25,7 +25,7 @@ public class BoardPlayTests
     }
 
     /// <summary>A finger's drag as run/ delivers it: pressed on what stands in the first cell (or on empty board), moved to the second over ten frames, lifted.</summary>
-    static void Drag(int fromX, int fromY, int toX, int toY)
+    internal static void Drag(int fromX, int fromY, int toX, int toY)
     {
         DrawnObject pressed = Singleton<Board>.Instance.GetCell(fromX, fromY).Meta.Occupant;
         Vector3 start = Screen(fromX, fromY), end = Screen(toX, toY);

@@ -112,7 +112,8 @@ public class EventsTests : IDisposable
         Assert.InRange(clock.TimeLeftInSeconds, 298.8f, 299f);
         Assert.Equal("2!", intro.ModalCountdown.GetComponent<Component_NGUI_ModalChallengeCountdown>().CountdownText.text);
 
-        DrawnObject.Create("Chest_Basic_1_Root");
+        // The board's three small chests merge into the target.
+        BoardPlayTests.Drag(3, 0, 2, 0);
         GameTests.RunUntil(() => Game.Instance.CurrentLevel.State == LevelStateID.Complete);
         Assert.Equal(MatchObjectDefinition.Definitions[k_reward].Name, UI.ChallengeVictory.RewardDescription.text);
         int before = BringHome(k_reward);
@@ -130,9 +131,9 @@ public class EventsTests : IDisposable
         clock.TimeLeftInSeconds = 0.1f;
         PlayerLoop.RunFrames(30);
         Assert.Equal(0f, clock.TimeLeftInSeconds);
-        Assert.True(UI.ModalBuyTime.SpecialFreeBadge.activeSelf);
+        Assert.True(UI.ModalBuyTime.SpecialFreeBadge.activeSelf && UI.TimeUpBanner.activeSelf);
         Send(UI.ModalBuyTime, "Event_Confirm");
-        Assert.False(UI.ModalBuyTime.gameObject.activeSelf);
+        Assert.False(UI.ModalBuyTime.gameObject.activeSelf || UI.TimeUpBanner.activeSelf);
         Assert.InRange(clock.TimeLeftInSeconds, 59.9f, 60f);
 
         // Leaving asks first; more time now costs 50 gems, which a new player lacks.
@@ -153,13 +154,14 @@ public class EventsTests : IDisposable
         PlayerLoop.RunFrames(30);
         Send(UI.ModalBuyTime, "Event_Cancel");
         Assert.Equal(LevelStateID.Defeat, Game.Instance.CurrentLevel.State);
+        Assert.False(UI.TimeUpBanner.activeSelf);
     }
 
     [Fact]
     public void DoubleRewardChargesItsGemsAndGivesTheRewardTwiceOnlyOnce()
     {
         EnterChallenge();
-        DrawnObject.Create("Chest_Basic_1_Root");
+        DrawnObject.Create("Chest_Basic_2_Root");
         GameTests.RunUntil(() => Game.Instance.CurrentLevel.State == LevelStateID.Complete);
         int before = BringHome(k_reward);
 
@@ -183,7 +185,7 @@ public class EventsTests : IDisposable
         int dragons = DrawnObject.DrawnObjectLists[reward].Count;
         ToMap();
         Enter(k_challenge, "Level_Grasslands_1");
-        DrawnObject.Create("Chest_Basic_1_Root");
+        DrawnObject.Create("Chest_Basic_2_Root");
         GameTests.RunUntil(() => Game.Instance.CurrentLevel.State == LevelStateID.Complete);
         Send(UI.ChallengeVictory, "OnOKClicked");
         GameTests.RunUntil(() => Game.Instance.CurrentLevel.RewardsSavedToFile);

@@ -33,9 +33,21 @@ namespace BrataRen.MergeDragons
             DrawnObject glassCase = DrawnObject.CreateAtPointAndSwoopToFreeCell(GetPrefabForWidthAndHeight(item, false), madeAt);
             // Dead land does not keep the player from the offer.
             glassCase.MakeImmuneToDeathOnCreation = true;
+            RestoreCase(glassCase, item, k_offerSeconds);
+        }
+
+        /// <summary>
+        /// Puts the item into the case and, unless its offer timer runs already, starts it with
+        /// the seconds left (0: the offer has run out).
+        /// </summary>
+        public void RestoreCase(DrawnObject glassCase, MatchObjectDefinition item, long secondsLeft)
+        {
             Component_NGUI_DrawnObjectIcon inside = glassCase.ObjContainer.GetComponent<Component_NGUI_DrawnObjectIcon>();
             glassCase.ObjContainer.m_object = DrawnObject.CreateIcon_ForNGUI(item.Prefab, inside, false).gameObject;
-            GGServices.GetTimerManager().StartTimer(GetTimerId(glassCase), k_offerSeconds);
+            if (GGServices.GetTimerManager().GetTimer(GetTimerId(glassCase)) == null)
+            {
+                GGServices.GetTimerManager().StartTimer(GetTimerId(glassCase), secondsLeft);
+            }
         }
 
         /// <summary>
