@@ -2,8 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The bar on the level's HUD that tells of the object selected on the board: its name, level and
-/// description. Its action button sends a dragon summoned from its camp back home. The show/hide
-/// button turns the bar off and on for the session.
+/// description. Its action button sends a dragon summoned from its camp back home.
 /// </summary>
 public class Component_ObjectInfoBar : MonoBehaviour
 {
@@ -38,12 +37,6 @@ public class Component_ObjectInfoBar : MonoBehaviour
     public void UpdateVisibilityOfInfoBarBasedOnCurrentState()
     {
         Singleton<InLevel_UIEventHandler>.Instance.ObjectInforBar_Container.SetActive(Game.Instance.ShowingObjectInfoBar);
-    }
-
-    public void Event_ShowHideButtonPressed()
-    {
-        Game.Instance.ShowingObjectInfoBar = !Game.Instance.ShowingObjectInfoBar;
-        UpdateVisibilityOfInfoBarBasedOnCurrentState();
     }
 
     public void TryTriggerObjectAction()

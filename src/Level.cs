@@ -36,7 +36,6 @@ public class Level
     public string ID { get { return Data.LevelID; } }
 
     public string SaveFileName       { get { return GetSaveFileName( ID ); } }
-    public string TempSaveFileName   { get { return ID + "_TEMP.txt"; } }
     public string BackupSaveFileName { get { return GetBackupSaveFileName( ID ); } }
 
     static string GetSaveFileName( string levelID )       { return levelID + ".txt"; }

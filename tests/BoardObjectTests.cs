@@ -25,8 +25,8 @@ public class BoardObjectTests
     /// <summary>From the world map into the level, as a player taps it.</summary>
     static void EnterLevel()
     {
-        GameObject.Find(k_level).SendMessage("OnClick");
-        GameObject.Find("LevelInfoPanel").SendMessage("PlayLevelButtonClicked");
+        GameTests.Find(k_level).SendMessage("OnClick");
+        GameTests.Find("LevelInfoPanel").SendMessage("PlayLevelButtonClicked");
         GameTests.RunUntil(() => Game.InLevelOrHome && Game.Instance.CurrentLevel.State == LevelStateID.Playing);
         PlayerLoop.RunFrame();
     }
@@ -69,14 +69,14 @@ public class BoardObjectTests
 
         Tap(nest);
         Assert.Equal(new[] { true, false }, nest.GetComponent<Component_Nest>().m_eggGameObjectRenderers.Select(e => e.activeSelf));
-        GameObject nestSelected = GameObject.Find("ParticleRoot_Selected");
+        GameObject nestSelected = GameTests.Find("ParticleRoot_Selected");
         Tap(chest);
         Assert.Single(chest.GetComponentsInChildren<SpriteRenderer>());
         Assert.True(nestSelected == null);
-        Assert.Equal(chest.transform.position, GameObject.Find("ParticleRoot_Selected").transform.position);
+        Assert.Equal(chest.transform.position, GameTests.Find("ParticleRoot_Selected").transform.position);
         Assert.NotNull(nest.transform.Find("ParticlesToRemove"));
 
-        GameObject.Find("InLevel_UIEventHandler").SendMessage("Event_WorldMapButtonClicked");
+        GameTests.Find("InLevel_UIEventHandler").SendMessage("Event_WorldMapButtonClicked");
         GameTests.RunUntil(() => Game.GameState == GameStateID.WorldMap);
         EnterLevel();
         nest = Only("Chest_Egg_Grass_Root");
@@ -103,7 +103,7 @@ public class BoardObjectTests
     {
         NewStart();
         EnterLevel();
-        GameObject.Find("InLevel_UIEventHandler").SendMessage("Event_WorldMapButtonClicked");
+        GameTests.Find("InLevel_UIEventHandler").SendMessage("Event_WorldMapButtonClicked");
         GameTests.RunUntil(() => Game.GameState == GameStateID.WorldMap);
 
         EnterLevel();

@@ -91,7 +91,7 @@ public class CloudSaveTests : IDisposable
         System.Environment.SetEnvironmentVariable("MD_FB_USER", "bob");
         Connect();
         Assert.True(Cloud.isCloudSyncActive);
-        Assert.Null(GameObject.Find("Modal_2Button"));
+        Assert.Null(GameTests.Find("Modal_2Button"));
         Assert.Empty(PlayerLoop.Exceptions);
     }
 
@@ -116,7 +116,7 @@ public class CloudSaveTests : IDisposable
 
         Connect();
         Tap("Modal_1Button", "Event_Button1");
-        Assert.Null(GameObject.Find("Modal_1Button"));
+        Assert.Null(GameTests.Find("Modal_1Button"));
         Assert.Equal(gems + 25, Currencies.GetCurrencyAmount(CurrencyID.Premium));
         Assert.True(Cloud.isCloudSyncActive);
     }
@@ -131,14 +131,14 @@ public class CloudSaveTests : IDisposable
         StoreInBackend("{}", AppSettings.version);
         Connect();
         Tap("Modal_2Button", "Event_Button1");
-        Assert.Equal("Whoops!", GameObject.Find("Modal_1Button").GetComponent<GuiModal>().Label_Header.text);
+        Assert.Equal("Whoops!", GameTests.Find("Modal_1Button").GetComponent<GuiModal>().Label_Header.text);
         Assert.False(Cloud.isCloudSyncActive);
         Assert.Equal(GGSave.rootDirectory, GGSave.saveDirectory);
         Tap("Modal_1Button", "Event_Button1");
 
         StoreInBackend("{}", "0.9.0");
         Connect();
-        Assert.Null(GameObject.Find("Modal_2Button"));
+        Assert.Null(GameTests.Find("Modal_2Button"));
         Tap(Map.Modal_CloudSaveFound.gameObject, "Event_ButtonPress_KeepLocalSave");
         Tap(Map.Modal_CloudSaveUploadChoice.gameObject, "Event_ButtonPress_KeepLocal");
         Assert.False(Cloud.isCloudSyncActive);

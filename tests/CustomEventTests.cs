@@ -90,7 +90,7 @@ public class CustomEventTests
             Assert.Equal("", Logged(() => Track.LevelLoadSuccessful("Level_Grasslands_1")));
             Assert.Contains("Rating_PreResponse", Logged(Track.PreRatingPopup_Meh));
 
-            GameObject.Find("Game").SendMessage("OnApplicationPause", false);
+            GameTests.Find("Game").SendMessage("OnApplicationPause", false);
             Assert.Contains("Level_Load", Logged(() => Track.LevelLoadSuccessful("Level_Grasslands_1")));
         }
         finally

@@ -9,21 +9,21 @@ public class DragonBookTests
 
     static void Enter(string levelID)
     {
-        GameObject.Find(levelID).SendMessage("OnClick");
-        GameObject.Find("LevelInfoPanel").SendMessage("PlayLevelButtonClicked");
+        GameTests.Find(levelID).SendMessage("OnClick");
+        GameTests.Find("LevelInfoPanel").SendMessage("PlayLevelButtonClicked");
         GameTests.RunUntil(() => Game.InLevelOrHome && Game.Instance.CurrentLevel.ID == levelID && Game.Instance.CurrentLevel.State == LevelStateID.Playing);
         PlayerLoop.RunFrame();
     }
 
     static void LeaveToMap()
     {
-        GameObject.Find("InLevel_UIEventHandler").SendMessage("Event_WorldMapButtonClicked");
+        GameTests.Find("InLevel_UIEventHandler").SendMessage("Event_WorldMapButtonClicked");
         GameTests.RunUntil(() => Game.GameState == GameStateID.WorldMap);
     }
 
     static void Tap(string objectName, string handler)
     {
-        GameObject.Find(objectName).SendMessage(handler);
+        GameTests.Find(objectName).SendMessage(handler);
         PlayerLoop.RunFrames(2);
     }
 
@@ -58,13 +58,13 @@ public class DragonBookTests
 
         Tap("ScrollItem_Dragon_Crimson_1_Root", "Event_Clicked");
         Assert.False(Book.gameObject.activeSelf);
-        Assert.Equal("Crimson Dragon", GameObject.Find("Modal_1Button").GetComponent<GuiModal>().Label_Header.text);
-        Assert.StartsWith("[5959b5]Level 1[-] (Crimson Dragon)\nDragon Power: [008040]4[-]", GameObject.Find("Modal_1Button").GetComponent<GuiModal>().Label_Body.text);
+        Assert.Equal("Crimson Dragon", GameTests.Find("Modal_1Button").GetComponent<GuiModal>().Label_Header.text);
+        Assert.StartsWith("[5959b5]Level 1[-] (Crimson Dragon)\nDragon Power: [008040]4[-]", GameTests.Find("Modal_1Button").GetComponent<GuiModal>().Label_Body.text);
         Tap("Modal_1Button", "Event_Button1");
         Assert.True(Book.gameObject.activeSelf);
 
         Tap("ScrollItem_Dragon_Crimson_1_Root", "Event_MergeButtonClicked");
-        Assert.Equal("Merge 5 Crimson Dragons?", GameObject.Find("Modal_2Button").GetComponent<GuiModal>().Label_Body.text);
+        Assert.Equal("Merge 5 Crimson Dragons?", GameTests.Find("Modal_2Button").GetComponent<GuiModal>().Label_Body.text);
         Assert.Equal(5, Count("Dragon_Crimson_1_Root"));
         Assert.Equal("1", Singleton<InLevel_UIEventHandler>.Instance.Label_DragonBook_PipCount.text);
         Tap("Modal_2Button", "Event_Button1");
@@ -87,7 +87,7 @@ public class DragonBookTests
         DrawnObject.DrawnObjectLists[MatchObjectDefinition.Definitions["Dragon_Crimson_1_Root"]][4].DestroyDrawnObject();
         Tap("Obj_DragonBookButton", "Open");
         Tap("ScrollItem_Dragon_Crimson_1_Root", "Event_MergeButtonClicked");
-        Assert.Equal("Merge 3", GameObject.Find("Modal_2Button").GetComponent<GuiModal>().Label_Header.text);
+        Assert.Equal("Merge 3", GameTests.Find("Modal_2Button").GetComponent<GuiModal>().Label_Header.text);
         Tap("Modal_2Button", "Event_Button1");
         Assert.Equal(1, Count("Dragon_Crimson_1_Root"));
         Assert.Equal(1, Count("Dragon_Crimson_2_Root"));

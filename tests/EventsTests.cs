@@ -51,7 +51,7 @@ public class EventsTests : IDisposable
     {
         if (marker != null)
         {
-            GameObject.Find(marker).SendMessage("OnClick");
+            GameTests.Find(marker).SendMessage("OnClick");
             Singleton<WorldMap_UIEventHandler>.Instance.LevelInfoPanel.gameObject.SendMessage("PlayLevelButtonClicked");
         }
         else

@@ -55,7 +55,13 @@ public class GameTests
 
     public static void Tap(string objectName, string handler, string arg = null)
     {
-        Tap(GameObject.Find(objectName), handler, arg);
+        Tap(Find(objectName), handler, arg);
+    }
+
+    /// <summary>The first active object of that name, in the order the objects were made.</summary>
+    public static GameObject Find(string name)
+    {
+        return UnityEngine.Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.name == name)?.gameObject;
     }
 #pragma warning restore xUnit1013
 

@@ -87,11 +87,11 @@ public class HudTests
         // Reset asks first, then starts the level over: its goals anew, its reward gone.
         Tap(UI.gameObject, "LevelOptionsButtonClicked");
         Tap(UI.Modal_LevelOptions.m_resetButton, "Event_ResetLevel");
-        Tap(GameObject.Find("Modal_2Button"), "Event_Button2");
+        Tap(GameTests.Find("Modal_2Button"), "Event_Button2");
         Assert.True(Game.Instance.CurrentLevel.Data.ActiveStarGoals[0].Complete);
         Level played = Game.Instance.CurrentLevel;
         Tap(UI.Modal_LevelOptions.m_resetButton, "Event_ResetLevel");
-        Tap(GameObject.Find("Modal_2Button"), "Event_Button1");
+        Tap(GameTests.Find("Modal_2Button"), "Event_Button1");
         GameTests.RunUntil(() => Game.Instance.CurrentLevel != played && Game.Instance.CurrentLevel.State == LevelStateID.Playing);
         Assert.False(Game.Instance.CurrentLevel.Data.ActiveStarGoals[0].Complete);
         Assert.False(OnBoard("Chest_Basic_1_Root"));
@@ -246,20 +246,20 @@ public class HudTests
         PlayerLoop.RunFrames(200);
         Assert.Equal("1", UI.StarTally_Label.text);
         Tap(UI.gameObject, "StarTallyTapped");
-        GameObject modal = GameObject.Find("Modal_1Button");
+        GameObject modal = GameTests.Find("Modal_1Button");
         Assert.Equal("You have earned 1 stars in your camp.", modal.GetComponent<GuiModal>().Label_Body.text);
         Tap(modal, "Event_Button1");
 
-        Tap(GameObject.Find("FogArea_0"), "OnMouseUpAsButton");
+        Tap(GameTests.Find("FogArea_0"), "OnMouseUpAsButton");
         Assert.True(UI.FogGoals_InfoPanel.activeSelf);
         Assert.Equal("0/2", UI.FogGoals_ObjectiveCount.text);
         Assert.StartsWith("Make 2 ", UI.FogGoals_GoalText.text);
         UI.FogGoals_ObjectiveCount.text = "as shown";
-        Tap(GameObject.Find("FogArea_0"), "OnMouseUpAsButton");
+        Tap(GameTests.Find("FogArea_0"), "OnMouseUpAsButton");
         Assert.Equal("as shown", UI.FogGoals_ObjectiveCount.text);
         Tap(UI.gameObject, "FogGoalInfoPanelClicked");
 
-        Tap(GameObject.Find("FogArea_1"), "OnMouseUpAsButton");
+        Tap(GameTests.Find("FogArea_1"), "OnMouseUpAsButton");
         Component_NGUI_PremiumLand premium = UI.FogGoals_PremiumLand_InfoPanel.GetComponent<Component_NGUI_PremiumLand>();
         Assert.True(premium.gameObject.activeSelf);
         Assert.False(premium.PurchaseButton.isEnabled);
@@ -271,18 +271,18 @@ public class HudTests
         System.Console.SetOut(console);
         try
         {
-            Tap(GameObject.Find("Obj_DragonBookButton"), "Open");
-            Tap(GameObject.Find("ScrollItem_Dragon_Crimson_1_Root"), "Event_MergeButtonClicked");
-            Tap(GameObject.Find("Modal_2Button"), "Event_Button1");
+            Tap(GameTests.Find("Obj_DragonBookButton"), "Open");
+            Tap(GameTests.Find("ScrollItem_Dragon_Crimson_1_Root"), "Event_MergeButtonClicked");
+            Tap(GameTests.Find("Modal_2Button"), "Event_Button1");
             PlayerLoop.RunFrame();
         }
         finally { System.Console.SetOut(original); }
-        Assert.Null(GameObject.Find("FogArea_0"));
+        Assert.Null(GameTests.Find("FogArea_0"));
         Assert.False(Fogged(0, 8));
         Assert.Contains("[UnityAnalytics] Unfog_Home {\"fog_id\":\"FogArea_0\"", console.ToString());
-        Assert.Null(GameObject.Find("FogArea_2"));
+        Assert.Null(GameTests.Find("FogArea_2"));
         Assert.True(Fogged(8, 8));
-        Tap(GameObject.Find("FogArea_1"), "OnMouseUpAsButton");
+        Tap(GameTests.Find("FogArea_1"), "OnMouseUpAsButton");
         Assert.True(premium.PurchaseButton.isEnabled);
         Tap(premium.gameObject, "Event_PurchaseButtonPressed");
         Assert.True(Fogged(8, 8));
@@ -364,7 +364,7 @@ public class HudTests
         PlayerLoop.RunFrame();
         Assert.False(twitter.ButtonContainerObj.activeSelf);
         Tap(twitter.gameObject, "Event_Pressed");
-        GameObject modal = GameObject.Find("Modal_1Button");
+        GameObject modal = GameTests.Find("Modal_1Button");
         Assert.Equal("Twitter", modal.GetComponent<GuiModal>().Label_Header.text);
         Assert.False(modal.GetComponent<GuiModal>().Button2.activeSelf);
         var console = new System.IO.StringWriter();

@@ -56,7 +56,7 @@ public class SceneFlowTests : IDisposable
 
     static string ModalText(string name)
     {
-        GameObject modal = GameObject.Find(name);
+        GameObject modal = GameTests.Find(name);
         return modal == null ? null : modal.GetComponent<GuiModal>().Label_Header.text;
     }
 

@@ -66,7 +66,7 @@ public class ServicesTests
         NewDataDir();
         var (push, backend) = BootPushServices();
 
-        GameObject.Find("FirebaseInstanceIDService").SendMessage("onTokenRefresh", "token-1");
+        GameTests.Find("FirebaseInstanceIDService").SendMessage("onTokenRefresh", "token-1");
 
         Assert.Equal("token-1", push.GetDeviceToken());
         Assert.False(push.DidRegisterForPushNotification());
@@ -85,7 +85,7 @@ public class ServicesTests
         File.WriteAllText(Path.Combine(dir, "GameBackend.json"), "not json");
         var (push, backend) = BootPushServices();
 
-        GameObject.Find("FirebaseInstanceIDService").SendMessage("onTokenRefresh", "token-1");
+        GameTests.Find("FirebaseInstanceIDService").SendMessage("onTokenRefresh", "token-1");
         backend.Authenticate(() => { }, ex => { });
 
         Assert.False(backend.IsAuthenticated);
@@ -96,7 +96,7 @@ public class ServicesTests
         File.Delete(Path.Combine(dir, "GameBackend.json"));
         backend.Authenticate(() => { }, ex => { });
         Assert.False(push.DidRegisterForPushNotification());
-        GameObject.Find("FirebaseInstanceIDService").SendMessage("onTokenRefresh", "token-2");
+        GameTests.Find("FirebaseInstanceIDService").SendMessage("onTokenRefresh", "token-2");
 
         Assert.True(push.DidRegisterForPushNotification());
         Assert.Equal(new[] { "token-2" }, BackendStore.Load().pushTokens);

@@ -26,7 +26,7 @@ public class SettingsTests
     /// <summary>Taps the button of the modal showing, which must have the header given.</summary>
     static void Answer(string modalName, string header, string button)
     {
-        GameObject modal = GameObject.Find(modalName);
+        GameObject modal = GameTests.Find(modalName);
         Assert.Equal(header, modal.GetComponent<GuiModal>().Label_Header.text);
         modal.SendMessage(button);
     }

@@ -43,7 +43,7 @@ public class ShopTests
 
     static string Modal(string name)
     {
-        GuiModal modal = GameObject.Find(name).GetComponent<GuiModal>();
+        GuiModal modal = GameTests.Find(name).GetComponent<GuiModal>();
         return modal.Label_Header.text + " | " + modal.Label_Body.text;
     }
 
@@ -284,14 +284,14 @@ public class ShopTests
             Assert.False(bundle.transitioner.IsShowing);
             Assert.Equal(k_purchaseFailed, Modal("Modal_1Button"));
             Tap("Modal_1Button", "Event_Button1");
-            Assert.NotNull(GameObject.Find("FogArea_1"));
+            Assert.NotNull(GameTests.Find("FogArea_1"));
             Assert.Empty(OnBoard("Chest_Victory_2_Root"));
 
             Billing.SetPaid(true);
             InnerMetrics.MostRecentSpend = null;
             Tap("FogArea_1", "OnMouseUpAsButton");
             Tap("FogGoals_PremiumLand_InfoPanel", "Event_PurchaseButtonPressed");
-            Assert.Null(GameObject.Find("FogArea_1"));
+            Assert.Null(GameTests.Find("FogArea_1"));
             Assert.False(Singleton<Board>.Instance.GetCell(8, 8).Fogged);
             Assert.NotNull(InnerMetrics.MostRecentSpend);
 
@@ -299,7 +299,7 @@ public class ShopTests
             UI.Event_WorldMapButtonClicked();
             GameTests.RunUntil(() => Game.InWorld);
             Enter("Level_Home");
-            Assert.Null(GameObject.Find("FogArea_1"));
+            Assert.Null(GameTests.Find("FogArea_1"));
             Tap("ModalTimedBundle", "OnPurchase");
             Assert.Equal(2, OnBoard("Chest_Victory_2_Root").Length);
             Assert.Equal(0, Amount(CurrencyID.Premium));
@@ -388,7 +388,7 @@ public class ShopTests
         Tap("HUD_Button_Ad", "Event_Pressed");
         Assert.Equal("Free Egg | Watch a video to get a free egg?", Modal("Modal_2Button"));
         Tap("Modal_2Button", "Event_Button1");
-        Assert.Null(GameObject.Find("Modal_2Button"));
+        Assert.Null(GameTests.Find("Modal_2Button"));
         Assert.Empty(OnBoard("Egg_Grass_1_Root"));
         Assert.Empty(PlayerLoop.Exceptions);
     }

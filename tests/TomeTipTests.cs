@@ -11,8 +11,8 @@ public class TomeTipTests
 
     static void EnterGrasslands1()
     {
-        GameObject.Find("Level_Grasslands_1").SendMessage("OnClick");
-        GameObject.Find("LevelInfoPanel").SendMessage("PlayLevelButtonClicked");
+        GameTests.Find("Level_Grasslands_1").SendMessage("OnClick");
+        GameTests.Find("LevelInfoPanel").SendMessage("PlayLevelButtonClicked");
         GameTests.RunUntil(() => Game.InLevelOrHome && Game.Instance.CurrentLevel.State == LevelStateID.Playing);
     }
 
@@ -48,7 +48,7 @@ public class TomeTipTests
         Tap("Tapped");
         Assert.False(Dialog.gameObject.activeSelf);
 
-        GameObject.Find("InLevel_UIEventHandler").SendMessage("Event_WorldMapButtonClicked");
+        GameTests.Find("InLevel_UIEventHandler").SendMessage("Event_WorldMapButtonClicked");
         GameTests.RunUntil(() => Game.GameState == GameStateID.WorldMap);
         GameTests.Quit();
         TomeTip.TipsShownBefore.Clear();
@@ -71,7 +71,7 @@ public class TomeTipTests
             Assert.False(Dialog.gameObject.activeSelf);
             Assert.DoesNotContain("Tip_Level_Grasslands_1", TomeTip.TipsShownBefore);
 
-            GameObject.Find("InLevel_UIEventHandler").SendMessage("Event_WorldMapButtonClicked");
+            GameTests.Find("InLevel_UIEventHandler").SendMessage("Event_WorldMapButtonClicked");
             GameTests.RunUntil(() => Game.GameState == GameStateID.WorldMap);
             TapTutorialToggle();
             EnterGrasslands1();

@@ -43,7 +43,7 @@ public class WorldMapTests
     /// <summary>The body of the one-button modal showing, which its button then closes.</summary>
     static string CloseModal(string name = "Modal_1Button")
     {
-        GameObject modal = GameObject.Find(name);
+        GameObject modal = GameTests.Find(name);
         Assert.NotNull(modal);
         string body = modal.GetComponent<GuiModal>().Label_Body.text;
         modal.SendMessage("Event_Button1");
@@ -103,7 +103,7 @@ public class WorldMapTests
         PlayerLoop.RunFrames(5);
         Assert.True(Game.InWorld);
         Assert.Equal(cap - 1, Currencies.GetCurrencyAmount(CurrencyID.Energy));
-        Assert.NotNull(GameObject.Find("Modal_PurchaseConfirmation"));
+        Assert.NotNull(GameTests.Find("Modal_PurchaseConfirmation"));
         GameTests.Quit();
     }
 

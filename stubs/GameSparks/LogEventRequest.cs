@@ -37,11 +37,6 @@ namespace GameSparks.Core
             JToken token = m_json[name];
             return token != null && token.Type == JTokenType.Boolean ? (bool?)token : null;
         }
-
-        public string JSON
-        {
-            get { return m_json.ToString(Formatting.None); }
-        }
     }
 }
 

@@ -44,11 +44,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public void CallStatic(string methodName, params object[] args)
-        {
-            CallStatic<object>(methodName, args);
-        }
-
         public void Dispose()
         {
         }

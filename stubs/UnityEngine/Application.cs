@@ -94,7 +94,6 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> s_pressed = new HashSet<KeyCode>();
         static bool s_mouseHeld;
         static bool s_mouseDown;
-        static bool s_mouseUp;
 
         /// <summary>Where the pointer (the finger) is, in screen pixels.</summary>
         public static Vector3 mousePosition { get; private set; }
@@ -110,7 +109,6 @@ namespace UnityEngine
         {
             mousePosition = position;
             s_mouseDown |= held && !s_mouseHeld;
-            s_mouseUp |= !held && s_mouseHeld;
             s_mouseHeld = held;
         }
 
@@ -129,15 +127,10 @@ namespace UnityEngine
             return button == 0 && s_mouseDown;
         }
 
-        public static bool GetMouseButtonUp(int button)
-        {
-            return button == 0 && s_mouseUp;
-        }
-
         internal static void EndFrame()
         {
             s_pressed.Clear();
-            s_mouseDown = s_mouseUp = false;
+            s_mouseDown = false;
         }
 
         internal static void Clear()
@@ -159,11 +152,6 @@ namespace UnityEngine
             Console.WriteLine(message);
         }
 
-        public static void Log(object message, Object context)
-        {
-            Log(message);
-        }
-
         public static void LogFormat(string format, params object[] args)
         {
             Log(string.Format(format, args));
@@ -177,11 +165,6 @@ namespace UnityEngine
         public static void LogError(object message)
         {
             Console.WriteLine("Error: " + message);
-        }
-
-        public static void LogError(object message, Object context)
-        {
-            LogError(message);
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.GameObject (the Unity engine is not here): a named object with a Transform and
-// components, active state, component look-ups, Find and SendMessage by reflection.
+// components, active state, component look-ups and SendMessage by reflection.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -19,18 +19,8 @@ namespace UnityEngine
         internal bool m_dontDestroyOnLoad;
         Transform m_transform;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, true)
         {
-        }
-
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type t in components)
-                AddComponent(t);
         }
 
         internal GameObject(string name, bool register)
@@ -138,27 +128,6 @@ namespace UnityEngine
             result.AddRange(go.GetComponents<T>());
             foreach (Transform child in go.transform)
                 CollectInChildren(child.gameObject, includeInactive, result);
-        }
-
-        /// <summary>Finds an active object by name, or by a "parent/child" path.</summary>
-        public static GameObject Find(string name)
-        {
-            string[] path = name.Trim('/').Split('/');
-            foreach (GameObject go in PlayerLoop.AllObjects())
-            {
-                if (go.name != path[path.Length - 1] || !go.activeInHierarchy)
-                    continue;
-                Transform t = go.transform;
-                bool matches = true;
-                for (int i = path.Length - 2; i >= 0 && matches; i--)
-                {
-                    t = t.parent;
-                    matches = t != null && t.name == path[i];
-                }
-                if (matches)
-                    return go;
-            }
-            return null;
         }
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)

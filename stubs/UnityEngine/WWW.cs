@@ -1,6 +1,6 @@
-// Stand-in for UnityEngine.WWW and CustomYieldInstruction (the Unity engine is not here). This machine has no
-// network, so the stand-in reaches none: a file:// URL is read from disk, any other URL ends at once with the
-// error an offline device gives. Its texture, as Unity's, is an 8x8 picture with an empty name for data that is
+// Stand-in for UnityEngine.WWW and CustomYieldInstruction (the Unity engine is not here). There is no network,
+// so the stand-in reaches none: a file:// URL is read from disk, any other URL ends at once with the error an
+// offline device gives. Its texture, as Unity's, is an 8x8 picture with an empty name for data that is
 // not an image, else the image's size (PNG).
 using System;
 using System.Collections;
@@ -56,11 +56,6 @@ namespace UnityEngine
         public string error
         {
             get { return m_error; }
-        }
-
-        public byte[] bytes
-        {
-            get { return m_bytes; }
         }
 
         public string text
