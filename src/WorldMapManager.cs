@@ -3,10 +3,11 @@ using UnityEngine;
 
 /// <summary>
 /// The world map and its level markers. The markers are laid out from the level sheet, one for
-/// each level or camp in sheet order, each unlocking the next. A challenge row goes on the marker
-/// of the level whose ID its own extends ("Level_X_Challenge" on "Level_X"); event levels have no
-/// marker, as the event button enters them. A marker shows once it starts visible or the marker
-/// before it has been completed.
+/// each level or camp in sheet order, each level unlocking the next; the camp is unlocked by the
+/// level that the camp countdown counts to (Component_NGUI_ToUnlockCamp.k_levelIDThatUnlocksCamp).
+/// A challenge row goes on the marker of the level whose ID its own extends ("Level_X_Challenge" on
+/// "Level_X"); event levels have no marker, as the event button enters them. A marker shows once it
+/// starts visible or the marker that unlocks it has been completed.
 /// </summary>
 public class WorldMapManager : Singleton<WorldMapManager>
 {
@@ -23,7 +24,7 @@ public class WorldMapManager : Singleton<WorldMapManager>
             if (data.IsChallenge) { challengeIDs[data.LevelID.Substring(0, data.LevelID.LastIndexOf('_'))] = data.LevelID; }
         }
 
-        WorldMapLocation previous = null;
+        WorldMapLocation previous = null, camp = null;
         foreach (LevelData data in LevelDataManager.LevelData.Values)
         {
             if (data.IsChallenge || data.IsEventLevel) { continue; }
@@ -39,9 +40,11 @@ public class WorldMapManager : Singleton<WorldMapManager>
             location.MainIcon.AddComponent<SpriteRenderer>();
             marker.SetActive(true);
 
+            if (data.IsAHomeArea) { camp = location; continue; }
             if (previous != null) { previous.m_unlocks.Add(location); }
             previous = location;
         }
+        GetLocationForLevelID(Component_NGUI_ToUnlockCamp.k_levelIDThatUnlocksCamp).m_unlocks.Add(camp);
     }
 
     /// <summary>

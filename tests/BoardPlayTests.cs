@@ -14,6 +14,7 @@ public class BoardPlayTests
         GameTests.NewInstall();
         Context.GetInstance().RemoveData("mdsettingsctx", "sttg/challengelevelsenabled");
         GameTests.Start();
+        if (levelID == SaveData_Monster.k_baseCampLevelID) GameTests.OpenCamp();
         Game.Instance.LoadLevel(levelID);
         GameTests.RunUntil(() => Game.InLevelOrHome && Game.Instance.CurrentLevel.State == LevelStateID.Playing);
         Game.Instance.ScrollLockActive = true;

@@ -9,6 +9,7 @@ public class DragonBookTests
 
     static void Enter(string levelID)
     {
+        if (levelID == SaveData_Monster.k_baseCampLevelID) GameTests.OpenCamp();
         GameObject.Find(levelID).SendMessage("OnClick");
         GameObject.Find("LevelInfoPanel").SendMessage("PlayLevelButtonClicked");
         GameTests.RunUntil(() => Game.InLevelOrHome && Game.Instance.CurrentLevel.ID == levelID && Game.Instance.CurrentLevel.State == LevelStateID.Playing);

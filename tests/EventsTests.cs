@@ -49,6 +49,7 @@ public class EventsTests : IDisposable
 
     static void Enter(string levelID, string marker = null)
     {
+        if (levelID == SaveData_Monster.k_baseCampLevelID) GameTests.OpenCamp();
         if (marker != null)
         {
             GameObject.Find(marker).SendMessage("OnClick");
@@ -430,7 +431,7 @@ public class EventsTests : IDisposable
     {
         DrawnObject ship = ShipOnSecondCampEntry();
         Assert.True(Quests.HasQuest());
-        Assert.Contains(Quests.quest.activeQuestInfo.questId, new[] { "quest_flowers", "quest_stone" });
+        Assert.Contains(Quests.quest.activeQuestInfo.questId, new[] { "quest_flowers", "quest_eggs" });
         Assert.True(ship.GetComponent<Component_DailyQuest_Ship>().kala.activeSelf);
         // The camp starts without what is requested.
         var held = MatchObjectDefinition.Definitions[Quests.GetRequestItemPrefab().name];

@@ -57,6 +57,19 @@ public class GameTests
     {
         Tap(GameObject.Find(objectName), handler, arg);
     }
+
+    /// <summary>
+    /// Before the camp is entered: the level that opens it (Grasslands 2) marked won in its record, and the map shown
+    /// again with the camp's marker, as after that win.
+    /// </summary>
+    public static void OpenCamp()
+    {
+        LevelData opener = LevelDataManager.LevelData[Component_NGUI_ToUnlockCamp.k_levelIDThatUnlocksCamp];
+        if (opener.EverCompleted) return;
+        opener.EverCompleted = true;
+        Game.Instance.Request_LoadWorldMap();
+        RunUntil(() => Game.GameState == GameStateID.WorldMap && GameObject.Find(SaveData_Monster.k_baseCampLevelID) != null);
+    }
 #pragma warning restore xUnit1013
 
     [Fact]

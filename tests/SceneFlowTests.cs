@@ -27,6 +27,7 @@ public class SceneFlowTests : IDisposable
 
     static void EnterLevel(string levelID)
     {
+        if (levelID == SaveData_Monster.k_baseCampLevelID) GameTests.OpenCamp();
         Game.Instance.LoadLevel(levelID);
         GameTests.RunUntil(() => Game.GameState == GameStateID.InLevel && Game.Instance.CurrentLevel != null && Game.Instance.CurrentLevel.State == LevelStateID.Playing);
     }

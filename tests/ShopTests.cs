@@ -29,6 +29,7 @@ public class ShopTests
 
     static void Enter(string levelID)
     {
+        if (levelID == SaveData_Monster.k_baseCampLevelID) GameTests.OpenCamp();
         Game.Instance.LoadLevel(levelID);
         GameTests.RunUntil(() => Game.InLevelOrHome && Game.Instance.CurrentLevel.ID == levelID && Game.Instance.CurrentLevel.State == LevelStateID.Playing);
         PlayerLoop.RunFrame();

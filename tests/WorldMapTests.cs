@@ -54,6 +54,10 @@ public class WorldMapTests
     public void J2_AMarkerShowsItsLevel_ATapOpensItsInfo_PlayChargesTheEnergyAndEnters()
     {
         StartNew();
+        // The camp's marker waits for Grasslands 2's win; Grasslands 3 then shows without a camp visit.
+        Assert.False(Marker("Level_Home").gameObject.activeSelf);
+        GameTests.OpenCamp();
+        Assert.True(Marker("Level_Home").gameObject.activeSelf && Marker("Level_Grasslands_3").gameObject.activeSelf);
         WorldMapLocation marker = Marker(k_level);
         Assert.Equal("Grasslands 1", marker.TextToggler_LevelName.GetText());
         Assert.False(marker.TextToggler_InProgressIndicator.gameObject.activeSelf);
@@ -135,6 +139,7 @@ public class WorldMapTests
     public void AnOpenChallengeTakesTheMarkerWithItsTrophy_TheCampMarkerShowsItsStars()
     {
         StartNew();
+        GameTests.OpenCamp();
         Assert.False(Marker("Level_Home").BigHomeStar.activeSelf);
         LevelDataManager.LevelData["Level_Home"].HomeStats = new SaveData_HomeStats { m_starsEarned = 4 };
         SaveLoad.SaveWorldMap();
@@ -167,6 +172,7 @@ public class WorldMapTests
     public void AWonLevelShowsItsBestTimeAndItsVictoryChest_TheCampShowsItsDragonPower()
     {
         StartNew();
+        GameTests.OpenCamp();
         LevelDataManager.LevelData[k_level].EverCompleted = true;
         LevelDataManager.LevelData[k_level].BestTime = 75f;
         LevelDataManager.LevelData["Level_Grasslands_3"].EverCompleted = true;
