@@ -138,25 +138,48 @@ public class BoardPlayTests
     }
 
     [Fact]
-    public void AnObjectMadeForTheFirstTimeLeavesAGlassCaseWhoseTapOpensItsOfferWhileItLasts()
+    public void AnObjectMadeForTheFirstTimeLeavesAGlassCase_ItsOfferOutlastsAReload_ItsBoughtDragonStaysInTheCamp()
     {
-        StartIn("Level_Grasslands_3");
-        MatchObjectDefinition.Definitions["Life_Flower_2_Root"].m_discoveryState = DiscoveryItemStateID.Undiscovered;
-        foreach (var cell in new[] { (0, 5), (1, 5), (3, 5) })
-            Put("Life_Flower_1_Root", cell.Item1, cell.Item2);
-        Drag(3, 5, 2, 5);
+        StartIn("Level_Home");
+        MatchObjectDefinition dragon = MatchObjectDefinition.Definitions["Dragon_Crimson_2_Root"];
+        dragon.m_discoveryState = DiscoveryItemStateID.Undiscovered;
+        Drag(8, 6, 8, 7);
         DrawnObject glassCase = DrawnObject.DrawnObjectLists[MatchObjectDefinition.Definitions["ProgressionDupe_1x1"]].Single();
-        Assert.Equal("Life_Flower_2_Root", glassCase.ObjContainer.m_object.name);
-
-        var offer = Singleton<InLevel_UIEventHandler>.Instance.Modal_ProgressionDupeOffer;
+        string timer = GGProgressionDupeController.Instance.GetTimerId(glassCase);
         Cell at = glassCase.m_metaCell.Anchor;
-        Drag(at.X, at.Y, at.X, at.Y);
-        Assert.True(offer.transitioner.IsShowing);
-        Assert.Equal("4", offer.purchaseButtonLabel.text);
 
-        offer.Hide();
-        GGServices.GetTimerManager().RemoveTimer(GGProgressionDupeController.Instance.GetTimerId(glassCase));
+        // Left, and the offer's timer gone as after a restart: the saved case keeps its item and time.
+        Reenter(() => GGServices.GetTimerManager().RemoveTimer(timer));
+        var offer = Singleton<InLevel_UIEventHandler>.Instance.Modal_ProgressionDupeOffer;
         Drag(at.X, at.Y, at.X, at.Y);
-        Assert.False(offer.transitioner.IsShowing);
+        Assert.True(offer.gameObject.activeSelf);
+        Assert.Equal(dragon.Name + " (Level 2)", offer.itemName.text);
+        Assert.InRange(GGServices.GetTimerManager().GetTimer(timer).RemainingTime, 290, 300);
+        offer.Hide();
+        Assert.False(offer.gameObject.activeSelf);
+
+        GGServices.GetTimerManager().StartTimer(timer, 0);
+        Drag(at.X, at.Y, at.X, at.Y);
+        Assert.False(offer.gameObject.activeSelf);
+
+        GGServices.GetTimerManager().StartTimer(timer, 60);
+        Currencies.Credit(CurrencyID.Premium, dragon.DupeCostGems);
+        Drag(at.X, at.Y, at.X, at.Y);
+        offer.OnPurchase();
+        Drag(at.X, at.Y, at.X, at.Y);
+        Assert.Equal(3, DrawnObject.DrawnObjectLists[dragon].Count);
+        Reenter(() => { });
+        Assert.Equal(3, DrawnObject.DrawnObjectLists[dragon].Count);
+    }
+
+    /// <summary>Back to the map, then into the same level again.</summary>
+    static void Reenter(System.Action onMap)
+    {
+        string levelID = Game.Instance.CurrentLevel.ID;
+        Game.Instance.Request_LoadWorldMap();
+        GameTests.RunUntil(() => Game.GameState == GameStateID.WorldMap);
+        onMap();
+        Game.Instance.LoadLevel(levelID);
+        GameTests.RunUntil(() => Game.InLevelOrHome && Game.Instance.CurrentLevel.State == LevelStateID.Playing);
     }
 }

@@ -77,6 +77,14 @@ public class DragonBookTests
         Tap("Obj_DragonBookButton", "Open");
         rows = Book.GetComponentsInChildren<ScrollItem_DragonBookDragon>();
         Assert.Equal(new[] { "12", "12" }, rows.Select(r => r.m_dragonPowerNumber.text));
+
+        // Three Grass eggs hatched by a tap: the pip offers their merge; their rows hide their shadows too.
+        Tap("Modal_DragonBook", "CloseAndClear");
+        foreach (int x in new[] { 0, 1, 3 })
+            BoardPlayTests.Drag(x, 0, x, 0);
+        Assert.True(Singleton<InLevel_UIEventHandler>.Instance.DragonBook_Pip.activeSelf);
+        Tap("Obj_DragonBookButton", "Open");
+        Assert.All(Book.GetComponentsInChildren<ScrollItem_DragonBookDragon>(), r => Assert.False(r.GetComponentInChildren<ShadowCompanion>(true).gameObject.activeSelf));
         Assert.Empty(PlayerLoop.Exceptions);
     }
 

@@ -232,6 +232,10 @@ public class EventsTests : IDisposable
 
         Enter("Level_Home");
         Assert.StartsWith("23:59:", UI.EventButton.m_timeLabel.text);
+        string shown = UI.EventButton.m_timeLabel.text;
+        System.Threading.Thread.Sleep(1000);
+        PlayerLoop.RunFrame();
+        Assert.NotEqual(shown, UI.EventButton.m_timeLabel.text);
         Assert.True(events.HasEventStartPromoBeenShown(k_eventLevel));
         Assert.Equal("0/10", UI.LiveEventModal.m_tierPointsLabel.text);
         Assert.False(UI.EventTimedOfferButton.activeSelf);
@@ -444,6 +448,7 @@ public class EventsTests : IDisposable
         Modal_DailyQuest modal = UI.DailyQuestModal;
         Assert.True(modal.transition.IsShowing);
         Assert.Equal(Quests.GetRequestedItemName(), modal.requestedItemNameLabel.text);
+        Assert.Equal("(Level " + Quests.GetRequestedItemLevel() + ")", modal.requestedItemLevelLabel.text);
         Assert.DoesNotContain("Daily_Quest_Giver_Intro", modal.questTextLabel.text);
         Assert.False(modal.giveNowButton.gameObject.activeSelf);
 

@@ -79,7 +79,15 @@ public class ShopTests
         Tap(rows[0].gameObject, "Event_Pressed");
         Assert.Empty(OnBoard("Chest_Basic_1_Root"));
 
+        // An egg bought in the egg shop beside it leaves too few coins: the chest row is brought up to date.
         Currencies.Credit(CurrencyID.Coins, 100);
+        Tap("ShopButton", "ShopMenuButtonPressed", "ChestShop");
+        Tap("EggShopButton", "ShopMenuButtonPressed", "EggShop");
+        Tap(Component_NGUI_ShopMenu.NGUI_EggButton_ShopItems[0].gameObject, "Event_Pressed");
+        Tap(rows[0].gameObject, "Event_Pressed");
+        Assert.Empty(OnBoard("Chest_Basic_1_Root"));
+
+        Currencies.Credit(CurrencyID.Coins, 50);
         Tap("ShopButton", "ShopMenuButtonPressed", "ChestShop");
         Tap(rows[0].gameObject, "Event_Pressed");
         PlayerLoop.RunFrames(60);
@@ -200,6 +208,7 @@ public class ShopTests
         Assert.True(UI.PremiumMenu_Menu.activeSelf);
         var rows = Component_NGUI_PremiumCurrencyMenu.NGUI_MenuItems;
         Assert.Equal(new[] { "Handful of Gems", "Chest of Gems", "Welcome Gems", "Daily Pass" }, rows.Select(r => r.m_productName.text));
+        Assert.Equal("Best Value", rows[1].m_sizzleLabel.text);
 
         rows[0].SendMessage("Event_Pressed");
         Assert.False(UI.PremiumMenu_Menu.activeSelf);

@@ -76,6 +76,10 @@ public class WorldMapTests
         Assert.Equal("No fastest time yet.", CloseModal());
         Panel.gameObject.SendMessage("RewardHealProgressClicked");
         Assert.Contains("3 more", CloseModal());
+        // The camp's panel hides the energy cost and the win progress with their containers.
+        Marker("Level_Home").gameObject.SendMessage("OnClick");
+        Assert.False(Panel.Label_EnergyCost.gameObject.activeInHierarchy || Panel.Label_ItemsCollected.gameObject.activeInHierarchy);
+        marker.gameObject.SendMessage("OnClick");
 
         int energy = Currencies.GetCurrencyAmount(CurrencyID.Energy);
         Panel.gameObject.SendMessage("PlayLevelButtonClicked");
@@ -128,10 +132,15 @@ public class WorldMapTests
         PlayerLoop.RunFrames(2);
 
         WorldMap_UIEventHandler map = Singleton<WorldMap_UIEventHandler>.Instance;
-        Assert.Equal(countdown != null, map.ToUnlockCamp.m_container.activeSelf);
+        Assert.Equal(countdown != null, map.ToUnlockCamp.m_label.gameObject.activeInHierarchy);
         if (countdown != null)
             Assert.Equal(countdown, map.ToUnlockCamp.m_label.text);
         Assert.Equal(stars >= 30, map.PremiumShortcut.gameObject.activeSelf);
+        if (stars >= 30)
+        {
+            GameTests.Tap(map.PremiumShortcut.gameObject, "Event_Tapped");
+            Assert.True(map.PremiumMenu_Menu.activeSelf);
+        }
         GameTests.Quit();
     }
 
