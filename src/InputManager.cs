@@ -21,6 +21,7 @@ public static class InputManager
 
     static DrawnObject s_pressedObject;
     static Vector3     s_pressedFrom;
+    static Vector3     s_fingerDownAt;
     static bool        s_dragging;
     static bool        s_released;
     static DrawnObject s_droppedThisFrame;
@@ -46,6 +47,7 @@ public static class InputManager
     {
         s_pressedObject = drawn;
         s_pressedFrom = drawn.transform.position;
+        s_fingerDownAt = PointerOnBoard();
         s_dragging = false;
         s_released = false;
     }
@@ -87,7 +89,7 @@ public static class InputManager
         }
 
         Vector3 point = PointerOnBoard();
-        if( !s_dragging && Vector3.Distance( point, new Vector3( s_pressedFrom.x, s_pressedFrom.y, 0f ) ) > k_dragThreshold ) {
+        if( !s_dragging && Vector3.Distance( point, s_fingerDownAt ) > k_dragThreshold ) {
             s_dragging = true;
             CameraManager.Instance.SetFollowTarget( null, false );
         }

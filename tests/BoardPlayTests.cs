@@ -28,8 +28,11 @@ public class BoardPlayTests
     /// <summary>A finger's drag as run/ delivers it: pressed on what stands in the first cell (or on empty board), moved to the second over ten frames, lifted.</summary>
     internal static void Drag(int fromX, int fromY, int toX, int toY)
     {
-        DrawnObject pressed = Singleton<Board>.Instance.GetCell(fromX, fromY).Meta.Occupant;
-        Vector3 start = Screen(fromX, fromY), end = Screen(toX, toY);
+        Drag(Singleton<Board>.Instance.GetCell(fromX, fromY).Meta.Occupant, Screen(fromX, fromY), Screen(toX, toY));
+    }
+
+    internal static void Drag(DrawnObject pressed, Vector3 start, Vector3 end)
+    {
         Input.SetMouse(start, true);
         pressed?.SendMessage("OnMouseDown");
         PlayerLoop.RunFrame();

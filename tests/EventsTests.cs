@@ -444,7 +444,9 @@ public class EventsTests : IDisposable
         if (DrawnObject.DrawnObjectLists.ContainsKey(held))
             DrawnObject.DrawnObjectLists[held].ToList().ForEach(d => d.DestroyDrawnObject());
 
-        Send(ship, "TapAction");
+        // A finger's tap a little off the ship's middle.
+        Vector3 finger = CameraManager.Camera.WorldToScreenPoint(ship.transform.position) + new Vector3(15f, -30f, 0f);
+        BoardPlayTests.Drag(ship, finger, finger);
         Modal_DailyQuest modal = UI.DailyQuestModal;
         Assert.True(modal.transition.IsShowing);
         Assert.Equal(Quests.GetRequestedItemName(), modal.requestedItemNameLabel.text);
