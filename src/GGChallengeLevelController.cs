@@ -71,7 +71,8 @@ public class GGChallengeLevelController : Singleton<GGChallengeLevelController>
     }
 
     /// <summary>
-    /// Pays for the boost (the not-enough-gems prompt if the player can't) and adds its time.
+    /// Pays for the boost and adds its time. A player who can't pay gets the not-enough-gems prompt
+    /// and the question again.
     /// </summary>
     public void OnExtraTimePurchased()
     {
@@ -79,6 +80,7 @@ public class GGChallengeLevelController : Singleton<GGChallengeLevelController>
         if (!Currencies.CanAfford(CurrencyID.Premium, cost))
         {
             Currencies.ShowNotEnoughPremiumCurrency();
+            Singleton<InLevel_UIEventHandler>.Instance.ModalBuyTime.gameObject.SetActive(true);
             return;
         }
         if (cost > 0)
@@ -88,6 +90,7 @@ public class GGChallengeLevelController : Singleton<GGChallengeLevelController>
         m_timeBoostsBought++;
         TimeLeftInSeconds += GetTimeAwarded();
         m_outOfTime = false;
+        Game.Instance.CurrentLevel.ActivePausers.Remove(this);
         Singleton<InLevel_UIEventHandler>.Instance.TimeUpBanner.SetActive(false);
     }
 
@@ -121,6 +124,8 @@ public class GGChallengeLevelController : Singleton<GGChallengeLevelController>
         {
             TimeLeftInSeconds = 0;
             m_outOfTime = true;
+            // Out of time the board stands still until time is bought or the level is lost.
+            Game.Instance.CurrentLevel.ActivePausers.Add(this);
             Singleton<InLevel_UIEventHandler>.Instance.TimeUpBanner.SetActive(true);
             Singleton<InLevel_UIEventHandler>.Instance.ShowBuyTimePopup();
         }

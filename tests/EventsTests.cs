@@ -143,6 +143,7 @@ public class EventsTests : IDisposable
         Assert.Equal("50", UI.ModalBuyTime.GemCostLabel.text);
         Send(UI.ModalBuyTime, "Event_Confirm");
         Assert.InRange(clock.TimeLeftInSeconds, 59.8f, 60f);
+        Assert.True(UI.ModalBuyTime.gameObject.activeSelf);
         UI.LevelOptionsButtonClicked();
         Send(UI.ModalChallengeExit, "Event_ExitAnyway");
         Assert.True(UI.Modal_LevelOptions.gameObject.activeSelf && Game.PausedByPlayer);
@@ -153,6 +154,10 @@ public class EventsTests : IDisposable
 
         clock.TimeLeftInSeconds = 0.1f;
         PlayerLoop.RunFrames(30);
+        // Out of time, the board takes no merge.
+        BoardPlayTests.Drag(3, 0, 2, 0);
+        PlayerLoop.RunFrames(30);
+        Assert.Equal(LevelStateID.Playing, Game.Instance.CurrentLevel.State);
         Send(UI.ModalBuyTime, "Event_Cancel");
         Assert.Equal(LevelStateID.Defeat, Game.Instance.CurrentLevel.State);
         Assert.False(UI.TimeUpBanner.activeSelf);
