@@ -125,7 +125,7 @@ static class Program
         }
     }
 
-    /// <summary>The object whose collider is under the point: one that takes presses, its collider covering its cell.</summary>
+    /// <summary>The object whose collider is on under the point: one that takes presses, its collider covering its cell.</summary>
     static GameObject ObjectAt(Vector3 point)
     {
         float half = Board.k_cellSize / 2f;
@@ -133,6 +133,9 @@ static class Program
         {
             Vector3 at = mb.transform.position;
             if (Math.Abs(at.x - point.x) >= half || Math.Abs(at.y - point.y) >= half)
+                continue;
+            Collider2D collider = mb.GetComponentInChildren<Collider2D>();
+            if (collider != null && !collider.enabled)
                 continue;
             for (Type t = mb.GetType(); t != null; t = t.BaseType)
             {

@@ -444,6 +444,8 @@ public class EventsTests : IDisposable
         Assert.True(Quests.HasQuest());
         Assert.Contains(Quests.quest.activeQuestInfo.questId, new[] { "quest_flowers", "quest_eggs" });
         Assert.True(ship.GetComponent<Component_DailyQuest_Ship>().kala.activeSelf);
+        // The ship grows in as its own board object, which no other object in it stands for.
+        Assert.Same(ship, ship.GetComponent<Component_DailyQuest_Ship>().drawnObject);
         // The camp starts without what is requested.
         var held = MatchObjectDefinition.Definitions[Quests.GetRequestItemPrefab().name];
         if (DrawnObject.DrawnObjectLists.ContainsKey(held))
@@ -466,6 +468,7 @@ public class EventsTests : IDisposable
         Assert.Equal("1", progress.pipCount.text);
         Send(modal, "OnGiveNow");
         GameTests.RunUntil(() => Quests.GetCollectedItemCount() == 1);
+        Assert.False(modal.gameObject.activeSelf);
         PlayerLoop.RunFrame();
         Assert.Equal("1/" + requested, progress.progressLabel.text);
 
