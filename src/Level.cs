@@ -291,6 +291,7 @@ public class Level
         SaveData_Level data = new SaveData_Level();
         data.m_levelID = ID;
         data.m_timePlayed = m_timePlayed;
+        data.m_score = Score;
         data.m_healedCells = Singleton<Board>.Instance.GetHealedCellsString();
         foreach( List<DrawnObject> drawnObjects in DrawnObject.DrawnObjectLists.Values ) {
             foreach( DrawnObject drawn in drawnObjects ) {
@@ -307,6 +308,7 @@ public class Level
     void LoadFromSaveData( SaveData_Level save )
     {
         m_timePlayed = save.m_timePlayed;
+        Score = save.m_score;
         Singleton<Board>.Instance.SetHealedCellsFromString( save.m_healedCells );
         foreach( SaveData_DrawnObject drawnData in save.m_drawnObjectsData ) { DrawnObject.CreateFromSaveData( drawnData ); }
         foreach( SaveData_Goal goalData in save.m_goalsData ) {

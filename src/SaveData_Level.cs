@@ -1,14 +1,16 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// A level as saved to its own file: its board's healed land, its objects and its goals.
+/// A level as saved to its own file: its time and score, its board's healed land, its objects
+/// and its goals.
 /// </summary>
 public class SaveData_Level
 {
-    public const int Format = 1;
+    public const int Format = 2;
 
     public string m_levelID = string.Empty;
     public float  m_timePlayed;
+    public int    m_score;
     public string m_healedCells = string.Empty;
     public List<SaveData_DrawnObject> m_drawnObjectsData = new List<SaveData_DrawnObject>();
     public List<SaveData_Goal>        m_goalsData = new List<SaveData_Goal>();
@@ -34,6 +36,8 @@ public class SaveData_Level
 
         w.Write( m_goalsData.Count );
         foreach( SaveData_Goal goalData in m_goalsData ) { goalData.Write( w ); }
+
+        w.Write( m_score );
     }
 
     public void Read( ES2Reader r )
@@ -53,5 +57,7 @@ public class SaveData_Level
 
         int numGoals = r.Read<int>();
         for( int i = 0; i < numGoals; i++ ) { m_goalsData.Add( new SaveData_Goal( r ) ); }
+
+        if( format >= 2 ) { m_score = r.Read<int>(); }
     }
 }

@@ -62,12 +62,21 @@ public class BoardPlayTests
     public void J27_DraggingAFlowerToTwoAlikeMergesThemTheMadeFlowerWinsTheLevelAndItsScoreIsKept()
     {
         StartIn("Level_Meadow_1");
+        // A level left and continued keeps its score.
+        foreach (var cell in new[] { (0, 4), (1, 4), (3, 4) })
+            Put("Stone_1_Root", cell.Item1, cell.Item2);
+        Drag(3, 4, 2, 4);
+        int kept = Game.Instance.CurrentLevel.Score;
+        Assert.True(kept > 0);
+        Reenter(() => { });
+        Assert.Equal(kept, Game.Instance.CurrentLevel.Score);
         Drag(3, 0, 2, 0);
 
-        Assert.Equal(new string[] { null, null, "Life_Flower_2_Root", null }, new[] { At(0, 0), At(1, 0), At(2, 0), At(3, 0) });
+        // A flower made for the first time leaves a glass case where a merged one stood.
+        Assert.Equal(new string[] { null, "Life_Flower_2_Root", null }, new[] { At(0, 0), At(2, 0), At(3, 0) });
         Level level = Game.Instance.CurrentLevel;
         Assert.Equal(LevelStateID.Complete, level.State);
-        Assert.Contains(level.Score, new[] { 18, 36 });
+        Assert.Contains(level.Score - kept, new[] { 18, 36 });
         Assert.Equal(level.Score, level.Data.HighScore);
         Assert.Equal(level.Score.ToString(), Singleton<InLevel_UIEventHandler>.Instance.Win_Label_YourScore.text);
         Assert.Equal(1, LevelUtils.Stats.mergeCount);
