@@ -27,6 +27,13 @@ public class Component_NGUI_BuildMenu_Scroll_Item : MonoBehaviour {
     Material m_originalMaterial;
     DrawnObject m_itemDrawnObject;
 
+    // The star count sits in the locked items and the unlock text in the tap-to-unlock mark, so
+    // they hide with them.
+    void Awake() {
+        m_unlockStarCount.transform.SetParent(m_container_lockedItems.transform, false);
+        m_unlockText.transform.SetParent(obj_tapToUnlock.transform, false);
+    }
+
     /// <summary>
     /// Order matters: locked items ignore taps, and an item ready to unlock is unlocked here
     /// instead of bought, so no purchase happens on that tap.

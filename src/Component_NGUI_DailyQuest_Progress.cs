@@ -12,6 +12,12 @@ public class Component_NGUI_DailyQuest_Progress : MonoBehaviour
 	
 	private DrawnObject requestedItemIcon;
 
+	// The pip count sits in the give button and hides with it.
+	void Awake()
+	{
+		pipCount.transform.SetParent( giveNowButton.transform, false );
+	}
+
 	public void SetItemIcon( string itemId )
 	{
 		if ( Game.Instance.DailyQuestManager.IsCompleted() )

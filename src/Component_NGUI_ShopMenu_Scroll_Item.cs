@@ -28,6 +28,13 @@ public class Component_NGUI_ShopMenu_Scroll_Item : MonoBehaviour {
 	private Material m_originalMaterial;
 	private DrawnObject m_itemDrawnObject;
 
+	// The star count sits in the locked items and the unlock text in the tap-to-unlock mark, so
+	// they hide with them.
+	void Awake() {
+		m_unlockStarCount.transform.SetParent(m_container_lockedItems.transform, false);
+		m_unlockText.transform.SetParent(obj_tapToUnlock.transform, false);
+	}
+
     //
     // ========================================================
     // Event Responders

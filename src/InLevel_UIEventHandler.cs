@@ -640,6 +640,38 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
 		// Each shop's rows sit in its container and hide with it.
 		ShopMenu_Grid.transform.SetParent(ShopMenu_Container.transform, false);
 		EggMenu_Grid.transform.SetParent(EggMenu_Container.transform, false);
+		LayOutLabels();
+	}
+
+	/// <summary>
+	/// The labels that the HUD and its dialogs hide with their containers sit in them.
+	/// </summary>
+	void LayOutLabels()
+	{
+		TomeTipWindowComponent.m_label_textWide.transform.SetParent(TomeTipWindowComponent.m_obj_textWide.transform, false);
+		TomeTipWindowComponent.m_label_textNarrow.transform.SetParent(TomeTipWindowComponent.m_obj_textNarrow.transform, false);
+		TomeTipWindowComponent.m_label_pageCount.transform.SetParent(TomeTipWindowComponent.m_obj_pageCount.transform, false);
+		Universal_Goals_GoalTitle.transform.SetParent(Universal_Goals_InfoPanel.transform, false);
+		Universal_Goals_ObjectiveCount.transform.SetParent(Universal_Goals_InfoPanel.transform, false);
+		Universal_Goals_GoalText.transform.SetParent(Universal_Goals_InfoPanel.transform, false);
+		Universal_Goals_RewardItemName.transform.SetParent(Universal_Goals_RewardContainerObj.transform, false);
+		Universal_Goals_RewardContainerObj.transform.SetParent(Universal_Goals_InfoPanel.transform, false);
+		SkipQuestCostLabel.transform.SetParent(SkipQuestPanel.transform, false);
+		SkipQuestPanel.transform.SetParent(Universal_Goals_InfoPanel.transform, false);
+		FogGoals_GoalText.transform.SetParent(FogGoals_InfoPanel.transform, false);
+		FogGoals_ObjectiveCount.transform.SetParent(FogGoals_InfoPanel.transform, false);
+		ObjectInfoBar.m_nameLabel.transform.SetParent(ObjectInforBar_Container.transform, false);
+		ObjectInfoBar.m_levelLabel.transform.SetParent(ObjectInforBar_Container.transform, false);
+		ObjectInfoBar.m_descriptionLabel.transform.SetParent(ObjectInforBar_Container.transform, false);
+		Label_DragonBook_PipCount.transform.SetParent(DragonBook_Pip.transform, false);
+		BuildButton_PipCount.transform.SetParent(BuildButton_Pip.transform, false);
+		BuildButton_PremiumPipCount.transform.SetParent(BuildButton_PremiumPip.transform, false);
+		ShopButton_PipCount.transform.SetParent(ShopButton_Pip.transform, false);
+		ShopButton_PremiumPipCount.transform.SetParent(ShopButton_PremiumPip.transform, false);
+		EggShopButton_PipCount.transform.SetParent(EggShopButton_Pip.transform, false);
+		EggShopButton_PremiumPipCount.transform.SetParent(EggShopButton_PremiumPip.transform, false);
+		BringHomeMenu_SelectedObjectCount.transform.SetParent(BringHomeMenu_Container.transform, false);
+		DailyQuestModal.timeRemainingLabel.transform.SetParent(DailyQuestModal.timeRemainingContainer.transform, false);
 	}
 
 	IEnumerator EventStatusChecker()

@@ -42,6 +42,8 @@ public class WorldMap_UIEventHandler : Singleton<WorldMap_UIEventHandler>
         WireSettings();
         LiveEventModal_EventOver.transitioner = HiddenPanel(LiveEventModal_EventOver.gameObject);
         HiddenPanel(Modal_CloudSaveSettings.gameObject);
+        // The first-time gem bonus's amount sits in its container, which hides once it is collected.
+        Modal_CloudSaveSettings.Label_FirstTimeGemBounsAmount.transform.SetParent(Modal_CloudSaveSettings.Container_FirstTimeGemBonus.transform, false);
         HiddenPanel(Modal_CloudSaveFound.gameObject);
         HiddenPanel(Modal_CloudSaveUploadChoice.gameObject);
         Modal_DailyPassConfirm.gameObject.SetActive(false);

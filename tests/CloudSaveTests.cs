@@ -109,6 +109,7 @@ public class CloudSaveTests : IDisposable
         Assert.True(Hud.Container_SyncFailed.activeSelf);
 
         Tap(Map.gameObject, "Event_CloudSaveButtonClicked");
+        Assert.False(Map.Modal_CloudSaveSettings.Label_FirstTimeGemBounsAmount.gameObject.activeInHierarchy);
         Tap("Modal_CloudSaveSettings", "Event_ButtonPress_DisconnectFacebook");
         Tap("Modal_1Button", "Event_Button1");
         Assert.False(Cloud.isCloudSyncActive);

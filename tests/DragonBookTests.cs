@@ -72,7 +72,7 @@ public class DragonBookTests
         Assert.Equal(0, Count("Dragon_Crimson_1_Root"));
         Assert.Equal(2, Count("Dragon_Crimson_2_Root"));
         Assert.False(Book.gameObject.activeSelf);
-        Assert.False(Singleton<InLevel_UIEventHandler>.Instance.DragonBook_Pip.activeSelf);
+        Assert.False(Singleton<InLevel_UIEventHandler>.Instance.DragonBook_Pip.activeSelf || Singleton<InLevel_UIEventHandler>.Instance.Label_DragonBook_PipCount.gameObject.activeInHierarchy);
 
         Tap("Obj_DragonBookButton", "Open");
         rows = Book.GetComponentsInChildren<ScrollItem_DragonBookDragon>();

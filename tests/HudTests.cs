@@ -75,6 +75,8 @@ public class HudTests
         Assert.False(OnBoard("Chest_Basic_1_Root"));
         PlayerLoop.RunFrames(100);
         Assert.True(OnBoard("Chest_Basic_1_Root"));
+        Tap(UI.gameObject, "Goal1_InfoPanelToggle");
+        Assert.False(UI.Universal_Goals_ObjectiveCount.gameObject.activeInHierarchy);
 
         Tap(UI.gameObject, "ToWinGoal_InfoPanelToggle");
         Assert.True(UI.ToWinPanel.gameObject.activeSelf);
@@ -115,7 +117,7 @@ public class HudTests
         Tap(UI.gameObject, "SkipQuest");
         Tap(UI.gameObject, "SkipQuest");
         Assert.Equal(10, Gems);
-        Assert.False(UI.SkipQuestPanel.activeSelf);
+        Assert.False(UI.SkipQuestPanel.activeSelf || UI.SkipQuestCostLabel.gameObject.activeInHierarchy);
         GameTests.Quit();
     }
 
@@ -135,7 +137,7 @@ public class HudTests
             Assert.Equal(rewards.ToString(), UI.BringHomeMenu_SelectedObjectCount.text);
             Assert.False(UI.Headline_LevelCompleteBanner.activeSelf);
             Tap(UI.gameObject, "DoneWithBringHomeMenuClicked");
-            Assert.False(UI.BringHomeMenu_Container.gameObject.activeSelf);
+            Assert.False(UI.BringHomeMenu_Container.gameObject.activeSelf || UI.BringHomeMenu_SelectedObjectCount.gameObject.activeInHierarchy);
         }
         Assert.True(UI.Headline_LevelCompleteBanner.activeSelf);
         Assert.True(UI.Win_Star1_Full.activeSelf);
@@ -259,6 +261,7 @@ public class HudTests
         Tap(GameTests.Find("FogArea_0"), "OnMouseUpAsButton");
         Assert.Equal("as shown", UI.FogGoals_ObjectiveCount.text);
         Tap(UI.gameObject, "FogGoalInfoPanelClicked");
+        Assert.False(UI.FogGoals_GoalText.gameObject.activeInHierarchy);
 
         Tap(GameTests.Find("FogArea_1"), "OnMouseUpAsButton");
         Component_NGUI_PremiumLand premium = UI.FogGoals_PremiumLand_InfoPanel.GetComponent<Component_NGUI_PremiumLand>();

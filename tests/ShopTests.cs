@@ -150,11 +150,13 @@ public class ShopTests
         crimson.SendMessage("Event_Pressed");
         Assert.True(ShopItem("shop_egg_crimson").Unlocked);
         Assert.False(crimson.obj_tapToUnlock.activeSelf);
+        Assert.False(crimson.m_unlockText.gameObject.activeInHierarchy || crimson.m_unlockStarCount.gameObject.activeInHierarchy);
 
         Tap("BuildButton", "BuildMenuButtonPressed");
         var storage = Component_NGUI_BuildMenu.NGUI_MenuItems.Single(r => r.m_buildingName.text == "Coin Storage");
         storage.SendMessage("Event_Pressed");
         Assert.True(storage.m_container_unlockedItems.activeSelf);
+        Assert.False(storage.m_unlockText.gameObject.activeInHierarchy || storage.m_unlockStarCount.gameObject.activeInHierarchy);
         Assert.Empty(OnBoard("BuildSite_Storage_Root"));
         Assert.Equal(500, Amount(CurrencyID.Coins));
         MatchObjectDefinition.Definitions["Egg_Grass_2_Root"].m_discoveryState = DiscoveryItemStateID.Undiscovered;
@@ -178,7 +180,7 @@ public class ShopTests
         Assert.Same(site, site.m_metaCell.Occupant);
         Assert.Equal(0, Amount(CurrencyID.Stone));
         PlayerLoop.RunFrame();
-        Assert.False(UI.BuildButton_Pip.activeSelf);
+        Assert.False(UI.BuildButton_Pip.activeSelf || UI.BuildButton_PipCount.gameObject.activeInHierarchy);
 
         Tap("BuildButton", "ShowNoBuilders");
         Assert.Equal("No Builders | All your dragons are busy. Wait for one to be free.", Modal("Modal_1Button"));

@@ -40,10 +40,12 @@ public class TomeTipTests
         Assert.True(Dialog.m_obj_textNarrow.activeSelf);
         Assert.StartsWith("A Healing Orb heals", Dialog.m_label_textNarrow.text);
         Assert.Equal("Healing Orb", Dialog.m_label_focusObject.text);
+        Assert.False(Dialog.m_label_textWide.gameObject.activeInHierarchy);
         Assert.True(Dialog.m_obj_doneCheckmark.activeSelf);
 
         Tap("PreviousTapped");
         Assert.Equal("1/2", Dialog.m_label_pageCount.text);
+        Assert.False(Dialog.m_label_textNarrow.gameObject.activeInHierarchy);
         Tap("Tapped");
         Tap("Tapped");
         Assert.False(Dialog.gameObject.activeSelf);
@@ -99,7 +101,7 @@ public class TomeTipTests
 
         TomeTip.ShowGameTip(GameTipTypeID.Tip_ScreenDragLock);
         Assert.True(Dialog.IsShowing);
-        Assert.False(Dialog.m_obj_pageCount.activeSelf);
+        Assert.False(Dialog.m_obj_pageCount.activeSelf || Dialog.m_label_pageCount.gameObject.activeInHierarchy);
         Assert.True(Dialog.m_obj_doneCheckmark.activeSelf);
         Tap("Tapped");
         Assert.False(Dialog.IsShowing);
