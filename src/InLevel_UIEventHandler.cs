@@ -634,11 +634,12 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
 	{
 		ObjectInfoBar = GetComponent<Component_ObjectInfoBar>();
 		InitGoalProgressPopups();
-		// The tip dialog, the dupe offer and the daily quest show and hide by their own objects,
-		// hidden until shown.
+		// The tip dialog, the dupe offer, the daily quest and the alarm offer show and hide by their
+		// own objects, hidden until shown.
 		TomeTipWindowComponent.m_transitioner = TomeTipWindowComponent.gameObject.AddComponent<Component_NGUI_UITransition>();
 		Modal_ProgressionDupeOffer.transitioner = Modal_ProgressionDupeOffer.gameObject.AddComponent<Component_NGUI_UITransition>();
 		DailyQuestModal.transition = DailyQuestModal.gameObject.AddComponent<Component_NGUI_UITransition>();
+		TimedBonusModal.m_transitioner = TimedBonusModal.gameObject.AddComponent<Component_NGUI_UITransition>();
 		// Each shop's rows sit in its container and hide with it.
 		ShopMenu_Grid.transform.SetParent(ShopMenu_Container.transform, false);
 		EggMenu_Grid.transform.SetParent(EggMenu_Container.transform, false);

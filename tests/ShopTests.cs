@@ -355,6 +355,7 @@ public class ShopTests
         }
         Assert.Equal("Success! | Your dragons now sleep 10% less.", Modal("Modal_1Button"));
         Assert.Equal(10, GGAlarmClockManager.GetSleepReduction());
+        Assert.False(offer.gameObject.activeSelf);
     }
 
     [Fact]
