@@ -35,9 +35,9 @@ public class Component_NGUI_Button_ScrollLock : MonoBehaviour {
 
         // This runs after the toggle, so it reads the new state.
         if( ScrollLockActive ) {
-            Singleton<AudioManager>.Instance.Play( Singleton<AudioManager>.Instance.SFX_OptionToggleOff );
-        } else {
             Singleton<AudioManager>.Instance.Play( Singleton<AudioManager>.Instance.SFX_OptionToggleOn );
+        } else {
+            Singleton<AudioManager>.Instance.Play( Singleton<AudioManager>.Instance.SFX_OptionToggleOff );
         }
     }
 

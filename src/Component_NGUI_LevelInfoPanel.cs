@@ -118,7 +118,8 @@ public class Component_NGUI_LevelInfoPanel : MonoBehaviour
 				ui.gameObject.SetActive(false);
 			
 			if (m_currentLevelData.EverCompleted)
-				return;
+				foreach (var ui in TransientChallengeUI) 
+					ui.gameObject.SetActive(false);
 		}				
 	}
 
@@ -242,9 +243,9 @@ public class Component_NGUI_LevelInfoPanel : MonoBehaviour
 				DrawnObject.CreateIcon_ForNGUI(PrefabDB.GetPrefab("HomeInfo_HealLand"), DrawnIcon3, false);
 				Slot3ProgressSliderWidget.color = Color_ProgressBarDuskBlue;
 				
-				// If healed and unhealed land are both 0, this gives 0/0 = NaN for the slider.
+				// With no land at all the slider shows 0 rather than 0/0.
 				var totalLand = m_currentLevelData.HomeStats.m_healedLand + m_currentLevelData.HomeStats.m_unhealedLand;			
-				float percentDone = (float)m_currentLevelData.HomeStats.m_healedLand / (float)totalLand;			
+				float percentDone = totalLand > 0 ? (float)m_currentLevelData.HomeStats.m_healedLand / (float)totalLand : 0f;			
 				
 				Label_ItemsCollected.text = m_currentLevelData.HomeStats.m_healedLand + " / " + totalLand;
 				

@@ -27,7 +27,7 @@ public class Component_NGUI_LevelLootWorldButton : MonoBehaviour
 
 	private void Start()
 	{		
-		m_labelCount.text = CurrentLevelRewardCount.ToString();
+		m_labelCount.text = CurrentLevelRewardCount < 0 ? string.Empty : CurrentLevelRewardCount.ToString();
 	}		
 	
 	public void Event_Pressed()

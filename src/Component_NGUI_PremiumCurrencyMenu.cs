@@ -74,6 +74,7 @@ public class Component_NGUI_PremiumCurrencyMenu : MonoBehaviour
 			else
 			{
 				GuiManager.ErrorMessage("Had a problem grabbing the UI grid from the Premium menu.");
+				s_menu = null;
 				return;
 			}
 			
@@ -81,6 +82,7 @@ public class Component_NGUI_PremiumCurrencyMenu : MonoBehaviour
 			if ((s_menuTransitionScript == null) || (s_grid == null))
 			{
 				GuiManager.ErrorMessage("Could not find the UI Transition component on the Premium menu.");
+				s_menu = null;
 				return;
 			}
 		}

@@ -44,7 +44,7 @@ public class Component_NGUI_ShopMenu : MonoBehaviour
 	{
 		if (MergeDragonsAppConfig.CHALLENGE_LEVELS_ENABLED)
 		{
-			// The first open during the shop tutorial clears the chest grid and its item lists, so
+			// The first open during the shop tutorial clears the chest grid and its item list, so
 			// the grid gets rebuilt with the tutorial items.
 			if (GGChallengeLevelController.Instance.ShopTutorialState == GGChallengeLevelController.TutorialState.ShowShopButton)
 			{
@@ -428,8 +428,8 @@ public class Component_NGUI_ShopMenu : MonoBehaviour
 		// Asks the grid to lay itself out again now that its children are gone.
 		InLevel_UIEventHandler.Instance.ShopMenu_Grid.repositionNow = true;
 
-		// Empties both item lists so the next open rebuilds the rows rather than updating
-		// destroyed ones.
-		SceneChangeCleanup();
+		// Empties the chest item list so the next open rebuilds the rows rather than updating
+		// destroyed ones. The egg grid keeps its rows, and its list keeps them.
+		NGUI_ChestButton_ShopItems.Clear();
 	}
 }

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// One parsed data row, keyed by column header.
@@ -110,9 +111,8 @@ public class ExcelCell {
     public float Float() {
         try {
             if( cellData == string.Empty ) { return 0.0f; }
-            // Convert.ToSingle uses the current culture, so the decimal separator depends on
-            // device locale.
-            return Convert.ToSingle( cellData );
+            // The sheets write a dot for the decimal point, whatever the device's locale.
+            return Convert.ToSingle( cellData, CultureInfo.InvariantCulture );
         } catch( Exception e ) {
             GuiManager.ErrorMessage( e, "Error in ExcelCell::Float(). Trying to convert:\n\n   " + cellData + "\n\n...to a float under row " + ColumnHeader + "." );
             return 0.0f;
@@ -153,8 +153,8 @@ public class ExcelCell {
                 return null;
             }
 
-            float min = Convert.ToSingle( nums[0] );
-            float max = nums.Length == 1 ? min : Convert.ToSingle( nums[1] );
+            float min = Convert.ToSingle( nums[0], CultureInfo.InvariantCulture );
+            float max = nums.Length == 1 ? min : Convert.ToSingle( nums[1], CultureInfo.InvariantCulture );
             return new RangeF( min, max );
         } catch (Exception e) {
             GuiManager.ErrorMessage( e, "Error in ExcelCell::RangeF(). Trying to convert:\n\n   " + cellData + "\n\n...to a RangeF under row " + ColumnHeader + "." );

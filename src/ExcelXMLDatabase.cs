@@ -123,10 +123,16 @@ public class ExcelXMLDatabase
                 if (cell.Attributes.ContainsKey("ss:Index"))   // an index number is only present not 1 space from the last cell
                 {
                     int cellsLeftToFill = System.Convert.ToInt32(cell.Attributes["ss:Index"]) - 1;  // index starts at 1
-                    for (; pos < cellsLeftToFill; ++pos)
+                    for (; pos < cellsLeftToFill && pos < headers.Count; ++pos)
                     {
                         currentRowData.Add(headers[pos], new ExcelCell());
                     }
+                }
+
+                // A cell past the last header has no column to go in.
+                if (pos >= headers.Count)
+                {
+                    break;
                 }
 
                 // A cell element without Data is an empty cell that still takes up a column.

@@ -336,9 +336,8 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
 		if (isEventLevel)
 		{
 			// Squashes the board background to 80% width and 108% height for the event art. For a
-			// scale of (1, 1, 1) this gives (0.8, 1.08, 0). The third factor is 0 because the
-			// Vector2 widens to a Vector3 with z = 0.
-			var newScale = Vector3.Scale(backgroundRenderer.transform.localScale, new Vector2(0.8f, 1.08f));
+			// scale of (1, 1, 1) this gives (0.8, 1.08, 1).
+			var newScale = Vector3.Scale(backgroundRenderer.transform.localScale, new Vector3(0.8f, 1.08f, 1f));
 			backgroundRenderer.sprite = eventBackground;
 			backgroundRenderer.transform.localScale = newScale;
 			// Component_MaintainScale receives the same value, so the squashed scale is the one it

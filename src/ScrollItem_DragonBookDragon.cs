@@ -267,9 +267,11 @@ public class ScrollItem_DragonBookDragon : MonoBehaviour
                 break;
         }
 
-        // Returns before any ejection, so a wrong-sized group leaves every dragon where it is.
+        // Returns before any ejection, so a wrong-sized group leaves every dragon where it is, with
+        // no partners kept.
         if(matchingDragons.Count != 3 && matchingDragons.Count != 5) {
             GuiManager.ErrorMessage("List of dragons to match is not the right size to create a match of 3 or 5: " + matchingDragons.Count.ToString());
+            m_dragon.MatchPartners = null;
             return;
         }
 

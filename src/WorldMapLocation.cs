@@ -173,7 +173,7 @@ public class WorldMapLocation : MonoBehaviour {
 			
 			// The trophy replaces the normal icon, for both the completed and the uncompleted
 			// trophy.
-			MainIcon.SetActive( false );
+			if( MainIcon != null ) { MainIcon.SetActive( false ); }
 
 			// Use the challenge icon for any button scaling tweens attached
 			UIButton button = GetComponentInChildren<UIButton>();

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using Xunit;
 
@@ -95,6 +96,20 @@ public class DataTests
         Assert.Equal((3, 3), (single.Min, single.Max));
         RangeF pair = new ExcelCell("2,5.5", "R");
         Assert.Equal((2f, 5.5f), (pair.Min, pair.Max));
+
+        // On a device whose locale writes a comma for the decimal point, the sheets' dots read the same.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo.CurrentCulture = comma;
+        try
+        {
+            Assert.Equal(1.5f, (float)new ExcelCell("1.5", "F"));
+            RangeF commaPair = new ExcelCell("2,5.5", "R");
+            Assert.Equal((2f, 5.5f), (commaPair.Min, commaPair.Max));
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
 
         RangeI three = null;
         string log = Capture(() => three = new ExcelCell("1,2,3", "R").RangeI());

@@ -169,9 +169,19 @@ public class WorldMapTests
             Restart();
             Assert.Equal(k_level, Marker(k_level).ActiveLevelID);
             Assert.Equal("ChallengeTrophy_Complete", Marker(k_level).m_challengeIconLocator.transform.GetChild(0).name);
+
+            // The challenge test mode still opens the won challenge: its panel hides the UI the
+            // scene lists as transient.
+            ConsoleCommands.TEST_CHALLENGES_MODE_ENABLED = true;
+            GameObject transient = new GameObject("TransientChallengeUI");
+            Panel.TransientChallengeUI = new[] { transient.transform };
+            Marker(k_level).gameObject.SendMessage("OnClick");
+            Assert.True(Panel.ChallengeLevelContainer.gameObject.activeSelf);
+            Assert.False(transient.activeSelf);
         }
         finally
         {
+            ConsoleCommands.TEST_CHALLENGES_MODE_ENABLED = false;
             Context.GetInstance().RemoveData("mdsettingsctx", "sttg/challengelevelsenabled");
             GameTests.Quit();
         }

@@ -28,7 +28,7 @@ namespace UnityEngine
         }
     }
 
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         byte[] m_bytes;
         string m_error;
@@ -51,6 +51,11 @@ namespace UnityEngine
         public override bool keepWaiting
         {
             get { return false; }
+        }
+
+        public void Dispose()
+        {
+            m_bytes = null;
         }
 
         public string error

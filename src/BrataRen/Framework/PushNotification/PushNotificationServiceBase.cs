@@ -135,6 +135,8 @@ namespace BrataRen.Framework.PushNotification
 
         public virtual void Destroy()
         {
+            backend.RemoveListener(GameBackendServiceEvent.AUTHENTICATION_SUCCESS, new Action(OnBackendAuthSuccess));
+            backend.RemoveListener(GameBackendServiceEvent.AUTHENTICATION_ERROR, new Action(OnBackendAuthError));
             if (permissionListenerGo != null)
             {
                 UnityEngine.Object.Destroy(permissionListenerGo);

@@ -115,6 +115,7 @@ namespace BrataRen.Framework.Services.Verification
                 {
                     i_onSuccess(www.text);
                 }
+                www.Dispose();
             }
         }
     }

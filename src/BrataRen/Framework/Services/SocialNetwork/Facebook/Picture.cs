@@ -65,18 +65,21 @@ namespace BrataRen.Framework.Services.SocialNetwork.Facebook
 
 		    // Each outcome calls at most one callback; if there is no error and no texture,
 		    // neither callback is called.
+		    // The texture is read once: each read of www.texture makes a new one.
+		    Texture2D texture = www.error == null ? www.texture : null;
 		    if (www.error != null) // some error should cause failure
 		    {
                 _failureCallback();
             }
-		    else if (www.texture && (www.texture.name == string.Empty && www.texture.height == 8 && www.texture.width == 8))
+		    else if (texture && (texture.name == string.Empty && texture.height == 8 && texture.width == 8))
 		    {
                 _failureCallback(); // Weird fallback empty picture
             }
-            else if (www.texture != null)
+            else if (texture != null)
             {
-				_successCallback(www.texture);
+				_successCallback(texture);
 			}
+		    www.Dispose();
 		}
 	}
 }
