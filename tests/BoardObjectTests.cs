@@ -5,7 +5,7 @@ using BrataRen.Framework.Context;
 using BrataRen.MergeDragons;
 using Xunit;
 
-/// <summary>The board objects that the levels' sheet lays out (J25).</summary>
+/// <summary>The board objects that the levels' sheet lays out.</summary>
 public class BoardObjectTests
 {
     const string k_level = "Level_Grasslands_1";
@@ -48,7 +48,7 @@ public class BoardObjectTests
     }
 
     [Fact]
-    public void J25_TheLevelsObjects_HealerHealsTheNest_NestAndChestGiveOut_NexusSpawnsOnce_ReloadDropsTheParticles()
+    public void TheLevelsObjects_HealerHealsTheNest_NestAndChestGiveOut_NexusSpawnsOnce_ReloadDropsTheParticles()
     {
         NewStart();
         EnterLevel();

@@ -5,7 +5,7 @@ using BrataRen.MergeDragons;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Play on the board (J27): drag and merge, score, collecting by a tap, the camera's pan, the glass case.</summary>
+/// <summary>Play on the board: drag and merge, score, collecting by a tap, the camera's pan, the glass case.</summary>
 public class BoardPlayTests
 {
     /// <summary>A new install, in a new process, in the level given.</summary>
@@ -59,7 +59,7 @@ public class BoardPlayTests
     }
 
     [Fact]
-    public void J27_DraggingAFlowerToTwoAlikeMergesThemTheMadeFlowerWinsTheLevelAndItsScoreIsKept()
+    public void DraggingAFlowerToTwoAlikeMergesThemTheMadeFlowerWinsTheLevelAndItsScoreIsKept()
     {
         StartIn("Level_Meadow_1");
         // A level left and continued keeps its score.

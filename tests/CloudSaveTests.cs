@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 using static GameTests;
 
-/// <summary>Cloud save (J13): connect with Facebook, upload on a scene change, a save found in the backend.</summary>
+/// <summary>Cloud save: connect with Facebook, upload on a scene change, a save found in the backend.</summary>
 public class CloudSaveTests : IDisposable
 {
     static GGCloudSave Cloud { get { return Game.Instance.CloudSave; } }
@@ -50,7 +50,7 @@ public class CloudSaveTests : IDisposable
     }
 
     [Fact]
-    public void J13_ConnectSyncsAndASceneChangeUploads_ANewInstallFindsTheSaveAndLoadsIt()
+    public void ConnectSyncsAndASceneChangeUploads_ANewInstallFindsTheSaveAndLoadsIt()
     {
         string first = GameTests.NewInstall();
         GameTests.Start();
@@ -96,7 +96,7 @@ public class CloudSaveTests : IDisposable
     }
 
     [Fact]
-    public void J13_FirstTimeGemsOnlyOnce_AFailedUploadShowsOnTheButton_DisconnectTurnsSyncOff()
+    public void FirstTimeGemsOnlyOnce_AFailedUploadShowsOnTheButton_DisconnectTurnsSyncOff()
     {
         GameTests.NewInstall();
         GameTests.Start();
@@ -123,7 +123,7 @@ public class CloudSaveTests : IDisposable
     }
 
     [Fact]
-    public void J13_SaveFound_ABrokenOneKeepsTheLocal_OneOfAnotherVersionOffersOnlyKeeping_KeepAndDisconnectOrUpload()
+    public void SaveFound_ABrokenOneKeepsTheLocal_OneOfAnotherVersionOffersOnlyKeeping_KeepAndDisconnectOrUpload()
     {
         GameTests.NewInstall();
         GameTests.Start();

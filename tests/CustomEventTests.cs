@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.Analytics;
 using Xunit;
 
-/// <summary>The custom analytics events (J11): UnityCustomEventSender through Track.</summary>
+/// <summary>The custom analytics events: UnityCustomEventSender through Track.</summary>
 public class CustomEventTests
 {
     /// <summary>What the console got while the action ran.</summary>
@@ -27,7 +27,7 @@ public class CustomEventTests
     }
 
     [Fact]
-    public void J11_ALevelLoadGoesOutThroughTrack_NotWhileTrackingIsOff()
+    public void ALevelLoadGoesOutThroughTrack_NotWhileTrackingIsOff()
     {
         GameTests.NewInstall();
         GameTests.Start();
@@ -49,7 +49,7 @@ public class CustomEventTests
     }
 
     [Fact]
-    public void J11_ALevelsFirstWinAndTheAnswerToAShownRatingPromptGoOut()
+    public void ALevelsFirstWinAndTheAnswerToAShownRatingPromptGoOut()
     {
         GameTests.NewInstall();
         GameTests.Start();

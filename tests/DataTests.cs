@@ -132,7 +132,7 @@ public class DataTests
     }
 
     [Fact]
-    public void J26_XmlDatabaseReadsASheetByNameWithGapsAndEmptyCells()
+    public void XmlDatabaseReadsASheetByNameWithGapsAndEmptyCells()
     {
         const string xml = @"<?xml version=""1.0""?>
 <?mso-application progid=""Excel.Sheet""?>

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The dragon book and the dragons owned by the camp (J24).</summary>
+/// <summary>The dragon book and the dragons owned by the camp.</summary>
 public class DragonBookTests
 {
     const string k_camp = "Level_Home";
@@ -40,7 +40,7 @@ public class DragonBookTests
     }
 
     [Fact]
-    public void J24_TheBookListsTheCampsDragons_OpensADragonsInfo_AndMergesFiveAfterTheConfirm()
+    public void TheBookListsTheCampsDragons_OpensADragonsInfo_AndMergesFiveAfterTheConfirm()
     {
         BoardObjectTests.NewStart();
         Enter(k_camp);

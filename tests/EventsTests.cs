@@ -7,7 +7,7 @@ using BrataRen.MergeDragons;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Challenge levels (J19), live events (J20) and daily quests (J21), from the start.</summary>
+/// <summary>Challenge levels, live events and daily quests, from the start.</summary>
 public class EventsTests : IDisposable
 {
     const string k_challenge = "Level_Grasslands_1_Challenge";
@@ -88,7 +88,7 @@ public class EventsTests : IDisposable
         PlayerLoop.RunFrame();
     }
 
-    // J19 challenge levels
+    // Challenge levels
 
     static GGChallengeLevelController EnterChallenge()
     {
@@ -98,7 +98,7 @@ public class EventsTests : IDisposable
     }
 
     [Fact]
-    public void J19_TheIntroShowsTheTargetStartLevelStartsTheClockAndMakingTheTargetWinsTheReward()
+    public void TheIntroShowsTheTargetStartLevelStartsTheClockAndMakingTheTargetWinsTheReward()
     {
         GGChallengeLevelController clock = EnterChallenge();
         Component_NGUI_ModalChallengeIntro intro = UI.Component_NGUI_ModalChallengeIntro;
@@ -217,7 +217,7 @@ public class EventsTests : IDisposable
         Assert.False(Singleton<WorldMap_UIEventHandler>.Instance.LevelLootWorldButton.gameObject.activeSelf);
     }
 
-    // J20 live events
+    // Live events
 
     /// <summary>A started live event; events open to players who have won Grasslands 3.</summary>
     static GGEventManager StartWithEvent(long eventStart = -60, long eventEnd = 86400)
@@ -228,7 +228,7 @@ public class EventsTests : IDisposable
     }
 
     [Fact]
-    public void J20_LoadingBuildsTheEventItsEntryModalChargesEnergyAndTheEventLevelShowsTheTimedOffer()
+    public void LoadingBuildsTheEventItsEntryModalChargesEnergyAndTheEventLevelShowsTheTimedOffer()
     {
         GGEventManager events = StartWithEvent();
         Assert.Equal(k_eventLevel, events.GetCurrentEvent().GetLevelId());
@@ -412,7 +412,7 @@ public class EventsTests : IDisposable
         }
     }
 
-    // J21 daily quests
+    // Daily quests
 
     static DailyQuestManager Quests
     {
@@ -438,7 +438,7 @@ public class EventsTests : IDisposable
     }
 
     [Fact]
-    public void J21_TheShipBringsAQuestItsModalTakesTheCampsItemsAndTheRewardIsARucksack()
+    public void TheShipBringsAQuestItsModalTakesTheCampsItemsAndTheRewardIsARucksack()
     {
         DrawnObject ship = ShipOnSecondCampEntry();
         Assert.True(Quests.HasQuest());

@@ -79,7 +79,7 @@ public class GameTests
 #pragma warning restore xUnit1013
 
     [Fact]
-    public void J1_StartLoadsEveryTableAndShowsTheWorldMap_ASecondStartLoadsTheSave()
+    public void StartLoadsEveryTableAndShowsTheWorldMap_ASecondStartLoadsTheSave()
     {
         NewInstall();
         Start();

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static GameTests;
 
-/// <summary>A level's HUD and goals (J14), the victory chests (J28).</summary>
+/// <summary>A level's HUD and goals, the victory chests.</summary>
 public class HudTests
 {
     static InLevel_UIEventHandler UI
@@ -52,7 +52,7 @@ public class HudTests
     }
 
     [Fact]
-    public void J14_AGoalsPanelShowsItsProgress_SkippingItForGemsCompletesItAndDropsTheReward_ToWinAndOptions()
+    public void AGoalsPanelShowsItsProgress_SkippingItForGemsCompletesItAndDropsTheReward_ToWinAndOptions()
     {
         StartIn("Level_Grasslands_1");
         Tap(UI.gameObject, "Goal1_InfoPanelToggle");
@@ -165,7 +165,7 @@ public class HudTests
     }
 
     [Fact]
-    public void J28_AWinFillsAVictoryChestSlot_OneUnlocksAtATime_AReadyChestIsCollectedAndGoesHome_TheSlotsAreSaved()
+    public void AWinFillsAVictoryChestSlot_OneUnlocksAtATime_AReadyChestIsCollectedAndGoesHome_TheSlotsAreSaved()
     {
         string dir = GameTests.NewInstall();
         System.IO.File.WriteAllText(System.IO.Path.Combine(dir, "GameBackend.json"), "{\"abTest\":{\"test\":\"t\",\"variant\":\"v\",\"config\":{\"retention_chests_enabled\":true}}}");

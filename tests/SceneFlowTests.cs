@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 using static GameTests;
 
-/// <summary>Scene changes and their saves (J3), pause, prompts and back (J4), the save files (J12).</summary>
+/// <summary>Scene changes and their saves, pause, prompts and back, the save files.</summary>
 public class SceneFlowTests : IDisposable
 {
     const string k_level = "Level_Grasslands_1";
@@ -62,7 +62,7 @@ public class SceneFlowTests : IDisposable
     }
 
     [Fact]
-    public void J3_EnterALevelFromTheMapAndLeave_ANewStartRestoresBoardCurrenciesAndMostRecentLevel()
+    public void EnterALevelFromTheMapAndLeave_ANewStartRestoresBoardCurrenciesAndMostRecentLevel()
     {
         GameTests.NewInstall();
         Start();
@@ -87,7 +87,7 @@ public class SceneFlowTests : IDisposable
     }
 
     [Fact]
-    public void J3_ALevelThatFailsToLoadReturnsToTheMapAndLosesItsSave_ACampKeepsIts()
+    public void ALevelThatFailsToLoadReturnsToTheMapAndLosesItsSave_ACampKeepsIts()
     {
         GameTests.NewInstall();
         Start();
@@ -105,7 +105,7 @@ public class SceneFlowTests : IDisposable
     }
 
     [Fact]
-    public void J4_PauseSchedulesTheNotificationsAtTheirTimes_ResumeClearsThem()
+    public void PauseSchedulesTheNotificationsAtTheirTimes_ResumeClearsThem()
     {
         StartWithBackend("{\"abTest\":{\"test\":\"t\",\"variant\":\"v\",\"config\":{\"ln_enabled\":\"true\"}}}");
         Game game = Game.Instance;
@@ -161,7 +161,7 @@ public class SceneFlowTests : IDisposable
     }
 
     [Fact]
-    public void J4_TheUpdatePromptShowsOnceWhenTheLiveVersionIsNewer()
+    public void TheUpdatePromptShowsOnceWhenTheLiveVersionIsNewer()
     {
         StartWithBackend("{\"appSettings\":{\"mergedragonsa\":{\"CurrentVersion\":\"1.0.1\"}}}");
         Assert.Equal(ScriptLocalization.Script.Dialog_Update_NewVersion_Title, ModalText("Modal_1Button"));
@@ -175,7 +175,7 @@ public class SceneFlowTests : IDisposable
     }
 
     [Fact]
-    public void J4_AfterAWinTheMapAsksForNotificationsAt5And40LevelsWon_AndForARatingAt16()
+    public void AfterAWinTheMapAsksForNotificationsAt5And40LevelsWon_AndForARatingAt16()
     {
         GameTests.NewInstall();
         Start();
@@ -213,7 +213,7 @@ public class SceneFlowTests : IDisposable
     }
 
     [Fact]
-    public void J4_BackLeavesALevel_OnTheMapItAsksToExit_AndExitSendsTheAppToTheBackground()
+    public void BackLeavesALevel_OnTheMapItAsksToExit_AndExitSendsTheAppToTheBackground()
     {
         GameTests.NewInstall();
         Start();
@@ -249,7 +249,7 @@ public class SceneFlowTests : IDisposable
     }
 
     [Fact]
-    public void J12_PlayerDataAndOwnedDragonsGoThroughTheirTempFile_KeepThePreviousAsBackup_AndReadBackEqual()
+    public void PlayerDataAndOwnedDragonsGoThroughTheirTempFile_KeepThePreviousAsBackup_AndReadBackEqual()
     {
         string dir = GameTests.NewInstall();
         Start();
@@ -289,7 +289,7 @@ public class SceneFlowTests : IDisposable
     }
 
     [Fact]
-    public void J12_AnUnreadableFileIsReadFromItsBackup_AndASceneChangeKeepsTheMapsPreviousRecord()
+    public void AnUnreadableFileIsReadFromItsBackup_AndASceneChangeKeepsTheMapsPreviousRecord()
     {
         string dir = GameTests.NewInstall();
         Start();

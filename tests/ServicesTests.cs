@@ -46,7 +46,7 @@ public class ServicesTests
         Assert.Equal(new[] { "merges=4", "second 4", "merges=7", "second 7", "orders=8" }, seen);
     }
 
-    // J8: the push token from the platform is saved, and registered with the backend once it authenticates.
+    // The push token from the platform is saved, and registered with the backend once it authenticates.
 
     static (IPushNotification push, IGameBackendService backend) BootPushServices()
     {
@@ -102,7 +102,7 @@ public class ServicesTests
         Assert.Equal(new[] { "token-2" }, BackendStore.Load().pushTokens);
     }
 
-    // J9: receipt verification through the adapter the caller hands in.
+    // Receipt verification through the adapter the caller hands in.
 
     class ServerAdapter : IHttpAdapter
     {
@@ -180,7 +180,7 @@ public class ServicesTests
         Assert.Equal(VerificationStatus.ERROR, Verify(server).status);
     }
 
-    // J10: friends' scores through ScoreImplementation and the Facebook stand-in.
+    // Friends' scores through ScoreImplementation and the Facebook stand-in.
 
     static void WriteFacebookData(string dir, Dictionary<string, long> scores)
     {

@@ -6,7 +6,7 @@ using I2.Loc;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The settings modal on the world map (J22).</summary>
+/// <summary>The settings modal on the world map.</summary>
 public class SettingsTests
 {
     static Modal_Settings Open()
@@ -40,7 +40,7 @@ public class SettingsTests
     }
 
     [Fact]
-    public void J22_TheTogglesAndTheLanguageTappedAreKeptAndComeBackAfterARestart()
+    public void TheTogglesAndTheLanguageTappedAreKeptAndComeBackAfterARestart()
     {
         GameTests.NewInstall();
         GameTests.Start();

@@ -66,7 +66,7 @@ public class ShopTests
     const string k_purchaseFailed = "Purchase Failed | The purchase did not go through.";
 
     [Fact]
-    public void J15_ChestShopRowBuysTheChestIntoAFreeCellAndRaisesItsNextPrice()
+    public void ChestShopRowBuysTheChestIntoAFreeCellAndRaisesItsNextPrice()
     {
         StartIn("Level_Grasslands_1");
 
@@ -163,7 +163,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J16_BuildMenuRowPlacesAChargedBuildSite_NoBuildersHasItsDialog()
+    public void BuildMenuRowPlacesAChargedBuildSite_NoBuildersHasItsDialog()
     {
         StartIn("Level_Home");
         Assert.False(UI.BuildButton_Pip.activeSelf);
@@ -203,7 +203,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J17_GemStoreRowAsksBilling_UnpaidShowsTheFailure_PaidCreditsTheGems()
+    public void GemStoreRowAsksBilling_UnpaidShowsTheFailure_PaidCreditsTheGems()
     {
         StartIn("Level_Grasslands_1");
         Tap("Bar_Premium", "Event_Tapped");
@@ -385,7 +385,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J18_AdButtonDrawsItsRewardAndAsksForTheAd_TheDummyServiceHasNoFill()
+    public void AdButtonDrawsItsRewardAndAsksForTheAd_TheDummyServiceHasNoFill()
     {
         StartIn("Level_Grasslands_1");
         Assert.IsType<DummyAndroidAdAdapter>(GGServices.GetAds());

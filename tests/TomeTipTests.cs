@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>The tome tips in their dialog (J23).</summary>
+/// <summary>The tome tips in their dialog.</summary>
 public class TomeTipTests
 {
     static NGUI_TomeTipDialog Dialog
@@ -23,7 +23,7 @@ public class TomeTipTests
     }
 
     [Fact]
-    public void J23_TheLevelsStartTipPagesForwardAndBack_AndOnceFinishedStaysFinishedAfterARestart()
+    public void TheLevelsStartTipPagesForwardAndBack_AndOnceFinishedStaysFinishedAfterARestart()
     {
         BoardObjectTests.NewStart();
         EnterGrasslands1();

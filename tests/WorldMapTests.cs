@@ -2,7 +2,7 @@ using BrataRen.Framework.Context;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The world map (J2): markers, the level info panel, the camp countdown and the gem shortcut.</summary>
+/// <summary>The world map: markers, the level info panel, the camp countdown and the gem shortcut.</summary>
 public class WorldMapTests
 {
     const string k_level = "Level_Grasslands_1";
@@ -51,7 +51,7 @@ public class WorldMapTests
     }
 
     [Fact]
-    public void J2_AMarkerShowsItsLevel_ATapOpensItsInfo_PlayChargesTheEnergyAndEnters()
+    public void AMarkerShowsItsLevel_ATapOpensItsInfo_PlayChargesTheEnergyAndEnters()
     {
         StartNew();
         // The camp's marker waits for Grasslands 2's win; Grasslands 3 then shows without a camp visit.
