@@ -26,8 +26,9 @@ public class GameTests
     public static void Start()
     {
         PlayerLoop.Reset();
-        // A new process starts without the level records of the last one.
+        // A new process starts without the level records and the tips shown of the last one.
         LevelDataManager.LevelData.Clear();
+        TomeTip.TipsShownBefore.Clear();
         new GameObject("Game").AddComponent<Game>();
         RunUntil(() => Game.GameState == GameStateID.WorldMap && Application.loadedLevelName == "Scene_WorldMap");
     }
