@@ -109,7 +109,7 @@ public class Component_NGUI_BuildMenu_Scroll_Item : MonoBehaviour {
         // Create the obj
         DrawnObject buildSiteDrawnObject = DrawnObject.CreateInFreeCell(
             m_itemDefinition.BuildSitePrefab, PrefabDB.GetPrefab("ParticleRoot_ShopBuyImpact"), playSfx: true, alignToTerrain: false, ignoreMapBounds: true,
-            startingPos: posInWorldSpace, itemScale: (float)1 / (float)2);
+            startingPos: posInWorldSpace, itemScale: 1f / 2f);
 
         // A null result means no free cell was found; nothing has been charged yet, so returning
         // here costs the player nothing.
@@ -174,7 +174,7 @@ public class Component_NGUI_BuildMenu_Scroll_Item : MonoBehaviour {
         }
 
         // Show the rays based off the item's rarity.
-        m_rays.SetActive(m_itemDefinition.Unlocked && (int)m_itemDefinition.ObjectDef.Rarity.Rareness >= (int)MatchObjectRarity.Epic);
+        m_rays.SetActive(m_itemDefinition.Unlocked && m_itemDefinition.ObjectDef.Rarity.Rareness >= MatchObjectRarity.Epic);
 
         UpdateInfo();
     }

@@ -33,7 +33,7 @@ public class Component_NGUI_LiveEvent_RewardDisc_Slot : Component_NGUI_LiveEvent
 		float target_y = (targetNumber == 0) ? 5.0f : 5.5f;
         // Each later slot spins 0.2 s longer, plus up to 0.1 s of random extra, so the wheels stop
         // one after another.
-        LeanTween.value(gameObject, 0, 1.0f, 1.2f + (float)(slotIndex * 0.2f) + UnityEngine.Random.Range(0,0.1f))
+        LeanTween.value(gameObject, 0, 1.0f, 1.2f + (slotIndex * 0.2f) + UnityEngine.Random.Range(0,0.1f))
             .setOnUpdate((float value) =>
             {
                 SetWheel(value * target_y);

@@ -48,7 +48,7 @@ namespace BrataRen.MergeDragons
                 return;
             }
 
-            ((IWDataStore)GGServices.GetDB()).SetString(k_chaliceDataKey, Serialize(data), true);
+            GGServices.GetDB().SetString(k_chaliceDataKey, Serialize(data), true);
             // The cache is cleared so the next read picks up the newly stored data.
             chaliceDataCached = null;
         }

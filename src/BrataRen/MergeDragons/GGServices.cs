@@ -37,7 +37,7 @@ namespace BrataRen.MergeDragons
             // The user ID is read before the database provider is registered, so it reflects the
             // state before this launch's setup; comparing it with the ID read after setup is what
             // detects an identity change.
-            string oldUserId = ((UserProvider)userService).GetUserID();
+            string oldUserId = userService.GetUserID();
             userService.RegisterProvider(databaseService);
 
             // Analytics
@@ -115,25 +115,25 @@ namespace BrataRen.MergeDragons
                 // 0) as the default, so a flag the backend never sent reads as disabled. The
                 // storage keys match those written in OnABSuccess; renaming one on either side
                 // breaks the restore.
-                bool starterpackEnabled = (bool)GetDB().GetBool("sttg/starterpackenabled", false);
+                bool starterpackEnabled = GetDB().GetBool("sttg/starterpackenabled", false);
                 Context.GetInstance().PutData("mdsettingsctx", "sttg/starterpackenabled", starterpackEnabled);
-                bool premiumlandEnabled = (bool)GetDB().GetBool("sttg/premiumlandenabled", false);
+                bool premiumlandEnabled = GetDB().GetBool("sttg/premiumlandenabled", false);
                 Context.GetInstance().PutData("mdsettingsctx", "sttg/premiumlandenabled", premiumlandEnabled);
-                bool localNotifEnabled = (bool)GetDB().GetBool("sttg/localnotifenabled", false);
+                bool localNotifEnabled = GetDB().GetBool("sttg/localnotifenabled", false);
                 Context.GetInstance().PutData("mdsettingsctx", "sttg/localnotifenabled", localNotifEnabled);
-                bool rewardedEnabled = (bool)GetDB().GetBool("sttg/rewardedenabled", false);
+                bool rewardedEnabled = GetDB().GetBool("sttg/rewardedenabled", false);
                 Context.GetInstance().PutData("mdsettingsctx", "sttg/rewardedenabled", rewardedEnabled);
-                bool alarmbonusEnabled = (bool)GetDB().GetBool("sttg/alarmbonusenabled", false);
+                bool alarmbonusEnabled = GetDB().GetBool("sttg/alarmbonusenabled", false);
                 Context.GetInstance().PutData("mdsettingsctx", "sttg/alarmbonusenabled", alarmbonusEnabled);
-                bool retentionchestsEnabled = (bool)GetDB().GetBool("sttg/retentionchestsenabled", false);
+                bool retentionchestsEnabled = GetDB().GetBool("sttg/retentionchestsenabled", false);
                 Context.GetInstance().PutData("mdsettingsctx", "sttg/retentionchestsenabled", retentionchestsEnabled);
-                bool questEnabled = (bool)GetDB().GetBool("sttg/questenabled", false);
+                bool questEnabled = GetDB().GetBool("sttg/questenabled", false);
                 Context.GetInstance().PutData("mdsettingsctx", "sttg/questenabled", questEnabled);
-                bool timedbundleEnabled = (bool)GetDB().GetBool("sttg/timedchestbundlesenabled", false);
+                bool timedbundleEnabled = GetDB().GetBool("sttg/timedchestbundlesenabled", false);
                 Context.GetInstance().PutData("mdsettingsctx", "sttg/timedchestbundlesenabled", timedbundleEnabled);
-                bool challengelevelsEnabled = (bool)GetDB().GetBool("sttg/challengelevelsenabled", false);
+                bool challengelevelsEnabled = GetDB().GetBool("sttg/challengelevelsenabled", false);
                 Context.GetInstance().PutData("mdsettingsctx", "sttg/challengelevelsenabled", challengelevelsEnabled);
-                int premiumland2State = (int)GetDB().GetInt("sttg/premiumland2state", 0);
+                int premiumland2State = GetDB().GetInt("sttg/premiumland2state", 0);
                 Context.GetInstance().PutData("mdsettingsctx", "sttg/premiumland2state", premiumland2State);
                 // Chalice data is put into the context only when a stored value exists; otherwise
                 // the context has no entry for it.
@@ -254,22 +254,22 @@ namespace BrataRen.MergeDragons
 
                         if ("sp_enabled".Equals(entry.Key))
                         {
-                            ((IWDataStore)GetDB()).SetBool("sttg/starterpackenabled", bool.Parse(entry.Value.ToString()));
+                            GetDB().SetBool("sttg/starterpackenabled", bool.Parse(entry.Value.ToString()));
                             Context.GetInstance().PutData("mdsettingsctx", "sttg/starterpackenabled", bool.Parse(entry.Value.ToString()));
                         }
                         else if ("pl_enabled".Equals(entry.Key))
                         {
-                            ((IWDataStore)GetDB()).SetBool("sttg/premiumlandenabled", bool.Parse(entry.Value.ToString()));
+                            GetDB().SetBool("sttg/premiumlandenabled", bool.Parse(entry.Value.ToString()));
                             Context.GetInstance().PutData("mdsettingsctx", "sttg/premiumlandenabled", bool.Parse(entry.Value.ToString()));
                         }
                         else if ("ln_enabled".Equals(entry.Key))
                         {
-                            ((IWDataStore)GetDB()).SetBool("sttg/localnotifenabled", bool.Parse(entry.Value.ToString()));
+                            GetDB().SetBool("sttg/localnotifenabled", bool.Parse(entry.Value.ToString()));
                             Context.GetInstance().PutData("mdsettingsctx", "sttg/localnotifenabled", bool.Parse(entry.Value.ToString()));
                         }
                         else if ("rv_enabled".Equals(entry.Key))
                         {
-                            ((IWDataStore)GetDB()).SetBool("sttg/rewardedenabled", bool.Parse(entry.Value.ToString()));
+                            GetDB().SetBool("sttg/rewardedenabled", bool.Parse(entry.Value.ToString()));
                             Context.GetInstance().PutData("mdsettingsctx", "sttg/rewardedenabled", bool.Parse(entry.Value.ToString()));
                         }
                         else if ("chalice_data".Equals(entry.Key))
@@ -281,32 +281,32 @@ namespace BrataRen.MergeDragons
                         }
                         else if ("abonus_enabled".Equals(entry.Key))
                         {
-                            ((IWDataStore)GetDB()).SetBool("sttg/alarmbonusenabled", bool.Parse(entry.Value.ToString()));
+                            GetDB().SetBool("sttg/alarmbonusenabled", bool.Parse(entry.Value.ToString()));
                             Context.GetInstance().PutData("mdsettingsctx", "sttg/alarmbonusenabled", bool.Parse(entry.Value.ToString()));
                         }
                         else if ("retention_chests_enabled".Equals(entry.Key))
                         {
-                            ((IWDataStore)GetDB()).SetBool("sttg/retentionchestsenabled", bool.Parse(entry.Value.ToString()));
+                            GetDB().SetBool("sttg/retentionchestsenabled", bool.Parse(entry.Value.ToString()));
                             Context.GetInstance().PutData("mdsettingsctx", "sttg/retentionchestsenabled", bool.Parse(entry.Value.ToString()));
                         }
                         else if ("dq_enabled".Equals(entry.Key))
                         {
-                            ((IWDataStore)GetDB()).SetBool("sttg/questenabled", bool.Parse(entry.Value.ToString()));
+                            GetDB().SetBool("sttg/questenabled", bool.Parse(entry.Value.ToString()));
                             Context.GetInstance().PutData("mdsettingsctx", "sttg/questenabled", bool.Parse(entry.Value.ToString()));
                         }
                         else if ("timed_bundle_chests_enabled".Equals(entry.Key))
                         {
-                            ((IWDataStore)GetDB()).SetBool("sttg/timedchestbundlesenabled", bool.Parse(entry.Value.ToString()));
+                            GetDB().SetBool("sttg/timedchestbundlesenabled", bool.Parse(entry.Value.ToString()));
                             Context.GetInstance().PutData("mdsettingsctx", "sttg/timedchestbundlesenabled", bool.Parse(entry.Value.ToString()));
                         }
                         else if ("challenge_levels_enabled".Equals(entry.Key))
                         {
-                            ((IWDataStore)GetDB()).SetBool("sttg/challengelevelsenabled", bool.Parse(entry.Value.ToString()));
+                            GetDB().SetBool("sttg/challengelevelsenabled", bool.Parse(entry.Value.ToString()));
                             Context.GetInstance().PutData("mdsettingsctx", "sttg/challengelevelsenabled", bool.Parse(entry.Value.ToString()));
                         }
                         else if ("premium_land_2_state".Equals(entry.Key))
                         {
-                            ((IWDataStore)GetDB()).SetInt("sttg/premiumland2state", int.Parse(entry.Value.ToString()));
+                            GetDB().SetInt("sttg/premiumland2state", int.Parse(entry.Value.ToString()));
                             Context.GetInstance().PutData("mdsettingsctx", "sttg/premiumland2state", int.Parse(entry.Value.ToString()));
                         }
                     }
