@@ -140,7 +140,7 @@ public class Modal_CloudSaveSettings:MonoBehaviour
         // With no recorded sync, only the preface and a trailing space are shown.
         if (!Game.Instance.CloudSave.lastSyncTime.HasValue)
         {
-            return result;;
+            return result;
         }
         
         TimeSpan t = Game.Instance.CloudSave.GetTimeSpanSinceLastSave();

@@ -112,7 +112,6 @@ public class OwnedMonsterManager
         int randResult = Globals.RandomInt(0, OwnedMonsterManager.OwnedMonsters.Count-1);
         
         SaveData_DrawnObject wantedMonsterData = null;
-        var keys = OwnedMonsters.Values;
 
         int counter = -1;
         foreach(var kvp in OwnedMonsters)

@@ -126,8 +126,7 @@ public class ParticleManager : Singleton<ParticleManager>
     {
         // Plain concatenation with no separator: ID "ab" with prefab "c" gives the same key as ID
         // "a" with prefab "bc".
-        string key = uniqueObjectID + particlePrefabName;
-        return key;
+        return uniqueObjectID + particlePrefabName;
     }
 
     /// <summary>

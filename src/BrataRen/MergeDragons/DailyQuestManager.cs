@@ -116,7 +116,6 @@ namespace BrataRen.MergeDragons
 			// The next refresh is 07:00 local on the day after the last refresh. A refresh at
 			// 23:00 waits 8 hours; a refresh at 06:00 waits 25 hours, skipping that same morning.
 			var currTime = DateTime.Now;
-			var timeOfLastRefresh = quest.lastRefreshTime;
 
 			var timeToRefresh = currTime > GetNextRefreshTime();
 						
@@ -142,8 +141,7 @@ namespace BrataRen.MergeDragons
 				return TimeSpan.MinValue;
 			}
 			
-			var timeOfNextRefresh = GetNextRefreshTime() - currTime;			
-			return timeOfNextRefresh;
+			return GetNextRefreshTime() - currTime;
 		}
 
 		DateTime GetNextRefreshTime()

@@ -111,7 +111,7 @@ namespace BrataRen.MergeDragons
         {
             // Empty raw JSON, unparsable JSON and a result without a type all give false. A null
             // exception throws here.
-            if( !string.IsNullOrEmpty(ex.rawAsJSON) == false ) return false;
+            if( string.IsNullOrEmpty(ex.rawAsJSON) ) return false;
 
             GGBackEndSyncResponse response = Deserialize<GGBackEndSyncResponse>( ex.rawAsJSON );
 
@@ -437,8 +437,7 @@ namespace BrataRen.MergeDragons
             // Returns null instead of throwing, so callers test for null or empty.
             try
             {
-                string data = JsonConvert.SerializeObject( saveData );
-                return data;
+                return JsonConvert.SerializeObject( saveData );
             }
             catch(Exception ex)
             {
@@ -453,8 +452,7 @@ namespace BrataRen.MergeDragons
             // The JSON text null also gives null without an exception.
             try
             {
-                var data = JsonConvert.DeserializeObject<T>( str );
-                return data;
+                return JsonConvert.DeserializeObject<T>( str );
             }
             catch( Exception ex )
             {

@@ -10,14 +10,12 @@ namespace BrataRen.MergeDragons
     {
         public static string Serialize(object i_object)
         {
-            var json = JsonConvert.SerializeObject( i_object );
-            return json;
+            return JsonConvert.SerializeObject( i_object );
         }
 
         public static T Deserialize<T>(string i_jsonString)
         {
-            var o = JsonConvert.DeserializeObject<T>( i_jsonString );
-            return o;
+            return JsonConvert.DeserializeObject<T>( i_jsonString );
         }
     }
 }
