@@ -153,9 +153,9 @@ public class DrawnObject : MonoBehaviour
     /// A picture of the prefab inside a UI icon, replacing the one it showed, at the icon's
     /// m_scale. fillScale draws it larger to fill the icon; scaleBackPixels undoes the scale of
     /// the icon's parents, so its size on screen is the same wherever the icon sits;
-    /// addToAnimatedList sorts its renderers in front of or behind the UI.
+    /// renderQueueModifier sorts its renderers in front of or behind the UI.
     /// </summary>
-    public static DrawnObject CreateIcon_ForNGUI( GameObject prefab, Component_NGUI_DrawnObjectIcon parentIcon, bool fillScale, bool scaleBackPixels = false, RenderQueueModifierID addToAnimatedList = RenderQueueModifierID.NONE )
+    public static DrawnObject CreateIcon_ForNGUI( GameObject prefab, Component_NGUI_DrawnObjectIcon parentIcon, bool fillScale, bool scaleBackPixels = false, RenderQueueModifierID renderQueueModifier = RenderQueueModifierID.NONE )
     {
         if( parentIcon.DrawnObj != null ) { parentIcon.DrawnObj.DestroyDrawnObject_UI_Icon(); }
 
@@ -171,8 +171,8 @@ public class DrawnObject : MonoBehaviour
         }
         icon.transform.localScale = Vector3.Scale( icon.m_restingScale, scale );
 
-        if( addToAnimatedList != RenderQueueModifierID.NONE ) {
-            int shift = addToAnimatedList == RenderQueueModifierID.FRONT ? k_iconSortingShift : -k_iconSortingShift;
+        if( renderQueueModifier != RenderQueueModifierID.NONE ) {
+            int shift = renderQueueModifier == RenderQueueModifierID.FRONT ? k_iconSortingShift : -k_iconSortingShift;
             foreach( Renderer renderer in icon.GetComponentsInChildren<Renderer>( true ) ) { renderer.sortingOrder += shift; }
         }
 

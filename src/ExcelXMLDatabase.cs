@@ -75,8 +75,8 @@ public class ExcelXMLDatabase
     void ParseDataFromXML(LoadedXmlData xmlData, string sheetName)
     {
         // Uses only the first Workbook element; a sheet name with no match leaves Rows empty.
-        List<XmlDataItem> rows = xmlData.Data.DataItems["Workbook"][0].DataItems["Worksheet"];
-        foreach (var worksheet in rows)
+        List<XmlDataItem> worksheets = xmlData.Data.DataItems["Workbook"][0].DataItems["Worksheet"];
+        foreach (var worksheet in worksheets)
         {
             if (worksheet.Attributes["ss:Name"] == sheetName)
             {

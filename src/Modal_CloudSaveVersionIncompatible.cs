@@ -42,36 +42,35 @@ public class Modal_CloudSaveVersionIncompatible : MonoBehaviour
 
     private void RefreshDynamicText()
     {
-        // Despite the variable names, "power" holds stars and "currency" holds dragon power.
-        var localPower = mismatchData.localMetadata.stars;
-        var localCurrency = mismatchData.localMetadata.dragonPower;
+        var localStars = mismatchData.localMetadata.stars;
+        var localDragonPower = mismatchData.localMetadata.dragonPower;
         
         // The cloud save time is formatted with fixed day/month/year and 24-hour patterns, not the
         // player's locale.
         var remoteDate = mismatchData.remoteMetadata.date.ToString("dd/MM/yyyy");
         var remoteTime = mismatchData.remoteMetadata.date.ToString("H:mm");
-        var remotePower = mismatchData.remoteMetadata.stars;
-        var remoteCurrency = mismatchData.remoteMetadata.dragonPower;
+        var remoteStars = mismatchData.remoteMetadata.stars;
+        var remoteDragonPower = mismatchData.remoteMetadata.dragonPower;
         
         m_label_dateTime.text = I2.Loc.ScriptLocalization.Script.CloudSave_SaveFound_When.Replace("{DATE}", remoteDate);
         m_label_dateTime.text = m_label_dateTime.text.Replace("{TIME}", remoteTime);
 
-        m_label_starProgress_cloud.text = I2.Loc.ScriptLocalization.Script.CloudSave_StarProgress.Replace("{STARCOUNT}", remotePower.ToString());
-        m_label_starProgress_local.text = I2.Loc.ScriptLocalization.Script.CloudSave_StarProgress.Replace("{STARCOUNT}", localPower.ToString());
+        m_label_starProgress_cloud.text = I2.Loc.ScriptLocalization.Script.CloudSave_StarProgress.Replace("{STARCOUNT}", remoteStars.ToString());
+        m_label_starProgress_local.text = I2.Loc.ScriptLocalization.Script.CloudSave_StarProgress.Replace("{STARCOUNT}", localStars.ToString());
 
-        m_label_dragonPowerProgress_cloud.text = I2.Loc.ScriptLocalization.Script.CloudSave_DragonPowerProgress.Replace("{DPCOUNT}", remoteCurrency.ToString());
-        m_label_dragonPowerProgress_local.text = I2.Loc.ScriptLocalization.Script.CloudSave_DragonPowerProgress.Replace("{DPCOUNT}", localCurrency.ToString());
+        m_label_dragonPowerProgress_cloud.text = I2.Loc.ScriptLocalization.Script.CloudSave_DragonPowerProgress.Replace("{DPCOUNT}", remoteDragonPower.ToString());
+        m_label_dragonPowerProgress_local.text = I2.Loc.ScriptLocalization.Script.CloudSave_DragonPowerProgress.Replace("{DPCOUNT}", localDragonPower.ToString());
 
         m_label_save_localHeader.text = I2.Loc.ScriptLocalization.Script.CurrentGame;
         m_label_save_cloudHeader.text = I2.Loc.ScriptLocalization.Script.CloudSave;
 
         // "Most progress" is added only when one save leads in both stars and dragon power; a
         // split or a tie marks neither.
-        if (localPower > remotePower && localCurrency > remoteCurrency)
+        if (localStars > remoteStars && localDragonPower > remoteDragonPower)
         {
             m_label_save_localHeader.text = I2.Loc.ScriptLocalization.Script.CurrentGame+ " "+I2.Loc.ScriptLocalization.Script.CloudSave_SaveFound_MostProgress;
         }
-        else if (remotePower > localPower && remoteCurrency > localCurrency)
+        else if (remoteStars > localStars && remoteDragonPower > localDragonPower)
         {
             m_label_save_cloudHeader.text = I2.Loc.ScriptLocalization.Script.CloudSave+ " "+I2.Loc.ScriptLocalization.Script.CloudSave_SaveFound_MostProgress;
         }

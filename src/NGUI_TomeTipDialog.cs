@@ -46,7 +46,7 @@ public class NGUI_TomeTipDialog : MonoBehaviour
 
         if (tomeTipStep.HasSpeaker)
         {
-            DrawnObject drawnSpeaker = DrawnObject.CreateIcon_ForNGUI(PrefabDB.GetPrefab(tomeTipStep.SpeakerPrefab), m_drawnSpeaker, fillScale: true, scaleBackPixels: true, addToAnimatedList: RenderQueueModifierID.FRONT );
+            DrawnObject drawnSpeaker = DrawnObject.CreateIcon_ForNGUI(PrefabDB.GetPrefab(tomeTipStep.SpeakerPrefab), m_drawnSpeaker, fillScale: true, scaleBackPixels: true, renderQueueModifier: RenderQueueModifierID.FRONT );
 
             // Beings face one way by default; a positive x scale is negated so they face the other
             // way in the dialog.
@@ -66,7 +66,7 @@ public class NGUI_TomeTipDialog : MonoBehaviour
 
         if(tomeTipStep.HasFocalObject)
         {
-            DrawnObject drawnFocalObject = DrawnObject.CreateIcon_ForNGUI(PrefabDB.GetPrefab(tomeTipStep.FocalObjectPrefab), m_drawnFocalObject, false, scaleBackPixels: true, addToAnimatedList: RenderQueueModifierID.FRONT );
+            DrawnObject drawnFocalObject = DrawnObject.CreateIcon_ForNGUI(PrefabDB.GetPrefab(tomeTipStep.FocalObjectPrefab), m_drawnFocalObject, false, scaleBackPixels: true, renderQueueModifier: RenderQueueModifierID.FRONT );
 
             if(drawnFocalObject.IsABeing)
             {

@@ -164,13 +164,13 @@ namespace BrataRen.MergeDragons
 				if( chaliceFull != null ) {
 					// Example: next energy in 40 s, one energy every 120 s, 3 missing gives 40 + 2
 					// × 120 = 280 s until full.
-					int msToWaitForChalice = chaliceFull.SecondsLeft;
+					int sToWaitForChalice = chaliceFull.SecondsLeft;
 
 					// this is the number of seconds til the next energy will drop on average
 					int sToWaitBetweenEnergyDrops = Currencies.k_energyEveryNSeconds;
 
 					// determine how many more seconds in total til chalice will be full
-					int sTotalToWaitForChaliceToFill = msToWaitForChalice + ( ( relativeEnergyDiff - 1 ) * sToWaitBetweenEnergyDrops );
+					int sTotalToWaitForChaliceToFill = sToWaitForChalice + ( ( relativeEnergyDiff - 1 ) * sToWaitBetweenEnergyDrops );
 			
 					// schedule notification based off above information
 					ScheduleLocalNotification( ScriptLocalization.Script.Notifications_Energy_Full, DateTime.Now.AddSeconds( sTotalToWaitForChaliceToFill ) );
