@@ -616,8 +616,8 @@ public class Component_NGUI_LevelInfoPanel : MonoBehaviour
 			return;
 		}
 		   
-		// Any Rareness enum value above 1 uses the rare variant of the modal.
-		var isRareObject = (((int)drawnObj.Definition.Rarity.Rareness) > 1);
+		// Any rareness above Uncommon uses the rare variant of the modal.
+		var isRareObject = drawnObj.Definition.Rarity.Rareness > ItemRarenessID.Uncommon;
 		GuiManager.ShowModal_1Button
 		(
 			 drawnObj.Definition.Name,

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using BrataRen.MergeDragons;
+using BrataRen.MergeDragons.BrataRen.Game.Version;
 using I2.Loc;
 using UnityEngine;
 using GameBackend = BrataRen.Framework.Services.GameBackend;
@@ -173,7 +174,7 @@ public class Game : MonoBehaviour
 
     private void OnAppCurrentVersionSuccess(GameBackend.Common.RemoteAppSettings settings)
     {
-        GGServices.GetDB().SetString("liveAppVersion", settings.CurrentVersion);
+        GGServices.GetDB().SetString(GGAppVersionConsts.LOCAL_DB_LIVE_APP_VERSION, settings.CurrentVersion);
     }
 
     private void OnAppCurrentVersionError(GameBackend.GameBackendServiceException exception)
@@ -184,7 +185,7 @@ public class Game : MonoBehaviour
     private bool LiveAppVersionIsGreaterThanCurrentVersion()
     {
         // Get the Live version
-        string liveVersion = GGServices.GetDB().GetString("liveAppVersion", AppSettings.version);
+        string liveVersion = GGServices.GetDB().GetString(GGAppVersionConsts.LOCAL_DB_LIVE_APP_VERSION, AppSettings.version);
 
         // Compare with published version
         return GGUtils.CompareAppVersions(liveVersion, AppSettings.version) > 0;
