@@ -722,9 +722,17 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
 
 	public void EventButtonClicked()
 	{
+		OpenEvent(EventButton, LiveEventModal, EventTeaserDialog);
+	}
+
+	/// <summary>
+	/// The event button's tap, in a level and on the world map, with that screen's button and dialogs.
+	/// </summary>
+	public static void OpenEvent(EventButton eventButton, Component_NGUI_ModalLiveEvent liveEventModal, Modal_EventEntry eventTeaserDialog)
+	{
 		// Clicks do nothing while the button is in its offline state. PollForReconnection calls
 		// UpdateEventButton once the backend is back.
-		if (EventButton.GetIsOffline())
+		if (eventButton.GetIsOffline())
 		{
 			return;
 		}
@@ -738,7 +746,7 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
 				{
 					GGAnalyticsHelper.SendEventFunnelEvent(Singleton<GGEventManager>.Instance.GetCurrentEvent().GetEventName(), "pre_event");
 
-					ShowEventTeaser(
+					eventTeaserDialog.Show(
 						ScriptLocalization.Script.Thanksgiving_Event_Name,
 						true,
 						GGEventDefinition.FormatTimeSpan(currentEvent.GetTimeUntilEventStarts()),
@@ -749,7 +757,7 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
 			case GGEventDefinition.EventState.Live:
 				{
 
-					LiveEventModal.Init(
+					liveEventModal.Init(
 						ScriptLocalization.Script.Thanksgiving_Event_Name,
 						currentEvent.GetTimeUntilEventEnds().Ticks,
 						currentEvent.GetResourceId(),
@@ -757,9 +765,9 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
 						currentEvent.GetRewardTierSegments());
 
 					GGEventProgress curProgress = currentEvent.GetEventProgress(Singleton<GGEventManager>.Instance.GetCurrentEventCurrency());
-					LiveEventModal.SetProgress(Mathf.Min(curProgress.level, currentEvent.GetMaxLevel()-1), curProgress.progressInCurrentTier, curProgress.pointsInCurrentTier);
+					liveEventModal.SetProgress(Mathf.Min(curProgress.level, currentEvent.GetMaxLevel()-1), curProgress.progressInCurrentTier, curProgress.pointsInCurrentTier);
 
-					LiveEventModal.Show(
+					liveEventModal.Show(
 						true,
 						new Action(Singleton<GGEventManager>.Instance.EnterEvent),
 						new Action(EventConfirmationCancelled));
@@ -784,7 +792,7 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
 		EventTeaserDialog.Show(eventName, isTeaser, timeRemaining, enterLevelCallback, cancelCallback);
 	}
 
-	void EventConfirmationCancelled()
+	static void EventConfirmationCancelled()
 	{
 		GGAnalyticsHelper.SendEventFunnelEvent(Singleton<GGEventManager>.Instance.GetCurrentEvent().GetEventName(), "confirm_cancel");
 	}

@@ -1,6 +1,4 @@
-using System;
 using UnityEngine;
-using I2.Loc;
 using BrataRen.MergeDragons;
 
 /// <summary>
@@ -143,39 +141,12 @@ public class WorldMap_UIEventHandler : Singleton<WorldMap_UIEventHandler>
     }
 
     /// <summary>
-    /// As in a level (InLevel_UIEventHandler.EventButtonClicked): before the event its teaser,
-    /// while it is live the modal that asks to enter it, once it is over the event-over dialog.
-    /// Offline the button takes no taps.
+    /// As in a level: before the event its teaser, while it is live the modal that asks to enter
+    /// it, once it is over the event-over dialog. Offline the button takes no taps.
     /// </summary>
     public void EventButtonClicked()
     {
-        if (EventButton.GetIsOffline())
-        {
-            return;
-        }
-
-        GGEventDefinition currentEvent = Singleton<GGEventManager>.Instance.GetCurrentEvent();
-        GGAnalyticsHelper.SendEventFunnelEvent(currentEvent.GetEventName(), "click");
-        switch (currentEvent.GetEventState())
-        {
-            case GGEventDefinition.EventState.Countdown:
-                GGAnalyticsHelper.SendEventFunnelEvent(currentEvent.GetEventName(), "pre_event");
-                EventTeaserDialog.Show(ScriptLocalization.Script.Thanksgiving_Event_Name, true, GGEventDefinition.FormatTimeSpan(currentEvent.GetTimeUntilEventStarts()), null, null);
-                break;
-            case GGEventDefinition.EventState.Live:
-                LiveEventModal.Init(ScriptLocalization.Script.Thanksgiving_Event_Name, currentEvent.GetTimeUntilEventEnds().Ticks, currentEvent.GetResourceId(),
-                    currentEvent.GetRewardsIds(), currentEvent.GetRewardTierSegments());
-                GGEventProgress progress = currentEvent.GetEventProgress(Singleton<GGEventManager>.Instance.GetCurrentEventCurrency());
-                LiveEventModal.SetProgress(Mathf.Min(progress.level, currentEvent.GetMaxLevel() - 1), progress.progressInCurrentTier, progress.pointsInCurrentTier);
-                LiveEventModal.Show(true, new Action(Singleton<GGEventManager>.Instance.EnterEvent),
-                    () => GGAnalyticsHelper.SendEventFunnelEvent(currentEvent.GetEventName(), "confirm_cancel"));
-                break;
-            case GGEventDefinition.EventState.Finished:
-                GGAnalyticsHelper.SendEventFunnelEvent(currentEvent.GetEventName(), "over");
-                GuiManager.ShowModal_1Button(string.Format(ScriptLocalization.Script.Event_Title, ScriptLocalization.Script.Thanksgiving_Event_Name),
-                    ScriptLocalization.Script.Event_Event_Over_Popup_Desc, ScriptLocalization.Script.Button_Okay);
-                break;
-        }
+        InLevel_UIEventHandler.OpenEvent(EventButton, LiveEventModal, EventTeaserDialog);
     }
 
     public void Event_SettingsButtonClicked()
