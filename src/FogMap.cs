@@ -55,8 +55,7 @@ public class FogMap
     public static bool IsPremiumLandOffered( string premiumLandID )
     {
         if( premiumLandID == k_premiumLandID ) {
-            object enabled = Context.GetInstance().GetData( "mdsettingsctx", "sttg/premiumlandenabled" );
-            return enabled is bool && (bool)enabled;
+            return BrataRen.MergeDragons.MergeDragonsAppConfig.Flag( "sttg/premiumlandenabled" );
         }
         object state = Context.GetInstance().GetData( "mdsettingsctx", "sttg/premiumland2state" );
         return premiumLandID == k_premiumLandID2 && state is int && (int)state > 0;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BrataRen.Framework.Context;
 using BrataRen.Framework.Services.Timing;
 
 namespace BrataRen.MergeDragons
@@ -28,8 +27,8 @@ namespace BrataRen.MergeDragons
 
         public void RefreshBundleData()
         {
-            starterPackEnabled = IsOn("sttg/starterpackenabled");
-            timedBundlesEnabled = IsOn("sttg/timedchestbundlesenabled");
+            starterPackEnabled = MergeDragonsAppConfig.Flag("sttg/starterpackenabled");
+            timedBundlesEnabled = MergeDragonsAppConfig.Flag("sttg/timedchestbundlesenabled");
 
             bundles.Clear();
             foreach (ExcelRow row in new ExcelTextDatabase(k_DataResourceFileName, k_TabName).Rows)
@@ -74,12 +73,6 @@ namespace BrataRen.MergeDragons
                     return;
                 }
             }
-        }
-
-        private static bool IsOn(string i_settingKey)
-        {
-            object value = Context.GetInstance().GetData("mdsettingsctx", i_settingKey);
-            return value is bool && (bool)value;
         }
 
         public void Awake(){}

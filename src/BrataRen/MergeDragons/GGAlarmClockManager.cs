@@ -1,5 +1,4 @@
 using System;
-using BrataRen.Framework.Context;
 using BrataRen.Framework.Services.Timing;
 
 namespace BrataRen.MergeDragons
@@ -37,8 +36,7 @@ namespace BrataRen.MergeDragons
         /// </summary>
         public static void OnEnterHome()
         {
-            object enabled = Context.GetInstance().GetData("mdsettingsctx", "sttg/alarmbonusenabled");
-            if (!(enabled is bool) || !(bool)enabled)
+            if (!MergeDragonsAppConfig.Flag("sttg/alarmbonusenabled"))
             {
                 return;
             }

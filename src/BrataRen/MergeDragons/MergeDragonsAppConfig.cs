@@ -15,7 +15,7 @@ namespace BrataRen.MergeDragons
         public static bool LOCAL_NOTIFICATIONS_ENABLED { get { return Flag( "sttg/localnotifenabled" ); } }
         public static bool RETENTION_CHESTS_ENABLED { get { return Flag( "sttg/retentionchestsenabled" ); } }
 
-        static bool Flag( string key )
+        public static bool Flag( string key )
         {
             object value = Context.GetInstance().GetData( k_settingsContext, key );
             return value is bool && (bool)value;
